@@ -104,7 +104,7 @@ public class GUIsystem : MonoBehaviour {
 	}
 
 	//show the text popup thingy
-	public void Display (string text, Sprite icon) {
+	public void Display (string text, Sprite icon = null) {
 		Display(text, icon, 5);
 	}
 

@@ -94,7 +94,7 @@ public static class AchievementManager
 
 	public static int checkpointData = 0;
 
-	public static void AchievementUnlock(Achievement _data, bool show)
+	public static void AchievementUnlock(Achievement _data, bool show = true)
 	{
 		Debug.Log("ACHIEVEMENT UNLOCK: [" + (int)_data + "]    -->   " + _data);
 		if (!SteamManager.Initialized)

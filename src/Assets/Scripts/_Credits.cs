@@ -1,6 +1,5 @@
 using System;
 using System.Collections;
-using InputOperator;
 using UnityEngine;
 using UnityEngine.SceneManagement;
 using UnityEngine.UI;

@@ -3,10 +3,10 @@ using UnityEngine;
 using UnityEngine.UI;
 using UnityEngine.SceneManagement;
 using UnityEngine.Video;
-using Input = InputOperator.Input;
 
 public class MainMenu : MonoBehaviour
 {
+    static InputOperator.GameInputData Input { get { return InputOperator.Input; } }
     public static bool collectorMode = false;
     public static bool skipEnding = false;
     private int SceneToLoad = 3;

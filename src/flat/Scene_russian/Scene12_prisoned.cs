@@ -313,7 +313,7 @@ public class Scene12_prisoned : VHS_system
         _power = false;
         currentMOVIE = null;
 
-        if (_gui.VHS_state != VHS_system.VHS_STATE.VHS)
+        if (_gui.VHS_state != GUIsystem.VHS.PLAY)
             Play();
 
         //-- Decision
@@ -408,7 +408,7 @@ public class Scene12_prisoned : VHS_system
         _power = false;
         currentMOVIE = null;
 
-        if (_gui.VHS_state != VHS_system.VHS_STATE.VHS)
+        if (_gui.VHS_state != GUIsystem.VHS.PLAY)
             Play();
 
         yield return new WaitWhile(() => { return THEATRE.time < 50; });
@@ -441,7 +441,7 @@ public class Scene12_prisoned : VHS_system
         _power = false;
         currentMOVIE = null;
 
-        if (_gui.VHS_state != VHS_system.VHS_STATE.VHS)
+        if (_gui.VHS_state != GUIsystem.VHS.PLAY)
             Play();
 
         //Decision
@@ -481,7 +481,7 @@ public class Scene12_prisoned : VHS_system
         yield return new WaitWhile(() => { return AudioIsDone(); });
         currentMOVIE = null;
 
-        if (_gui.VHS_state != VHS_system.VHS_STATE.VHS)
+        if (_gui.VHS_state != GUIsystem.VHS.PLAY)
             Play();
 
         _power = false;
@@ -557,7 +557,7 @@ public class Scene12_prisoned : VHS_system
         yield return new WaitWhile(() => { return AudioIsDone(); });
         currentMOVIE = null;
 
-        if (_gui.VHS_state != VHS_system.VHS_STATE.VHS)
+        if (_gui.VHS_state != GUIsystem.VHS.PLAY)
             Play();
 
         _power = false;
@@ -602,7 +602,7 @@ public class Scene12_prisoned : VHS_system
         _power = false;
         currentMOVIE = null;
 
-        if (_gui.VHS_state != VHS_system.VHS_STATE.VHS)
+        if (_gui.VHS_state != GUIsystem.VHS.PLAY)
             Play();
 
         yield return new WaitWhile(() => { return THEATRE.time < THEATRE.clip.length - 1; });
@@ -621,7 +621,7 @@ public class Scene12_prisoned : VHS_system
         yield return new WaitWhile(() => { return AudioIsDone(); });
         currentMOVIE = null;
 
-        if (_gui.VHS_state != VHS_system.VHS_STATE.VHS)
+        if (_gui.VHS_state != GUIsystem.VHS.PLAY)
             Play();
 
         _power = false;
@@ -644,7 +644,7 @@ public class Scene12_prisoned : VHS_system
         yield return new WaitWhile(() => { return AudioIsDone(); });
         currentMOVIE = null;
 
-        if (_gui.VHS_state != VHS_system.VHS_STATE.VHS)
+        if (_gui.VHS_state != GUIsystem.VHS.PLAY)
             Play();
 
         _power = false;
@@ -691,7 +691,7 @@ public class Scene12_prisoned : VHS_system
 
         currentMOVIE = null;
 
-        if (_gui.VHS_state != VHS_system.VHS_STATE.VHS)
+        if (_gui.VHS_state != GUIsystem.VHS.PLAY)
             Play();
 
         _power = false;

@@ -14,7 +14,7 @@ public class InteractiveScene : MonoBehaviour {
 
 	public AudioLowPassFilter _filter;
 
-	public void PlayTransitionStuff(int _audioID, int _envID){
+	public void PlayTransitionStuff(int _audioID, int _envID = 0){
 		if(_audioChanges[0].volume < 1){
 			iTween.AudioTo(_audioChanges[0].gameObject, iTween.Hash("audiosource", _audioChanges[0], "volume", 1f));
 			if(!_audioChanges[0].isPlaying)
@@ -54,7 +54,7 @@ public class InteractiveScene : MonoBehaviour {
 		public Image _img;
 		public int returnScene = -1;
 
-		public void Init(Scene[] _scenes, bool transitionInside){
+		public void Init(Scene[] _scenes, bool transitionInside = false){
 			foreach(Scene s in _scenes){
 				CanvasGroup c = s._img.GetComponent<CanvasGroup>();
 				InteractiveScene.main.Mouse.StartCoroutine(c.FadeUnscaled(0f, 0.25f));

@@ -25,7 +25,7 @@ public class Interactable_GoTo : InteractiveEvent
 
 		Game.notifiedBackwardsTravel = true;
 
-		if(ControlManager.main.controlMode == ControlManager.ControlMode.NORMAL)
+		if(ControlManager.main.controlMode == ControlManager.ControlMode.PC)
 			GUIsystem.Init.Display((currentLanguage == 0) ? "You can travel back by using RIGHT MOUSE BUTTON" : "Możesz wrócić do poprzedniej lokacji używając PRAWEGO PRZYCISKU MYSZY");
 		else if (ControlManager.main.controlMode == ControlManager.ControlMode.XBOX)
 			GUIsystem.Init.Display((currentLanguage == 0) ? "You can travel back by pressing [Y] button on your gamepad" : "Możesz wrócić do poprzedniej lokacji wciskając [Y] na kontrolerze");

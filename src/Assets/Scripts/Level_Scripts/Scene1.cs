@@ -75,7 +75,7 @@ public class Scene1 : VHS_system
         Save(1);
         currentMOVIE = null;
         THEATRE.enabled = false;
-        if (_gui.VHS_state != GUI.VHS_state_type.OFF) { Play(); }
+        if (_gui.VHS_state != GUIsystem.VHS.PLAY) { Play(); }
         if (!PlayerPrefs.HasKey("slot" + Game.currentSlot + "_ach21"))
         {
             AchievementManager.AchievementUnlock(AchievementManager.Achievement.WELCOME_TO_YUGOSLAVIA, true);
@@ -107,7 +107,7 @@ public class Scene1 : VHS_system
         yield return new WaitUntil(() => THEATRE.time > 39f);
 
         _power = false;
-        if (_gui.VHS_state != GUI.VHS_state_type.OFF) { Play(); }
+        if (_gui.VHS_state != GUIsystem.VHS.PLAY) { Play(); }
 
         yield return new WaitUntil(() => THEATRE.time > 40.5f);
         _qte.QTE_Event(QTE.QTE_Type.UP, 3f, Checkpoint1_win(), Checkpoint1_lose());
@@ -125,7 +125,7 @@ public class Scene1 : VHS_system
         yield return new WaitWhile(() => AudioIsDone());
         currentMOVIE = null;
         THEATRE.enabled = false;
-        if (_gui.VHS_state != GUI.VHS_state_type.OFF) { Play(); }
+        if (_gui.VHS_state != GUIsystem.VHS.PLAY) { Play(); }
 
         Effect(EffectType.MEDIUM);
         _gui.Display(_text04[currentLanguage], _gui.defaultSprite(1), 15);
@@ -138,7 +138,7 @@ public class Scene1 : VHS_system
         yield return new WaitWhile(() => AudioIsDone());
         _power = false;
         currentMOVIE = null;
-        if (_gui.VHS_state != GUI.VHS_state_type.OFF) { Play(); }
+        if (_gui.VHS_state != GUIsystem.VHS.PLAY) { Play(); }
 
         Debug.Log("done lol");
         _decisionManager.Choice(_choiceImg, new string[2] { decisionL[currentLanguage], decisionR[currentLanguage] },
@@ -153,7 +153,7 @@ public class Scene1 : VHS_system
         yield return new WaitUntil(() => THEATRE.time > 14f);
 
         _power = false;
-        if (_gui.VHS_state != GUI.VHS_state_type.OFF) { Play(); }
+        if (_gui.VHS_state != GUIsystem.VHS.PLAY) { Play(); }
 
         yield return new WaitUntil(() => THEATRE.time > 18f);
         _qte.QTE_Event(QTE.QTE_Type.RIGHT, 1f, Checkpoint3_win(), Checkpoint4());
@@ -167,7 +167,7 @@ public class Scene1 : VHS_system
         yield return new WaitUntil(() => THEATRE.time > 27f);
 
         _power = false;
-        if (_gui.VHS_state != GUI.VHS_state_type.OFF) { Play(); }
+        if (_gui.VHS_state != GUIsystem.VHS.PLAY) { Play(); }
 
         yield return new WaitUntil(() => THEATRE.time > 31f);
         _qte.QTE_Event(QTE.QTE_Type.RIGHT, 1f, Checkpoint3_win(), Checkpoint4());

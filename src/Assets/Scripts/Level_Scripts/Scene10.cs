@@ -41,7 +41,7 @@ public class Scene10 : VHS_system
         yield return new WaitWhile(() => THEATRE.time < THEATRE.clip.length - 1f);
         _power = false;
         currentMOVIE = null;
-        if (_gui.VHS_state != GUI.VHS_state_type.OFF) { Play(); }
+        if (_gui.VHS_state != GUIsystem.VHS.PLAY) { Play(); }
         yield return new WaitWhile(() => AudioIsDone());
         _decisionManager.Choice(_choiceImg, new string[2] { decisionL[currentLanguage], decisionR[currentLanguage] }, 
             new IEnumerator[2] { Correct(), ChoiceLose() });
@@ -57,7 +57,7 @@ public class Scene10 : VHS_system
         _power = true;
         yield return new WaitWhile(() => AudioIsDone());
         currentMOVIE = null;
-        if (_gui.VHS_state != GUI.VHS_state_type.OFF) { Play(); }
+        if (_gui.VHS_state != GUIsystem.VHS.PLAY) { Play(); }
 
         Effect(EffectType.VERY_STRONG);
         string[] gameoverText = new string[2] { "Rewind and try again.", "Cofnij taśmę i spróbuj ponownie." };
@@ -73,7 +73,7 @@ public class Scene10 : VHS_system
         _power = false;
         currentMOVIE = null;
         THEATRE.enabled = false;
-        if (_gui.VHS_state != GUI.VHS_state_type.OFF) { Play(); }
+        if (_gui.VHS_state != GUIsystem.VHS.PLAY) { Play(); }
         if (Game.GetSave("choice05_shovel") == 1 &&
             Game.GetSave("choice07_ammo") != 1)
         {

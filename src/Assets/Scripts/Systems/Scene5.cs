@@ -62,7 +62,7 @@ public class Scene5 : VHS_system
         yield return new WaitWhile(() => THEATRE.time < THEATRE.clip.length - 1);
         _power = false;
         currentMOVIE = null;
-        if (_gui.VHS_state != TimeUI.vhs.nothinghappensreal) Play();
+        if (_gui.VHS_state != GUIsystem.VHS.PLAY) Play();
 
         yield return new WaitWhile(() => AudioIsDone());
 

@@ -66,7 +66,7 @@ public class Scene6 : VHS_system
         yield return new WaitWhile(() => THEATRE.time < THEATRE.clip.length - 1);
         _power = false;
         currentMOVIE = null;
-        if (_gui.VHS_state != TimeUI.vhs.nothinghappensreal) Play();
+        if (_gui.VHS_state != GUIsystem.VHS.PLAY) Play();
 
         yield return new WaitWhile(() => AudioIsDone());
 
@@ -102,7 +102,7 @@ public class Scene6 : VHS_system
         yield return new WaitWhile(() => THEATRE.time < THEATRE.clip.length - 1);
         _power = false;
         currentMOVIE = null;
-        if (_gui.VHS_state != TimeUI.vhs.nothinghappensreal) Play();
+        if (_gui.VHS_state != GUIsystem.VHS.PLAY) Play();
 
         yield return new WaitWhile(() => AudioIsDone());
 
@@ -129,7 +129,7 @@ public class Scene6 : VHS_system
         yield return new WaitWhile(() => AudioIsDone());
 
         currentMOVIE = null;
-        if (_gui.VHS_state != TimeUI.vhs.nothinghappensreal) Play();
+        if (_gui.VHS_state != GUIsystem.VHS.PLAY) Play();
 
         Effect(EffectType.VERY_STRONG);
         string[] gameoverText = { "Rewind and try again.", "Cofnij taśmę i spróbuj ponownie." };

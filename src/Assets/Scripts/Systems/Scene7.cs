@@ -67,7 +67,7 @@ public class Scene7 : VHS_system
         yield return new WaitWhile(() => THEATRE.time < THEATRE.clip.length - 1);
         _power = false;
         currentMOVIE = null;
-        if (_gui.VHS_state != TimeUI.vhs.nothinghappensreal) Play();
+        if (_gui.VHS_state != GUIsystem.VHS.PLAY) Play();
 
         yield return new WaitWhile(() => AudioIsDone());
 
@@ -82,7 +82,7 @@ public class Scene7 : VHS_system
         yield return new WaitUntil(() => THEATRE.time > 131);
         _power = false;
         currentMOVIE = null;
-        if (_gui.VHS_state != TimeUI.vhs.nothinghappensreal) Play();
+        if (_gui.VHS_state != GUIsystem.VHS.PLAY) Play();
 
         yield return new WaitUntil(() => THEATRE.time > 134);
         _qte.QTE_Event(QTE.QTE_Type.RIGHT, 2, QTESneak_win(), QTESneak_lose());
@@ -96,7 +96,7 @@ public class Scene7 : VHS_system
         yield return new WaitUntil(() => THEATRE.time > 3);
         _power = false;
         currentMOVIE = null;
-        if (_gui.VHS_state != TimeUI.vhs.nothinghappensreal) Play();
+        if (_gui.VHS_state != GUIsystem.VHS.PLAY) Play();
 
         yield return new WaitUntil(() => THEATRE.time > 5);
         _qte.QTE_Event(QTE.QTE_Type.DOWN, 2, QTEAttack_win1(), QTEAttack_lose1());
@@ -167,7 +167,7 @@ public class Scene7 : VHS_system
         yield return new WaitWhile(() => AudioIsDone());
 
         currentMOVIE = null;
-        if (_gui.VHS_state != TimeUI.vhs.nothinghappensreal) Play();
+        if (_gui.VHS_state != GUIsystem.VHS.PLAY) Play();
 
         Effect(EffectType.VERY_STRONG);
         _gui.Display(gameoverText[currentLanguage], _gui.defaultSprite(1));
@@ -187,7 +187,7 @@ public class Scene7 : VHS_system
         yield return new WaitWhile(() => AudioIsDone());
 
         currentMOVIE = null;
-        if (_gui.VHS_state != TimeUI.vhs.nothinghappensreal) Play();
+        if (_gui.VHS_state != GUIsystem.VHS.PLAY) Play();
 
         Effect(EffectType.VERY_STRONG);
         _gui.Display(gameoverText[currentLanguage], _gui.defaultSprite(1));
@@ -254,7 +254,7 @@ public class Scene7 : VHS_system
         yield return new WaitWhile(() => AudioIsDone());
 
         currentMOVIE = null;
-        if (_gui.VHS_state != TimeUI.vhs.nothinghappensreal) Play();
+        if (_gui.VHS_state != GUIsystem.VHS.PLAY) Play();
 
         Effect(EffectType.VERY_STRONG);
         _gui.Display(gameoverText[currentLanguage], _gui.defaultSprite(1));

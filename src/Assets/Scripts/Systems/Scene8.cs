@@ -58,7 +58,7 @@ public class Scene8 : VHS_system
         yield return new WaitWhile(() => THEATRE.time < THEATRE.clip.length - 1);
         _power = false;
         currentMOVIE = null;
-        if (_gui.VHS_state != TimeUI.vhs.nothinghappensreal) Play();
+        if (_gui.VHS_state != GUIsystem.VHS.PLAY) Play();
 
         yield return new WaitWhile(() => AudioIsDone());
 
@@ -116,7 +116,7 @@ public class Scene8 : VHS_system
         yield return new WaitWhile(() => THEATRE.time < THEATRE.clip.length - 2);
         _power = false;
         currentMOVIE = null;
-        if (_gui.VHS_state != TimeUI.vhs.nothinghappensreal) Play();
+        if (_gui.VHS_state != GUIsystem.VHS.PLAY) Play();
 
         yield return new WaitWhile(() => AudioIsDone());
 

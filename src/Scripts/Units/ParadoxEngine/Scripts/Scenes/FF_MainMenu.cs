@@ -1,5 +1,4 @@
 using Assets.Pixelation.Scripts;
-using Input = InputOperator.Input;
 using JetFistGames.RetroTVFX;
 using SaveNamespace;
 using System.Collections;
@@ -12,6 +11,7 @@ namespace FinalFantasyMinigame
 {
     public class FF_MainMenu : MonoBehaviour
     {
+        static InputOperator.GameInputData Input { get { return InputOperator.Input; } }
         [System.Serializable]
         public struct Job
         {

@@ -1,0 +1,41 @@
+using System;
+using System.Collections.Generic;
+using System.IO;
+using Steamworks;
+using UnityEngine;
+using UnityEngine.StandIn;
+using Xunit;
+
+[assembly: CollectionBehavior(DisableTestParallelization = true)]
+
+// each test: its own persistentDataPath, empty PlayerPrefs, a fresh engine with the host's build list
+public abstract class GameTest : IDisposable
+{
+    protected readonly string DataPath = Path.Combine(Path.GetTempPath(), "game-tests-" + Guid.NewGuid().ToString("N"));
+    protected readonly List<string> Screen = new List<string>();
+
+    protected GameTest()
+    {
+        Directory.CreateDirectory(DataPath);
+        Environment.SetEnvironmentVariable("GAME_DATA_PATH", DataPath);
+        Engine.Reset();
+        Engine.Output = Screen.Add;
+        PlayerPrefs.DeleteAll();
+        SteamUserStats.ResetAllStats(true);
+        Game.currentSlot = 0;
+        Debug.Errors = 0;
+        BuildSettings.Register();
+    }
+
+    protected static bool SteamHas(string name)
+    {
+        SteamUserStats.GetAchievement(name, out bool achieved);
+        return achieved;
+    }
+
+    public void Dispose()
+    {
+        Engine.Reset();
+        Directory.Delete(DataPath, true);
+    }
+}
