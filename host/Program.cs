@@ -10,6 +10,7 @@ using UnityEngine;
 using UnityEngine.EventSystems;
 using UnityEngine.SceneManagement;
 using UnityEngine.StandIn;
+using UnityEngine.UI;
 
 public static class BuildSettings
 {
@@ -46,6 +47,7 @@ public static class BuildSettings
         SceneStandIn.Length<_Credits>("_imagesForDecisions", 21);
         SceneStandIn.Length<_Credits>("arrowConsoleText", 2);
         SceneStandIn.Length<_Credits>("consoleSprites", 3);
+        SceneStandIn.Length<Yugoslavia3D.Player>("healthSprite", 24);
     }
 
     static GameObject Root(string name, params Type[] components)
@@ -57,7 +59,11 @@ public static class BuildSettings
     {
         Root("Main Camera", typeof(Camera), typeof(VHSPostProcessEffect), typeof(VHSeffect));
         Root("SteamManager", typeof(SteamManager));
-        Root("Tutorial", typeof(Tutorial));
+        GameObject tutorial = Root("Tutorial", typeof(Tutorial));
+        // the language panel, shown once the tape has started (Tutorial.cs:113)
+        GameObject language = SceneStandIn.Child(tutorial, "_langObj", typeof(CanvasGroup));
+        language.GetComponent<CanvasGroup>().alpha = 0;
+        SceneStandIn.Child(language, "messageLanguage", typeof(Text)).GetComponent<Text>().text = "Pick your language\nWybierz swój język";
     }
 
     static void Menu()
@@ -66,7 +72,7 @@ public static class BuildSettings
         GameObject canvas = Root("MenuCANVAS", typeof(Canvas));
         GameObject achievements = SceneStandIn.Child(canvas, "extraPanel_Achievements");
         for (int i = 0; i < 30; i++)
-            SceneStandIn.Child(achievements, "ach" + i.ToString("00"), typeof(UnityEngine.UI.RawImage), typeof(Achievement_Data));
+            SceneStandIn.Child(achievements, "ach" + i.ToString("00"), typeof(RawImage), typeof(Achievement_Data));
         GameObject photos = Root("PhotoData");
         for (int i = 0; i < 3; i++)
             SceneStandIn.Child(photos, "photo" + i, typeof(Photo_Data));
@@ -88,9 +94,16 @@ public static class BuildSettings
     {
         Root("Main Camera", typeof(Camera), typeof(VHSeffect), typeof(VHSPostProcessEffect), typeof(GammaCorrectionEffect));
         GameObject gui = Root("GUI", typeof(GUIsystem));
-        SceneStandIn.Child(gui, "_movieOverlay", typeof(UnityEngine.Video.VideoPlayer), typeof(UnityEngine.UI.RawImage));
-        Root("QTE", typeof(QTE));
+        SceneStandIn.Child(gui, "_movieOverlay", typeof(UnityEngine.Video.VideoPlayer), typeof(RawImage));
+        // the QTE prefab: one image a direction, each off until its QTE turns it on (QTE.cs:103)
+        GameObject prefab = SceneStandIn.Child(Root("QTE", typeof(QTE)), "_qtePrefab", typeof(Canvas));
+        foreach (string direction in new[] { "QTE_Up", "QTE_Down", "QTE_Left", "QTE_Right" })
+            SceneStandIn.Child(prefab, direction, typeof(Image)).GetComponent<Image>().enabled = false;
         Root("Canvas", typeof(Canvas), typeof(DecisionManager));
+        // the two options' texts, clear until the pointer is over their button (DecisionManager.cs:233)
+        GameObject decision = Root("DECISION_OBJ");
+        foreach (string text in new[] { "Text0", "Text1" })
+            SceneStandIn.Child(decision, text, typeof(Text)).GetComponent<Text>().color = Color.clear;
         Root("PauseMenu", typeof(PauseMenu));
         Root("EventSystem", typeof(EventSystem));
         if (new[] { typeof(Scene2), typeof(Scene3), typeof(Scene8), typeof(Scene11) }.Contains(scene))

@@ -39,10 +39,28 @@ public class DecisionManager : MonoBehaviour
         _staticBackground = new RawImage[2] { GameObject.Find("DECISION_OBJ/Button_Left/_background").GetComponent<RawImage>(), GameObject.Find("DECISION_OBJ/Button_Right/_background").GetComponent<RawImage>() };
         _blackBox = GameObject.Find("DECISION_OBJ/_blackBox").GetComponent<RawImage>();
 
+        // the buttons' handlers
+        _button[0].onClick.AddListener(ChoiceLEFT);
+        _button[1].onClick.AddListener(ChoiceRIGHT);
+        AddHover(_button[0], TextLEFT);
+        AddHover(_button[1], TextRIGHT);
+
         // disable this canvas
         GetComponent<Canvas>().enabled = false;
         enabled = false;
         isMakingChoice = false;
+    }
+
+    // pointer enter shows the option's text, pointer exit fades it
+    void AddHover(Button button, UnityEngine.Events.UnityAction show)
+    {
+        EventTrigger trigger = button.GetComponent<EventTrigger>();
+        EventTrigger.Entry enter = new EventTrigger.Entry { eventID = EventTriggerType.PointerEnter };
+        enter.callback.AddListener(data => show());
+        EventTrigger.Entry exit = new EventTrigger.Entry { eventID = EventTriggerType.PointerExit };
+        exit.callback.AddListener(data => TextFADE());
+        trigger.triggers.Add(enter);
+        trigger.triggers.Add(exit);
     }
 
     void Update()

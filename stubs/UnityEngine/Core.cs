@@ -110,7 +110,13 @@ namespace UnityEngine
             {
                 if (prefs == null || loadedFrom != FilePath)
                 {
-                    prefs = new Dictionary<string, object>();
+                    // the player keeps its screen mode here, as Unity's does
+                    prefs = new Dictionary<string, object>
+                    {
+                        ["Screenmanager Resolution Width"] = Screen.width,
+                        ["Screenmanager Resolution Height"] = Screen.height,
+                        ["Screenmanager Is Fullscreen mode"] = Screen.fullScreen ? 1 : 0,
+                    };
                     loadedFrom = FilePath;
                     if (File.Exists(loadedFrom))
                         foreach (string line in File.ReadAllLines(loadedFrom))
@@ -303,6 +309,8 @@ namespace UnityEngine
 
         public static void SetResolution(int width, int height, bool fullscreen)
         {
+            if (width <= 0 || height <= 0)
+                return;
             current = new Resolution { width = width, height = height, refreshRate = current.refreshRate };
             fullScreen = fullscreen;
             Engine.Show("[screen] " + width + " x " + height + (fullscreen ? " fullscreen" : " windowed"));
@@ -510,7 +518,23 @@ namespace UnityEngine
 
     public sealed class CanvasGroup : Behaviour
     {
-        public float alpha { get; set; } = 1;
+        float _alpha = 1;
+
+        // a group that fades in shows its words
+        public float alpha
+        {
+            get { return _alpha; }
+            set
+            {
+                bool appears = _alpha <= 0 && value > 0;
+                _alpha = value;
+                if (appears && go != null)
+                    foreach (UI.Text t in GetComponentsInChildren<UI.Text>())
+                        if (t.text.Length > 0 && t.Shown)
+                            t.Print();
+            }
+        }
+
         public bool blocksRaycasts { get; set; } = true;
         public bool interactable { get; set; } = true;
     }

@@ -35,7 +35,7 @@ namespace UnityEngine.StandIn
         // what the player sees or hears change
         public static void Show(string line)
         {
-            Output?.Invoke(line);
+            Output?.Invoke(Time.unscaledTime.ToString("0.0", System.Globalization.CultureInfo.InvariantCulture).PadLeft(7) + "  " + line);
         }
 
         public static void Reset()

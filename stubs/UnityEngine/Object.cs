@@ -132,6 +132,7 @@ namespace UnityEngine
         // components that the scene would hold; objects the code creates itself don't.
         internal bool sceneObject;
         internal bool kept;
+        internal Transform fieldsRoot;
         internal int sceneIndex = -1;
 
         public GameObject() : this("New Game Object")
@@ -397,7 +398,13 @@ namespace UnityEngine
                     return;
                 _enabled = value;
                 Engine.EnabledChanged(this, value);
+                Switched(value);
             }
+        }
+
+        // the code turned this behaviour on or off
+        internal virtual void Switched(bool on)
+        {
         }
 
         public bool isActiveAndEnabled

@@ -173,6 +173,25 @@ namespace UnityEngine.StandIn
             return go.transform;
         }
 
+        // the object of that name below the owner, as the build list laid it out, or a blank one in a
+        // blank parent of its own (a field's array shares one), as UI objects sit in their panels; those
+        // panels stand beside the owner, under a root of their own
+        static Transform Named(Transform owner, string holder, string name)
+        {
+            Transform found = owner.Walk(true).Skip(1).FirstOrDefault(t => t.name == name);
+            if (found != null)
+                return found;
+            string rootName = owner.name + " (fields)";
+            Transform fields = owner.gameObject.fieldsRoot;
+            if (fields == null)
+            {
+                fields = new GameObject(rootName) { sceneObject = true }.transform;
+                owner.gameObject.fieldsRoot = fields;
+            }
+            Transform parent = fields.children.FirstOrDefault(t => t.name == holder) ?? BlankChild(fields, holder);
+            return BlankChild(parent, name);
+        }
+
         // the inspector's values for a component of the scene
         internal static void Fill(Component c)
         {
@@ -185,7 +204,7 @@ namespace UnityEngine.StandIn
                     if (!Serialized(f))
                         continue;
                     object value = f.GetValue(c);
-                    object filled = Value(f.FieldType, value, c, f.Name, 0);
+                    object filled = Value(f.FieldType, value, c, f.Name, f.Name + " (parent)", 0);
                     if (!ReferenceEquals(filled, value))
                         f.SetValue(c, filled);
                 }
@@ -199,7 +218,7 @@ namespace UnityEngine.StandIn
             return f.IsPublic || f.IsDefined(typeof(SerializeField), false);
         }
 
-        static object Value(Type type, object current, Component owner, string name, int depth)
+        static object Value(Type type, object current, Component owner, string name, string holder, int depth)
         {
             if (type == typeof(string))
                 return current ?? "";
@@ -210,12 +229,10 @@ namespace UnityEngine.StandIn
                 if (array == null)
                 {
                     int n = lengths.TryGetValue((owner.GetType(), name), out int l) ? l : DefaultLength;
-                    if (!Fillable(e))
-                        n = 0;
                     array = Array.CreateInstance(e, n);
                 }
                 for (int i = 0; i < array.Length; i++)
-                    array.SetValue(Value(e, array.GetValue(i), owner, name + i, depth + 1), i);
+                    array.SetValue(Value(e, array.GetValue(i), owner, name + i, name, depth + 1), i);
                 return array;
             }
             if (type.IsGenericType && type.GetGenericTypeDefinition() == typeof(List<>))
@@ -226,15 +243,15 @@ namespace UnityEngine.StandIn
                     for (int i = 0; i < n; i++)
                         list.Add(null);
                 for (int i = 0; i < list.Count; i++)
-                    list[i] = Value(e, list[i], owner, name + i, depth + 1);
+                    list[i] = Value(e, list[i], owner, name + i, name, depth + 1);
                 return list;
             }
             if (!(current == null || (current is Object o && !o)))
                 return current;
             if (type == typeof(GameObject))
-                return BlankChild(owner.transform, name).gameObject;
+                return Named(owner.transform, holder, name).gameObject;
             if (typeof(Component).IsAssignableFrom(type))
-                return SceneObject(type, owner, name);
+                return SceneObject(type, owner, holder, name);
             if (typeof(Object).IsAssignableFrom(type) && !type.IsAbstract)
                 return Blank(type, name);
             if (type == typeof(AnimationCurve))
@@ -244,19 +261,14 @@ namespace UnityEngine.StandIn
                 object plain = Activator.CreateInstance(type);
                 foreach (FieldInfo f in type.GetFields(BindingFlags.Instance | BindingFlags.Public | BindingFlags.NonPublic))
                     if (Serialized(f))
-                        f.SetValue(plain, Value(f.FieldType, f.GetValue(plain), owner, name + "." + f.Name, depth + 1));
+                        f.SetValue(plain, Value(f.FieldType, f.GetValue(plain), owner, name + "." + f.Name, name + "." + f.Name + " (parent)", depth + 1));
                 return plain;
             }
             return current;
         }
 
-        static bool Fillable(Type e)
-        {
-            return typeof(Object).IsAssignableFrom(e) || e == typeof(string) || (e.IsClass && e.IsDefined(typeof(SerializableAttribute), false));
-        }
-
         // a game script or a third-party effect: the scene's one; an engine component: one of its own
-        static Component SceneObject(Type type, Component owner, string name)
+        static Component SceneObject(Type type, Component owner, string holder, string name)
         {
             if (type.IsAbstract)
                 return null;
@@ -264,16 +276,19 @@ namespace UnityEngine.StandIn
             if (!engine)
             {
                 var found = (Component)Object.FindObjectOfType(type);
-                if (found != null)
+                // the game's own scripts are where the build list puts them, or not in this scene
+                if (found != null || type.Assembly != typeof(MonoBehaviour).Assembly)
                     return found;
             }
-            GameObject go = BlankChild(owner.transform, name).gameObject;
-            return type == typeof(Transform) || type == typeof(RectTransform) ? go.transform : go.AddComponent(type);
+            GameObject go = Named(owner.transform, holder, name).gameObject;
+            return type == typeof(Transform) || type == typeof(RectTransform) ? go.transform : go.GetComponent(type) ?? go.AddComponent(type);
         }
 
         // a blank placeholder asset
         public static Object Blank(Type type, string name)
         {
+            if (type == typeof(Texture))
+                type = typeof(Texture2D);
             var asset = (Object)Activator.CreateInstance(type, true);
             asset.name = name;
             return asset;

@@ -5,6 +5,7 @@
 using System;
 using System.Collections;
 using System.Collections.Generic;
+using System.Linq;
 using UnityEngine.Events;
 using UnityEngine.EventSystems;
 using UnityEngine.StandIn;
@@ -269,7 +270,18 @@ namespace UnityEngine.UI
         public virtual Color color
         {
             get { return m_Color; }
-            set { m_Color = value; }
+            set
+            {
+                bool appears = m_Color.a <= 0 && value.a > 0;
+                m_Color = value;
+                if (appears)
+                    Appeared();
+            }
+        }
+
+        // faded in from nothing
+        internal virtual void Appeared()
+        {
         }
 
         // with none set, the shared default UI material, as in Unity
@@ -348,6 +360,13 @@ namespace UnityEngine.UI
 
     public class Image : MaskableGraphic
     {
+        // an image the code turns on shows up, named as in the scene
+        internal override void Switched(bool on)
+        {
+            if (on && !Engine.BuildingScene && gameObject.activeInHierarchy)
+                Engine.Show("[image] " + gameObject.name);
+        }
+
         public enum Type
         {
             Simple,
@@ -413,9 +432,45 @@ namespace UnityEngine.UI
                 if (words == m_Text)
                     return;
                 m_Text = words;
-                if (words.Length > 0 && enabled && gameObject.activeInHierarchy)
-                    Engine.Show("[text] " + gameObject.name + ": " + words.Replace("\n", " | "));
+                if (words.Length > 0 && Shown)
+                    Print();
             }
+        }
+
+        // a Text that turns up shows its words
+        protected override void OnEnable()
+        {
+            base.OnEnable();
+            if (m_Text.Length > 0 && Shown)
+                Print();
+        }
+
+        internal override void Appeared()
+        {
+            if (m_Text.Length > 0 && Shown)
+                Print();
+        }
+
+        // enabled, active, and under no CanvasGroup faded out
+        internal bool Shown
+        {
+            get
+            {
+                if (!enabled || !gameObject.activeInHierarchy || color.a <= 0)
+                    return false;
+                for (Transform t = transform; t != null; t = t.parent)
+                {
+                    CanvasGroup g = t.gameObject.GetComponents<CanvasGroup>().FirstOrDefault();
+                    if (g != null && g.alpha <= 0)
+                        return false;
+                }
+                return true;
+            }
+        }
+
+        internal void Print()
+        {
+            Engine.Show("[text] " + gameObject.name + ": " + m_Text.Replace("\n", " | "));
         }
     }
 
@@ -456,8 +511,9 @@ namespace UnityEngine.UI
             base.Awake();
             if (targetGraphic == null)
             {
+                // a scene's button comes with its Image as the target graphic
                 Graphic[] own = gameObject.GetComponents<Graphic>();
-                targetGraphic = own.Length > 0 ? own[0] : null;
+                targetGraphic = own.Length > 0 ? own[0] : gameObject.sceneObject ? gameObject.GetComponent<Image>() : null;
             }
         }
 

@@ -20,7 +20,6 @@ public abstract class GameTest : IDisposable
         Environment.SetEnvironmentVariable("GAME_DATA_PATH", DataPath);
         Engine.Reset();
         Engine.Output = Screen.Add;
-        PlayerPrefs.DeleteAll();
         SteamUserStats.ResetAllStats(true);
         Game.currentSlot = 0;
         Debug.Errors = 0;
