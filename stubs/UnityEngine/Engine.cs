@@ -22,7 +22,6 @@ namespace UnityEngine.StandIn
         public static int Frame { get; private set; }
         public static bool QuitRequested { get; internal set; }
         public static Action<string> Output = Console.WriteLine;
-        static bool inEndOfFrame;
 
         class Scheduled
         {
