@@ -104,16 +104,29 @@ public static class BuildSettings
         GameObject decision = Root("DECISION_OBJ");
         foreach (string text in new[] { "Text0", "Text1" })
             SceneStandIn.Child(decision, text, typeof(Text)).GetComponent<Text>().color = Color.clear;
-        Root("PauseMenu", typeof(PauseMenu));
-        Root("EventSystem", typeof(EventSystem));
-        if (new[] { typeof(Scene2), typeof(Scene3), typeof(Scene8), typeof(Scene11) }.Contains(scene))
+        // the pause menu's words, off until it opens (PauseMenu.cs:58-75)
+        GameObject blueScreen = SceneStandIn.Child(Root("PauseMenu", typeof(PauseMenu)), "_blueScreen", typeof(RawImage));
+        string[] words = { "_text", "PAUSE MENU", "selecatable0", "continue", "selecatable1", "main menu", "selecatable2", "exit" };
+        for (int i = 0; i < words.Length; i += 2)
         {
-            Root("InteractiveScene", typeof(InteractiveScene), typeof(Interactable_Mouse));
-            GameObject cursorCanvas = Root("CursorCanvas", typeof(Canvas));
-            SceneStandIn.Child(cursorCanvas, "Cursor", typeof(CursorTest));
+            Text text = SceneStandIn.Child(blueScreen, words[i], typeof(Text)).GetComponent<Text>();
+            text.enabled = false;
+            text.text = words[i + 1];
         }
-        Root(scene.Name, scene);
+        Root("EventSystem", typeof(EventSystem));
+        bool hiddenButton = scene.GetField("_achievementButton") != null;
+        bool interactive = new[] { typeof(Scene2), typeof(Scene3), typeof(Scene8), typeof(Scene11) }.Contains(scene);
+        if (interactive)
+            Root("InteractiveScene", typeof(InteractiveScene), typeof(Interactable_Mouse));
+        if (hiddenButton || interactive)
+            SceneStandIn.Child(Root("CursorCanvas", typeof(Canvas)), "Cursor", typeof(CursorTest));
+        GameObject driver = Root(scene.Name, scene);
+        // the achievement button hidden in the frame, found with the cursor while paused at its moment
+        if (hiddenButton)
+            SceneStandIn.Child(SceneStandIn.Child(driver, "Frame", typeof(CanvasGroup)), "_achievementButton",
+                typeof(Button), typeof(Interaction_AchievementForGamepad)).GetComponent<Button>().interactable = false;
     }
+
 
     static void FinalFantasy()
     {

@@ -179,6 +179,17 @@ namespace UnityEngine.StandIn
             return !mb.destroyed && mb.enabled && mb.gameObject.activeInHierarchy && mb.awoken;
         }
 
+        // the application gains or loses the focus: every live behaviour hears of it
+        public static void SetFocus(bool focus)
+        {
+            foreach (MonoBehaviour mb in behaviours.ToList())
+                if (Live(mb))
+                {
+                    Messages.Send(mb, "OnApplicationFocus", focus);
+                    Messages.Send(mb, "OnApplicationPause", !focus);
+                }
+        }
+
         // one frame of the player loop
         public static void Tick()
         {

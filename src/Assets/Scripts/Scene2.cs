@@ -25,6 +25,7 @@ public class Scene2 : VHS_system
 	
 	IEnumerator Start()
 	{
+		_achievementButton.onClick.AddListener(GetAchievement);
 		_sceneTest = FindObjectOfType<InteractiveScene>();
 		
 		yield return new WaitForSeconds(0.25F);

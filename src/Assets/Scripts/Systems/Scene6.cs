@@ -18,6 +18,7 @@ public class Scene6 : VHS_system
 
     private IEnumerator Start()
     {
+        _achievementButton.onClick.AddListener(GetAchievement);
         if (Game.GetCheckpoint() < 20)
         {
             Save(20);

@@ -19,6 +19,7 @@ public class Scene7 : VHS_system
 
     private IEnumerator Start()
     {
+        _achievementButton.onClick.AddListener(GetAchievement);
         if (Game.GetCheckpoint() < 23)
         {
             Save(23);
