@@ -72,6 +72,19 @@ public class _Credits : MonoBehaviour
 
 	private string[] data_translation = new string[] { "NO DATA", "BRAK DANYCH" };
 
+	private void Awake()
+	{
+		_buttonTest.onClick.AddListener(FadeoutCredits);
+		_buttonTest2.onClick.AddListener(EndShowcase);
+		ArrowLeft.onClick.AddListener(() => AddMovement(false));
+		ArrowRight.onClick.AddListener(() => AddMovement(true));
+		for (int i = 0; i < _resultImages.Length; i++)
+		{
+			int index = i;
+			_resultImages[i].GetComponent<Button>().onClick.AddListener(() => ShowChoice(index));
+		}
+	}
+
 	private IEnumerator CheckIfPC()
 	{
 		if (ControlManager.main.controlMode == ControlManager.ControlMode.PC)
