@@ -1,8 +1,8 @@
 // The start: does the Unity player's part on the stand-in engine. The build list (build index -> the
 // scene's root objects and their components, ../shared/jobs.md sections 1 and 3), then it loads build
 // index 0 and steps frames. Each line of standard input is keys held for one frame (e.g. `Return`,
-// `DownArrow LeftShift`), `wait 2.5` to run 2.5 simulated seconds, or `wait 7 Delete` to hold keys that
-// long. At the end of input it quits, saving PlayerPrefs.
+// `DownArrow LeftShift`), `wait 2.5` to run 2.5 simulated seconds, `wait 7 Delete` to hold keys that
+// long, or `click Name` to click an on-screen button. At the end of input it quits, saving PlayerPrefs.
 using System;
 using System.Linq;
 using FinalFantasyMinigame;
@@ -85,7 +85,16 @@ public static class BuildSettings
     static void Credits()
     {
         Root("Main Camera", typeof(Camera), typeof(VHSPostProcessEffect));
-        Root("Credits", typeof(_Credits));
+        GameObject credits = Root("Credits", typeof(_Credits));
+        // what _Credits fades in, turns on or makes clickable later starts hidden (Start, FadeoutCredits_IE, Showcase)
+        foreach (string group in new[] { "creditsGroup", "resultsGroup" })
+            SceneStandIn.Child(credits, group, typeof(CanvasGroup)).GetComponent<CanvasGroup>().alpha = 0;
+        foreach (string text in new[] { "_buttonTextTest", "_buttonTextTestEnd" })
+            SceneStandIn.Child(credits, text, typeof(Text)).GetComponent<Text>().color = Color.clear;
+        foreach (string button in new[] { "_buttonTest", "_buttonTest2" })
+            SceneStandIn.Child(credits, button, typeof(Button)).GetComponent<Button>().interactable = false;
+        foreach (string arrow in new[] { "ArrowLeft", "ArrowRight" })
+            SceneStandIn.Child(credits, arrow, typeof(Button)).SetActive(false);
         Root("EventSystem", typeof(EventSystem));
     }
 
@@ -142,12 +151,21 @@ public static class Program
         PlayerPrefs.Save();
     }
 
-    // one line of input: keys held for a frame, or `wait N [keys]`
+    // one line of input: keys held for a frame, `wait N [keys]`, or `click Name`
     public static void Step(string line)
     {
         string[] words = line.Split(new[] { ' ', '\t' }, StringSplitOptions.RemoveEmptyEntries);
         if (words.Length == 0 || words[0].StartsWith("#"))
             return;
+        if (words[0] == "click")
+        {
+            // the mouse clicks the on-screen button of that name, if it takes clicks
+            Button button = UnityEngine.Object.FindObjectsOfType(typeof(Button)).Cast<Button>().FirstOrDefault(b => b.gameObject.name == words[1] && b.isActiveAndEnabled && b.interactable);
+            button?.onClick.Invoke();
+            Engine.Tick();
+            Engine.Tick();
+            return;
+        }
         bool wait = words[0] == "wait";
         KeyCode[] keys = words.Skip(wait ? 2 : 0).Select(w => (KeyCode)Enum.Parse(typeof(KeyCode), w, true)).ToArray();
         Input.Hold(keys);
