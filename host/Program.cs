@@ -2,7 +2,7 @@
 // scene's root objects and their components, ../shared/jobs.md sections 1 and 3), then it loads build
 // index 0 and steps frames. Each line of standard input is keys held for one frame (e.g. `Return`,
 // `DownArrow LeftShift`), `wait 2.5` to run 2.5 simulated seconds, `wait 7 Delete` to hold keys that
-// long, or `click Name` to click an on-screen button. At the end of input it quits, saving PlayerPrefs.
+// long, `click Name` to click an on-screen button, or `focus off` / `focus on`. At the end of input it quits, saving PlayerPrefs.
 using System;
 using System.Linq;
 using FinalFantasyMinigame;
@@ -176,6 +176,13 @@ public static class Program
             Button button = UnityEngine.Object.FindObjectsOfType(typeof(Button)).Cast<Button>().FirstOrDefault(b => b.gameObject.name == words[1] && b.isActiveAndEnabled && b.interactable);
             button?.onClick.Invoke();
             Engine.Tick();
+            Engine.Tick();
+            return;
+        }
+        if (words[0] == "focus")
+        {
+            // the window loses or gets back the focus
+            Engine.SetFocus(words[1] == "on");
             Engine.Tick();
             return;
         }
