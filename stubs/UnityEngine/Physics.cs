@@ -19,15 +19,24 @@ namespace UnityEngine
         internal virtual Vector3 HalfExtents { get { return Vector3.one * 0.5f; } }
         internal virtual Vector3 Center { get { return Vector3.zero; } }
 
-        internal Vector3 Min(Vector3 at)
+        // the world box at a position: the local box and its center scaled and turned, as an axis-aligned box
+        // (exact for quarter turns, the box around it for other angles)
+        internal virtual void Box(Vector3 at, out Vector3 min, out Vector3 max)
         {
-            Vector3 s = transform.localScale, h = HalfExtents;
-            return at + Center - new Vector3(h.x * Math.Abs(s.x), h.y * Math.Abs(s.y), h.z * Math.Abs(s.z));
+            Vector3 s = transform.localScale, h = HalfExtents, c = Center;
+            Quaternion r = transform.rotation;
+            Vector3 x = r * new Vector3(h.x * s.x, 0, 0), y = r * new Vector3(0, h.y * s.y, 0), z = r * new Vector3(0, 0, h.z * s.z);
+            var e = new Vector3(Math.Abs(x.x) + Math.Abs(y.x) + Math.Abs(z.x), Math.Abs(x.y) + Math.Abs(y.y) + Math.Abs(z.y), Math.Abs(x.z) + Math.Abs(y.z) + Math.Abs(z.z));
+            Vector3 mid = at + r * new Vector3(c.x * s.x, c.y * s.y, c.z * s.z);
+            min = mid - e;
+            max = mid + e;
         }
 
-        internal Vector3 Max(Vector3 at)
+        internal bool Overlaps(Vector3 at, Collider other)
         {
-            return at + Center + (at + Center - Min(at));
+            Box(at, out Vector3 aMin, out Vector3 aMax);
+            other.Box(other.transform.position, out Vector3 bMin, out Vector3 bMax);
+            return Overlap(aMin, aMax, bMin, bMax);
         }
 
         internal bool Live
@@ -58,6 +67,15 @@ namespace UnityEngine
 
         internal override Vector3 HalfExtents { get { return new Vector3(radius, height / 2, radius); } }
 
+        // an upright capsule: it does not turn with the transform
+        internal override void Box(Vector3 at, out Vector3 min, out Vector3 max)
+        {
+            Vector3 s = transform.localScale, h = HalfExtents;
+            var e = new Vector3(h.x * Math.Abs(s.x), h.y * Math.Abs(s.y), h.z * Math.Abs(s.z));
+            min = at - e;
+            max = at + e;
+        }
+
         static IEnumerable<Collider> Colliders()
         {
             return Object.FindObjectsOfType(typeof(Collider)).Cast<Collider>().Where(c => c.Live);
@@ -72,28 +90,29 @@ namespace UnityEngine
             {
                 Vector3 step = axis == 0 ? new Vector3(motion.x, 0, 0) : axis == 1 ? new Vector3(0, motion.y, 0) : new Vector3(0, 0, motion.z);
                 Vector3 next = p + step;
-                if (solids.Any(c => Overlap(Min(next), Max(next), c.Min(c.transform.position), c.Max(c.transform.position))))
+                if (solids.Any(c => Overlaps(next, c)))
                     flags |= axis == 1 ? (motion.y > 0 ? CollisionFlags.Above : CollisionFlags.Below) : CollisionFlags.Sides;
                 else
                     p = next;
             }
             transform.position = p;
-            var now = new HashSet<Collider>(Colliders().Where(c => c != this && c.isTrigger
-                && Overlap(Min(p), Max(p), c.Min(c.transform.position), c.Max(c.transform.position))));
+            var now = new HashSet<Collider>(Colliders().Where(c => c != this && c.isTrigger && Overlaps(p, c)));
             foreach (Collider c in now.Where(c => !touching.Contains(c)).ToList())
                 Trigger(c, "OnTriggerEnter");
-            foreach (Collider c in touching.Where(c => !now.Contains(c)).ToList())
+            // no exit for a collider destroyed or turned off inside, as in Unity
+            foreach (Collider c in touching.Where(c => !now.Contains(c) && c.Live).ToList())
                 Trigger(c, "OnTriggerExit");
             touching.Clear();
             touching.UnionWith(now);
             return flags;
         }
 
+        // sent to disabled behaviours too, as in Unity
         void Trigger(Collider other, string message)
         {
-            foreach (MonoBehaviour mb in other.gameObject.GetComponents<MonoBehaviour>().Where(m => m.enabled))
+            foreach (MonoBehaviour mb in other.gameObject.GetComponents<MonoBehaviour>())
                 Send(mb, message, this);
-            foreach (MonoBehaviour mb in gameObject.GetComponents<MonoBehaviour>().Where(m => m.enabled))
+            foreach (MonoBehaviour mb in gameObject.GetComponents<MonoBehaviour>())
                 Send(mb, message, other);
         }
 
@@ -127,7 +146,8 @@ namespace UnityEngine
             float best = maxDistance;
             foreach (Collider c in Object.FindObjectsOfType(typeof(Collider)).Cast<Collider>().Where(c => c.Live))
             {
-                float t = Enter(origin, d, c.Min(c.transform.position), c.Max(c.transform.position));
+                c.Box(c.transform.position, out Vector3 min, out Vector3 max);
+                float t = Enter(origin, d, min, max);
                 if (t > 0 && t <= best)
                 {
                     best = t;
