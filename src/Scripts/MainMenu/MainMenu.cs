@@ -978,7 +978,7 @@ public class MainMenu : MonoBehaviour
             GameObject.Find("MenuCANVAS").GetComponent<Canvas>().enabled = false;
             AudioManager.SFX.PlayOneShot(AudioManager.SFX_Click);
 
-            SceneManager.LoadSceneAsync(15);
+            SceneManager.LoadSceneAsync(15 + _currentMinigame);
         }
         else if (_state == State.EXTRAS_ACHIEVEMENTS && !achievements[_currentAchievement].GetComponent<Achievement_Data>().isLocked)
         {
