@@ -2064,13 +2064,13 @@ public class MainMenu : MonoBehaviour
                 PlayerPrefs.DeleteKey("slot" + _currentSaveSlot + "_ending_finalsacrifice");
 
                 PlayerPrefs.DeleteKey("slot" + _currentSaveSlot + "_regret_8");
-                PlayerPrefs.DeleteKey("slot" + _currentSaveSlot + "_regret_10");
+                PlayerPrefs.DeleteKey("slot" + _currentSaveSlot + "_regret_12");
                 PlayerPrefs.DeleteKey("slot" + _currentSaveSlot + "_regret_11");
 
                 PlayerPrefs.DeleteKey("slot" + _currentSaveSlot + "_game_beaten");
 
                 string saveAppend = "";
-                for (int i = 0; i < 29; i++)
+                for (int i = 0; i < 30; i++)
                 {
                     if (i < 10)
                         saveAppend = "0" + i;
