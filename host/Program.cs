@@ -1,10 +1,11 @@
 // The start: does the Unity player's part on the stand-in engine. The build list (build index -> the
 // scene's root objects and their components, ../shared/jobs.md sections 1 and 3), then it loads build
 // index 0 and steps frames. Each line of standard input is keys held for one frame (e.g. `Return`,
-// `DownArrow LeftShift`), `wait 2.5` to run 2.5 simulated seconds, or `wait 7 Delete` to hold keys that
-// long. At the end of input it quits, saving PlayerPrefs.
+// `DownArrow LeftShift`), `wait 2.5` to run 2.5 simulated seconds, `wait 7 Delete` to hold keys that
+// long, or `click QTE` to click a shown button. At the end of input it quits, saving PlayerPrefs.
 using System;
 using System.Linq;
+using System.Reflection;
 using FinalFantasyMinigame;
 using UnityEngine;
 using UnityEngine.EventSystems;
@@ -42,6 +43,8 @@ public static class BuildSettings
         SceneStandIn.Length<MainMenu>("_staticSave", 3);
         SceneStandIn.Length<MainMenu>("_lanridor_logo", 2);
         SceneStandIn.Length<MainMenu>("_warningText", 2);
+        foreach (string field in new[] { "title", "choices", "choices_polish", "values", "wedgeColors" })
+            SceneStandIn.Length<PieChart_Data>(field, 2);
         SceneStandIn.Length<_Credits>("_resultImages", 9);
         SceneStandIn.Length<_Credits>("_statics", 9);
         SceneStandIn.Length<_Credits>("_imagesForDecisions", 21);
@@ -68,8 +71,15 @@ public static class BuildSettings
 
     static void Menu()
     {
-        Root("Camera", typeof(Camera), typeof(GammaCorrectionEffect), typeof(VHSPostProcessEffect), typeof(VHSeffect), typeof(MainMenu));
+        GameObject camera = Root("Camera", typeof(Camera), typeof(GammaCorrectionEffect), typeof(VHSPostProcessEffect), typeof(VHSeffect), typeof(MainMenu));
+        // the stage navigator: a stage at the first checkpoint of each scene in the menu's own mapping (MainMenu.cs:1088-1111)
+        Stages(camera.GetComponent<MainMenu>(), 1, 5, 10, 12, 17, 20, 23, 27, 30, 31, 32, 40);
+        // the movie list's entries, each holding its movie (MainMenu.cs:1025)
+        GameObject movies = SceneStandIn.Child(camera, "selectableMovies (parent)");
+        for (int i = 0; i < 8; i++)
+            SceneStandIn.Child(movies, "selectableMovies" + i, typeof(Text), typeof(Movie_Data));
         GameObject canvas = Root("MenuCANVAS", typeof(Canvas));
+        SceneStandIn.Child(canvas, "extraPanel_Statistics", typeof(PieChart_Data));
         GameObject achievements = SceneStandIn.Child(canvas, "extraPanel_Achievements");
         for (int i = 0; i < 30; i++)
             SceneStandIn.Child(achievements, "ach" + i.ToString("00"), typeof(RawImage), typeof(Achievement_Data));
@@ -78,8 +88,25 @@ public static class BuildSettings
             SceneStandIn.Child(photos, "photo" + i, typeof(Photo_Data));
         Root("FOOT", typeof(GUIsystem));
         Root("ImageShow", typeof(ShowcaseOperator));
-        Root("Trailer", typeof(Scene_Trailer));
+        GameObject trailer = Root("Trailer", typeof(Scene_Trailer));
+        // the trailer's two choices, not to be picked until it offers them (Scene_Trailer.cs:97)
+        foreach (string choice in new[] { "_choiceImg1", "_choiceImg2" })
+            SceneStandIn.Child(trailer, choice, typeof(Image), typeof(Button)).GetComponent<Button>().interactable = false;
         Root("EventSystem", typeof(EventSystem));
+    }
+
+    static void Stages(MainMenu menu, params int[] checkpoints)
+    {
+        FieldInfo field = typeof(MainMenu).GetField("stages", BindingFlags.NonPublic | BindingFlags.Instance);
+        Type stage = field.FieldType.GetElementType();
+        Array stages = Array.CreateInstance(stage, checkpoints.Length);
+        for (int i = 0; i < checkpoints.Length; i++)
+        {
+            object s = Activator.CreateInstance(stage);
+            stage.GetField("checkpointToLoad").SetValue(s, checkpoints[i]);
+            stages.SetValue(s, i);
+        }
+        field.SetValue(menu, stages);
     }
 
     static void Credits()
@@ -148,6 +175,14 @@ public static class Program
         string[] words = line.Split(new[] { ' ', '\t' }, StringSplitOptions.RemoveEmptyEntries);
         if (words.Length == 0 || words[0].StartsWith("#"))
             return;
+        // `click NAME`: the mouse clicks the button of that name where it is shown and can be pressed
+        if (words[0] == "click")
+        {
+            foreach (Button button in UnityEngine.Object.FindObjectsOfType(typeof(Button)))
+                if (button.name == words[1] && button.interactable && button.targetGraphic != null && button.targetGraphic.isActiveAndEnabled)
+                    button.onClick.Invoke();
+            words = new[] { "Mouse0" };
+        }
         bool wait = words[0] == "wait";
         KeyCode[] keys = words.Skip(wait ? 2 : 0).Select(w => (KeyCode)Enum.Parse(typeof(KeyCode), w, true)).ToArray();
         Input.Hold(keys);

@@ -246,6 +246,14 @@ namespace UnityEngine.StandIn
                     list[i] = Value(e, list[i], owner, name + i, name, depth + 1);
                 return list;
             }
+            // a serializable struct: its fields filled in place, as for a class
+            if (type.IsValueType && !type.IsPrimitive && type.IsDefined(typeof(SerializableAttribute), false) && depth < 3)
+            {
+                foreach (FieldInfo f in type.GetFields(BindingFlags.Instance | BindingFlags.Public | BindingFlags.NonPublic))
+                    if (Serialized(f))
+                        f.SetValue(current, Value(f.FieldType, f.GetValue(current), owner, name + "." + f.Name, name + "." + f.Name + " (parent)", depth + 1));
+                return current;
+            }
             if (!(current == null || (current is Object o && !o)))
                 return current;
             if (type == typeof(GameObject))
