@@ -85,6 +85,7 @@ public class MenuTests : GameTest
         Assert.Equal((false, false, true), (Game.VHS_saturation, Game.VHS_layer, VHSeffect.disableChromaticAberration));
 
         Engine.Reset();
+        Screen.Clear();
         SceneManager.Load(1);
         Assert.True(Shown("[text] Options_info2: <90>") && Shown("[text] Options_info3: <60Hz>"));
         Assert.True(Shown("[text] OptionsExtra_info0: <LOW>") && Shown("[text] OptionsExtra_info1: <OFF>"));
@@ -213,6 +214,25 @@ public class MenuTests : GameTest
         Assert.All(keys, key => Assert.False(PlayerPrefs.HasKey("slot1" + key)));
         Assert.All(keys, key => Assert.True(PlayerPrefs.HasKey("slot0" + key)));
         Assert.Contains("[log] Data has been deleted.", Screen.Last());
+    }
+
+    [Fact]
+    public void LeavingExtrasChecksTheMenuAchievements()
+    {
+        Slot0("game_beaten", "ending_neutral", "ending_bleed", "ending_fall", "ending_true", "ending_never");
+        for (int i = 0; i < 29; i++)
+            Slot0("ach" + i.ToString("00"));
+        ToMenu();
+        // the three photos and seven of the eight movies seen: 4 of the 14 extras left
+        Keys("DownArrow", "Return", "Return", "RightShift", "RightShift", "Escape", "DownArrow", "Return");
+        for (int i = 0; i < 7; i++)
+            Keys("Return", "Escape", "DownArrow");
+        Keys("Escape");
+        Assert.True(SteamHas("THANKS_FOR_PLAYING") && SteamHas("TRUTH_BEHIND_DEVELOPMENT"));
+        Assert.False(SteamHas("ITS_NOT_THAT_SIMPLE"));
+        // a track heard: 3 left
+        Keys("DownArrow", "Return", "Escape");
+        Assert.True(SteamHas("ITS_NOT_THAT_SIMPLE"));
     }
 
     [Fact]
