@@ -17,7 +17,7 @@ public class Interactable_Alien : InteractiveEvent {
 		GetComponent<Image> ().color = new Color (1, 0, 0, 0.3f);
 	}
 
-	public void Interact()
+	public override void Interact()
 	{
 		if (GetComponent<Image> ().raycastTarget && GetComponent<Button> ().interactable) {
 			GetComponent<Image> ().raycastTarget = false;

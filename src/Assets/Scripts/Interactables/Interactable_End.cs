@@ -65,7 +65,7 @@ public class Interactable_End : Interactable_Examine {
 	}
 
 	void CallSceneEnding () {
-		SceneManager.LoadScene (6);
+		Game.LoadLevelIfNotCollectorMode (6);
 		Destroy(transform.parent.gameObject);
 	}
 }

@@ -45,6 +45,7 @@ public class InteractiveEvent : MonoBehaviour, IPointerDownHandler{
 
 			_text.text = textTranslation[currentLanguage];
 		}
+		GetComponent<Button>().onClick.AddListener(Interact);
 		gameObject.AddComponent<Interaction_ForGamepad>();
 	}
 
