@@ -111,8 +111,105 @@ public static class BuildSettings
             Root("InteractiveScene", typeof(InteractiveScene), typeof(Interactable_Mouse));
             GameObject cursorCanvas = Root("CursorCanvas", typeof(Canvas));
             SceneStandIn.Child(cursorCanvas, "Cursor", typeof(CursorTest));
+            // the cursor moves in screen pixels over the view the places pan in, 16 x 9 world units
+            // (Interactable_Mouse.cs: a 1.5x zoomed place pans 4 x 2.25 each way)
+            cursorCanvas.transform.localScale = Vector3.one * 16f / Screen.width;
         }
-        Root(scene.Name, scene);
+        GameObject story = Root(scene.Name, scene);
+        PointAndClick(story);
+    }
+
+    // the point-and-click scenes' places and hotspots, as their scripts use them
+    static void PointAndClick(GameObject story)
+    {
+        GameObject[] places;
+        switch (story.name)
+        {
+            case "Scene2":
+                // the camera search: the camera is a place away (Scene2.cs:126, Interactable_Pickup)
+                places = Places(-1, 0);
+                Hotspot<Interactable_Examine>(places[0], "examine", 0);
+                Hotspot<Interactable_GoTo>(places[0], "goTo1", 1).goTo = 1;
+                Hotspot<Interactable_Pickup>(places[1], "camera", 2, true);
+                break;
+            case "Scene3":
+                // the gun check's two panels (Scene3.cs:145-161), then the places that the go-tos' goTo
+                // 1 (2 the second time) and 3 lead to (Interactable_GoToScene3.cs)
+                GameObject first = Panel(story, "_interactionFirst"), second = Panel(story, "_interactionSecond");
+                Hotspot<Interactable_Scene3Event>(first, "safety", 0, false, 1)._eventTo = Interactable_Scene3Event.Event.SAFETY_TOGGLE;
+                Hotspot<Interactable_Scene3Event>(first, "flip", 1, false, 1)._eventTo = Interactable_Scene3Event.Event.FLIP;
+                Hotspot<Interactable_Scene3Event>(second, "magazine", 0, false, 1)._eventTo = Interactable_Scene3Event.Event.MAGAZINE;
+                Hotspot<Interactable_Scene3Event>(second, "test", 1, false, 1)._eventTo = Interactable_Scene3Event.Event.TEST;
+                places = Places(-1, 0, 0, 0);
+                Hotspot<Interactable_Pickup2>(places[0], "binoculars", 0, true);
+                Hotspot<Interactable_GoToScene3>(places[0], "mansion", 1).goTo = 1;
+                Hotspot<Interactable_GoToScene3>(places[0], "camp", 2).goTo = 3;
+                Hotspot<Interactable_ExamineHelicopter>(places[2], "helicopter", 0);
+                Hotspot<Interactable_End>(places[2], "escape", 1, true);
+                break;
+            case "Scene8":
+                Hotspot<Interactable_End2>(Places(-1)[0], "hide", 0, true);
+                break;
+            case "Scene11":
+                // the items turn up at _scene[0] (bullets) or _scene[3] (supplies) (Scene11.cs:132-173)
+                places = Places(-1, -1, -1, -1);
+                Scene11 scene11 = story.GetComponent<Scene11>();
+                scene11._ammo = Items(places[0], "ammo", 4, 0);
+                scene11._cans = Items(places[3], "can", 3, 0);
+                scene11._bottles = Items(places[3], "bottle", 2, 3);
+                scene11._bandages = Items(places[3], "bandage", 1, 5);
+                break;
+        }
+    }
+
+    // InteractiveScene._scene: images faded out until the scene shows one; backout leads to returnScene.
+    // Interactable_Mouse is off until the first place shows (Scene2.cs:172)
+    static GameObject[] Places(params int[] returnScene)
+    {
+        GameObject root = GameObject.Find("InteractiveScene");
+        root.GetComponent<Interactable_Mouse>().enabled = false;
+        var places = new GameObject[returnScene.Length];
+        var scenes = new InteractiveScene.Scene[returnScene.Length];
+        for (int i = 0; i < places.Length; i++)
+        {
+            places[i] = Panel(root, "place" + i);
+            scenes[i] = new InteractiveScene.Scene { _img = places[i].GetComponent<Image>(), returnScene = returnScene[i] };
+        }
+        root.GetComponent<InteractiveScene>()._scene = scenes;
+        return places;
+    }
+
+    static GameObject Panel(GameObject parent, string name)
+    {
+        GameObject panel = SceneStandIn.Child(parent, name, typeof(Image), typeof(CanvasGroup));
+        panel.GetComponent<CanvasGroup>().alpha = 0;
+        return panel;
+    }
+
+    // a hotspot: Button, Image, its script, and the label `_image/_textStuff` (InteractiveEvent.cs:31) worded
+    // with its name; an item sits in a parent of its own, which its script fades and drops. Slots: 2 rows of
+    // 4 over the view, as far apart as Interaction_ForGamepad's reach (sizeDelta x 0.025 each way) needs
+    static T Hotspot<T>(GameObject parent, string name, int slot, bool item = false, float zoom = 1.5f) where T : InteractiveEvent
+    {
+        GameObject spot = item ? SceneStandIn.Child(parent, name + "_item", typeof(Image)) : null;
+        GameObject button = SceneStandIn.Child(spot ?? parent, name, typeof(Image), typeof(Button), typeof(T));
+        (spot ?? button).transform.localPosition = new Vector3(-2.7f + 1.8f * (slot % 4), 0.9f - 1.8f * (slot / 4), 0) / zoom;
+        ((RectTransform)button.transform).sizeDelta = new Vector2(30, 30);
+        GameObject label = SceneStandIn.Child(button, "_image", typeof(Image));
+        SceneStandIn.Child(label, "_textStuff", typeof(Text), typeof(Outline)).GetComponent<Text>().text = name;
+        return button.GetComponent<T>();
+    }
+
+    // items that the scene turns up when it calls for them, each under an inactive parent (Scene11.cs:138)
+    static Interactable_Pickup3[] Items(GameObject place, string name, int count, int slot)
+    {
+        var items = new Interactable_Pickup3[count];
+        for (int i = 0; i < count; i++)
+        {
+            items[i] = Hotspot<Interactable_Pickup3>(place, name + i, slot + i, true);
+            items[i].transform.parent.gameObject.SetActive(false);
+        }
+        return items;
     }
 
     static void FinalFantasy()

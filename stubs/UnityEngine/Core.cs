@@ -520,14 +520,17 @@ namespace UnityEngine
     {
         float _alpha = 1;
 
-        // a group that fades in shows its words
+        // a group that fades in shows its words; one that comes fully into view, its own image (a place)
         public float alpha
         {
             get { return _alpha; }
             set
             {
                 bool appears = _alpha <= 0 && value > 0;
+                UI.Image image = _alpha < 1 && value >= 1 && go != null ? go.GetComponents<UI.Image>().FirstOrDefault() : null;
                 _alpha = value;
+                if (image != null && image.enabled && go.activeInHierarchy)
+                    Engine.Show("[image] " + go.name);
                 if (appears && go != null)
                     foreach (UI.Text t in GetComponentsInChildren<UI.Text>())
                         if (t.text.Length > 0 && t.Shown)
