@@ -307,6 +307,12 @@ namespace UnityEngine
         public static Resolution currentResolution { get { return current; } }
         public static Resolution[] resolutions { get { return (Resolution[])modes.Clone(); } }
 
+        internal static void Reset()
+        {
+            current = modes[2];
+            fullScreen = true;
+        }
+
         public static void SetResolution(int width, int height, bool fullscreen)
         {
             if (width <= 0 || height <= 0)
@@ -520,14 +526,17 @@ namespace UnityEngine
     {
         float _alpha = 1;
 
-        // a group that fades in shows its words
+        // a group that fades in shows its words; one that comes fully into view, its own image (a place)
         public float alpha
         {
             get { return _alpha; }
             set
             {
                 bool appears = _alpha <= 0 && value > 0;
+                UI.Image image = _alpha < 1 && value >= 1 && go != null ? go.GetComponents<UI.Image>().FirstOrDefault() : null;
                 _alpha = value;
+                if (image != null && image.enabled && go.activeInHierarchy)
+                    Engine.Show("[image] " + go.name);
                 if (appears && go != null)
                     foreach (UI.Text t in GetComponentsInChildren<UI.Text>())
                         if (t.text.Length > 0 && t.Shown)

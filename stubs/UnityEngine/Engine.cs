@@ -50,6 +50,7 @@ namespace UnityEngine.StandIn
             QuitRequested = false;
             Time.Reset();
             Input.Reset();
+            Screen.Reset();
             SceneManager.Reset();
         }
 

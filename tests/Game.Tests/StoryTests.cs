@@ -93,8 +93,7 @@ public class StoryTests : GameTest
         Until("QTE_Up");
         Program.Step("UpArrow");
         Choose("LeftArrow");
-        Assert.Equal(1, Game.GetSave("choice01_escape"));
-        Assert.Contains(Screen, l => l.EndsWith("_text: Progress saved"));
+        Assert.Equal((1, 2), (Game.GetSave("choice01_escape"), Game.GetCheckpoint()));
         Until("QTE_Right");
         Program.Step("RightArrow");
         Engine.RunUntil(() => ActiveScene == 4, 200);
