@@ -23,7 +23,7 @@ public abstract class GameTest : IDisposable
         SteamUserStats.ResetAllStats(true);
         Game.currentSlot = 0;
         Debug.Errors = 0;
-        Random.InitState(1);
+        UnityEngine.Random.InitState(1);
         BuildSettings.Register();
     }
 
