@@ -129,6 +129,14 @@ namespace UnityEngine.StandIn
             lengths[(typeof(T), field)] = length;
         }
 
+        // fields the scene leaves empty (None in the inspector), set by the host's build list
+        static readonly HashSet<(Type, string)> empty = new HashSet<(Type, string)>();
+
+        public static void Empty<T>(string field)
+        {
+            empty.Add((typeof(T), field));
+        }
+
         // a root object of the scene being built, with its components
         public static GameObject Root(string name, params Type[] components)
         {
@@ -201,7 +209,7 @@ namespace UnityEngine.StandIn
                     break;
                 foreach (FieldInfo f in t.GetFields(BindingFlags.Instance | BindingFlags.Public | BindingFlags.NonPublic | BindingFlags.DeclaredOnly))
                 {
-                    if (!Serialized(f))
+                    if (!Serialized(f) || empty.Contains((t, f.Name)))
                         continue;
                     object value = f.GetValue(c);
                     object filled = Value(f.FieldType, value, c, f.Name, f.Name + " (parent)", 0);
@@ -294,13 +302,46 @@ namespace UnityEngine.StandIn
             return asset;
         }
 
-        // Instantiate: references inside the copied hierarchy point at the copies
+        // Instantiate: references inside the copied hierarchy point at the copies, and the copy's serialized
+        // lists, arrays and serializable objects are its own, as Unity copies them
         internal static void Remap(Component c, Dictionary<Object, Object> map)
         {
             for (Type t = c.GetType(); t != null && t != typeof(Component); t = t.BaseType)
                 foreach (FieldInfo f in t.GetFields(BindingFlags.Instance | BindingFlags.Public | BindingFlags.NonPublic | BindingFlags.DeclaredOnly))
                     if (typeof(Object).IsAssignableFrom(f.FieldType) && f.Name != "go" && f.GetValue(c) is Object o && map.TryGetValue(o, out Object copy))
                         f.SetValue(c, copy);
+                    else if (Serialized(f) && !typeof(Object).IsAssignableFrom(f.FieldType))
+                        f.SetValue(c, Copied(f.GetValue(c), map, 0));
+        }
+
+        static object Copied(object value, Dictionary<Object, Object> map, int depth)
+        {
+            if (value is Object o)
+                return map.TryGetValue(o, out Object copy) ? copy : o;
+            if (value == null || depth > 10)
+                return value;
+            Type type = value.GetType();
+            if (value is Array array)
+            {
+                var copy = (Array)array.Clone();
+                for (int i = 0; i < copy.Length; i++)
+                    copy.SetValue(Copied(copy.GetValue(i), map, depth + 1), i);
+                return copy;
+            }
+            if (type.IsGenericType && type.GetGenericTypeDefinition() == typeof(List<>))
+            {
+                var copy = (IList)Activator.CreateInstance(type);
+                foreach (object item in (IList)value)
+                    copy.Add(Copied(item, map, depth + 1));
+                return copy;
+            }
+            if (type.Assembly == typeof(object).Assembly || !type.IsDefined(typeof(SerializableAttribute), false))
+                return value;
+            object plain = typeof(object).GetMethod("MemberwiseClone", BindingFlags.Instance | BindingFlags.NonPublic).Invoke(value, null);
+            foreach (FieldInfo f in type.GetFields(BindingFlags.Instance | BindingFlags.Public | BindingFlags.NonPublic))
+                if (Serialized(f))
+                    f.SetValue(plain, Copied(f.GetValue(plain), map, depth + 1));
+            return plain;
         }
     }
 }
