@@ -560,7 +560,7 @@ namespace FinalFantasyMinigame
                         else if (crt.VideoMode == VideoType.Composite && crt.enabled == true)
                         {
                             crt.enabled = false;
-                            crt.VideoMode = VideoType.RF;
+                            crt.VideoMode = VideoType.Cable;
                             text.text = "Effect Off";
                         }
                     }
