@@ -94,6 +94,7 @@ public class StoryTests : GameTest
         Program.Step("UpArrow");
         Choose("LeftArrow");
         Assert.Equal((1, 2), (Game.GetSave("choice01_escape"), Game.GetCheckpoint()));
+        Assert.True(Game.GetSave("minutes") >= 7);
         Until("QTE_Right");
         Program.Step("RightArrow");
         Engine.RunUntil(() => ActiveScene == 4, 200);

@@ -33,6 +33,7 @@ public class Scene_Trailer : MonoBehaviour
         _choiceImg1.onClick.AddListener(Choice1_SELECT);
         _choiceImg2.onClick.AddListener(Choice2_SELECT);
     }
+
     void VHSLine()
     {
         _vhsLine.uvRect = new Rect(new Vector2(Random.Range(0f, 50f), Random.Range(0, 0.1f)), new Vector2(1.5f, 1));
