@@ -139,11 +139,6 @@ namespace UnityEngine
                 : kv.Value is float f ? "f\t" + f.ToString("R", CultureInfo.InvariantCulture) : "s\t" + Uri.EscapeDataString((string)kv.Value))));
         }
 
-        public static void DeleteAll()
-        {
-            Prefs.Clear();
-        }
-
         public static void DeleteKey(string key)
         {
             Prefs.Remove(key);
@@ -156,12 +151,7 @@ namespace UnityEngine
 
         public static int GetInt(string key)
         {
-            return GetInt(key, 0);
-        }
-
-        public static int GetInt(string key, int defaultValue)
-        {
-            return Prefs.TryGetValue(key, out object v) && v is int i ? i : defaultValue;
+            return Prefs.TryGetValue(key, out object v) && v is int i ? i : 0;
         }
 
         public static void SetInt(string key, int value)

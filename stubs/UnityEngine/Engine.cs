@@ -426,7 +426,6 @@ namespace UnityEngine
         public static float unscaledDeltaTime { get; private set; }
         public static float realtimeSinceStartup { get { return unscaledTime; } }
         public static float timeScale { get; set; } = 1;
-        public static int frameCount { get { return Engine.Frame; } }
 
         internal static void Advance(float step)
         {

@@ -86,7 +86,7 @@ public class CreditsTests : GameTest
         Engine.Run(4);
         Assert.Equal(1, SceneManager.GetActiveScene().buildIndex);
         Assert.Equal(2, PlayerPrefs.GetInt("slot0_game_beaten"));
-        Assert.Equal(0, PlayerPrefs.GetInt("slot0_Checkpoint", -1));
+        Assert.True(PlayerPrefs.HasKey("slot0_Checkpoint") && PlayerPrefs.GetInt("slot0_Checkpoint") == 0);
         Assert.False(PlayerPrefs.HasKey("slot0_choice01_attack"));
         Assert.False(PlayerPrefs.HasKey("slot0_killed"));
         Assert.Equal(0, Debug.Errors);
