@@ -21,7 +21,7 @@ namespace InControl
         Key1, Key2, Key3, Key4,
         UpArrow, DownArrow, LeftArrow, RightArrow,
         Space, Return, Escape,
-        LeftShift, RightShift, Shift,
+        LeftShift, RightShift,
         LeftControl, RightControl, Control,
         LeftAlt, RightAlt, Alt
     }
@@ -30,8 +30,7 @@ namespace InControl
     {
         None,
         LeftButton,
-        RightButton,
-        MiddleButton
+        RightButton
     }
 
     public enum InputControlType
@@ -331,8 +330,6 @@ namespace InControl
         {
             switch (key)
             {
-                case Key.Shift:
-                    return KeyHeld(Key.LeftShift, previousFrame) || KeyHeld(Key.RightShift, previousFrame);
                 case Key.Control:
                     return KeyHeld(Key.LeftControl, previousFrame) || KeyHeld(Key.RightControl, previousFrame);
                 case Key.Alt:

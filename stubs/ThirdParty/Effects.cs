@@ -16,7 +16,7 @@ public class SoftMaskScript : MonoBehaviour
 
 namespace JetFistGames.RetroTVFX
 {
-    public enum VideoType { RF, Composite, SVideo, Component, Cable }
+    public enum VideoType { RF, Composite, Cable }
 
     public class CRTEffect : MonoBehaviour
     {

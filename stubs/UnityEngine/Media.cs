@@ -4,7 +4,7 @@ using UnityEngine.StandIn;
 
 namespace UnityEngine
 {
-    public enum AudioRolloffMode { Logarithmic, Linear, Custom }
+    public enum AudioRolloffMode { Logarithmic, Linear }
 
     public sealed class AudioListener : Behaviour
     {
@@ -13,7 +13,6 @@ namespace UnityEngine
 
     public sealed class AudioHighPassFilter : Behaviour
     {
-        public float cutoffFrequency { get; set; } = 5000;
     }
 
     public sealed class AudioLowPassFilter : Behaviour

@@ -128,8 +128,6 @@ namespace UnityEngine
     public struct RaycastHit
     {
         public Collider collider { get; internal set; }
-        public float distance { get; internal set; }
-        public Vector3 point { get; internal set; }
 
         public Transform transform
         {
@@ -151,7 +149,7 @@ namespace UnityEngine
                 if (t > 0 && t <= best)
                 {
                     best = t;
-                    hitInfo = new RaycastHit { collider = c, distance = t, point = origin + d * t };
+                    hitInfo = new RaycastHit { collider = c };
                 }
             }
             return hitInfo.collider != null;

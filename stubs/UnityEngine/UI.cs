@@ -28,13 +28,6 @@ namespace UnityEngine.Events
                 listeners.Add(call);
         }
 
-        internal void Remove(Delegate call)
-        {
-            int index = listeners.IndexOf(call);
-            if (index >= 0)
-                listeners.RemoveAt(index);
-        }
-
         // a copy, so a listener that adds or removes listeners doesn't change this call
         internal List<Delegate> Calls()
         {
@@ -47,11 +40,6 @@ namespace UnityEngine.Events
             if (other != null)
                 listeners.AddRange(other.listeners);
         }
-
-        public void RemoveAllListeners()
-        {
-            listeners.Clear();
-        }
     }
 
     [Serializable]
@@ -60,11 +48,6 @@ namespace UnityEngine.Events
         public void AddListener(UnityAction call)
         {
             Add(call);
-        }
-
-        public void RemoveListener(UnityAction call)
-        {
-            Remove(call);
         }
 
         public void Invoke()
@@ -82,11 +65,6 @@ namespace UnityEngine.Events
             Add(call);
         }
 
-        public void RemoveListener(UnityAction<T0> call)
-        {
-            Remove(call);
-        }
-
         public void Invoke(T0 arg0)
         {
             foreach (Delegate call in Calls())
@@ -99,16 +77,6 @@ namespace UnityEngine.EventSystems
 {
     public interface IEventSystemHandler
     {
-    }
-
-    public interface IPointerEnterHandler : IEventSystemHandler
-    {
-        void OnPointerEnter(PointerEventData eventData);
-    }
-
-    public interface IPointerExitHandler : IEventSystemHandler
-    {
-        void OnPointerExit(PointerEventData eventData);
     }
 
     public interface IPointerDownHandler : IEventSystemHandler
@@ -181,26 +149,11 @@ namespace UnityEngine.EventSystems
     public enum EventTriggerType
     {
         PointerEnter = 0,
-        PointerExit = 1,
-        PointerDown = 2,
-        PointerUp = 3,
-        PointerClick = 4,
-        Drag = 5,
-        Drop = 6,
-        Scroll = 7,
-        UpdateSelected = 8,
-        Select = 9,
-        Deselect = 10,
-        Move = 11,
-        InitializePotentialDrag = 12,
-        BeginDrag = 13,
-        EndDrag = 14,
-        Submit = 15,
-        Cancel = 16
+        PointerExit = 1
     }
 
     // the inspector's list of (event, callbacks); the scene or a test wires the callbacks
-    public class EventTrigger : MonoBehaviour, IPointerEnterHandler, IPointerExitHandler, IPointerDownHandler
+    public class EventTrigger : MonoBehaviour
     {
         [Serializable]
         public class TriggerEvent : UnityEvent<BaseEventData>
@@ -244,16 +197,6 @@ namespace UnityEngine.EventSystems
         public virtual void OnPointerExit(PointerEventData eventData)
         {
             Execute(EventTriggerType.PointerExit, eventData);
-        }
-
-        public virtual void OnPointerDown(PointerEventData eventData)
-        {
-            Execute(EventTriggerType.PointerDown, eventData);
-        }
-
-        public virtual void OnPointerClick(PointerEventData eventData)
-        {
-            Execute(EventTriggerType.PointerClick, eventData);
         }
     }
 }
@@ -370,8 +313,6 @@ namespace UnityEngine.UI
         public enum Type
         {
             Simple,
-            Sliced,
-            Tiled,
             Filled
         }
 
@@ -379,7 +320,6 @@ namespace UnityEngine.UI
         {
             Horizontal,
             Vertical,
-            Radial90,
             Radial180,
             Radial360
         }
@@ -489,14 +429,12 @@ namespace UnityEngine.UI
     {
     }
 
-    public class Selectable : UIBehaviour, IPointerEnterHandler, IPointerExitHandler
+    public class Selectable : UIBehaviour
     {
         public enum Transition
         {
             None,
-            ColorTint,
-            SpriteSwap,
-            Animation
+            ColorTint
         }
 
         internal bool isPointerInside;
