@@ -401,13 +401,12 @@ namespace UnityEngine
 
     public class MonoBehaviour : Behaviour
     {
-        internal readonly List<Coroutine> coroutines = new List<Coroutine>();
+        internal List<Coroutine> coroutines = new List<Coroutine>();
         internal bool awoken, started;
 
         internal override void CopyReset()
         {
-            var fresh = new List<Coroutine>();
-            typeof(MonoBehaviour).GetField("coroutines", BindingFlags.Instance | BindingFlags.NonPublic).SetValue(this, fresh);
+            coroutines = new List<Coroutine>();
             awoken = started = false;
         }
 
@@ -482,7 +481,7 @@ namespace UnityEngine
 
     public class Transform : Component, IEnumerable
     {
-        internal readonly List<Transform> children = new List<Transform>();
+        internal List<Transform> children = new List<Transform>();
         Transform _parent;
         public Vector3 localPosition { get; set; }
         public Quaternion localRotation { get; set; } = Quaternion.identity;
@@ -490,7 +489,7 @@ namespace UnityEngine
 
         internal override void CopyReset()
         {
-            typeof(Transform).GetField("children", BindingFlags.Instance | BindingFlags.NonPublic).SetValue(this, new List<Transform>());
+            children = new List<Transform>();
             _parent = null;
         }
 
