@@ -64,10 +64,6 @@ namespace UnityEngine.StandIn
             objects.Remove(go);
         }
 
-        internal static void Reparented(GameObject go)
-        {
-        }
-
         internal static IEnumerable<GameObject> Roots()
         {
             return objects.Where(o => !o.destroyed && o.transform.parent == null).ToList();
@@ -283,7 +279,6 @@ namespace UnityEngine.StandIn
                 }
                 co.wait = y;
                 co.waitFrame = Frame;
-                co.waitStart = Time.time;
                 if (y is WaitForSeconds w)
                     co.waitUntilTime = Time.time + w.seconds;
                 if (y is Coroutine other && other.done)
@@ -454,7 +449,7 @@ namespace UnityEngine
         internal readonly Stack<IEnumerator> stack = new Stack<IEnumerator>();
         internal object wait;
         internal int waitFrame;
-        internal float waitStart, waitUntilTime;
+        internal float waitUntilTime;
         internal bool done;
 
         internal void Finish()

@@ -6,7 +6,6 @@ using System.Collections;
 using System.Collections.Generic;
 using System.Linq;
 using System.Reflection;
-using UnityEngine.SceneManagement;
 using UnityEngine.StandIn;
 
 namespace UnityEngine
@@ -133,13 +132,11 @@ namespace UnityEngine
         internal bool sceneObject;
         internal bool kept;
         internal Transform fieldsRoot;
-        internal int sceneIndex = -1;
 
         public GameObject(string name)
         {
             this.name = name;
             sceneObject = Engine.BuildingScene;
-            sceneIndex = SceneManager.activeIndex;
             AddComponent(typeof(RectTransform));
             Engine.Register(this);
         }
@@ -529,7 +526,6 @@ namespace UnityEngine
                 position = pos;
                 rotation = rot;
             }
-            Engine.Reparented(go);
             if (wasActive != go.activeInHierarchy)
                 Engine.ActiveChanged(go, !wasActive);
         }
