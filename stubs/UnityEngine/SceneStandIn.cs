@@ -256,12 +256,7 @@ namespace UnityEngine.StandIn
             }
             // a serializable struct: its fields filled in place, as for a class
             if (type.IsValueType && !type.IsPrimitive && type.IsDefined(typeof(SerializableAttribute), false) && depth < 3)
-            {
-                foreach (FieldInfo f in type.GetFields(BindingFlags.Instance | BindingFlags.Public | BindingFlags.NonPublic))
-                    if (Serialized(f))
-                        f.SetValue(current, Value(f.FieldType, f.GetValue(current), owner, name + "." + f.Name, name + "." + f.Name + " (parent)", depth + 1));
-                return current;
-            }
+                return Fields(current, owner, name, depth);
             if (!(current == null || (current is Object o && !o)))
                 return current;
             if (type == typeof(GameObject))
@@ -273,14 +268,17 @@ namespace UnityEngine.StandIn
             if (type == typeof(AnimationCurve))
                 return new AnimationCurve();
             if (type.IsClass && type.IsDefined(typeof(SerializableAttribute), false) && depth < 3 && type.GetConstructor(Type.EmptyTypes) != null)
-            {
-                object plain = Activator.CreateInstance(type);
-                foreach (FieldInfo f in type.GetFields(BindingFlags.Instance | BindingFlags.Public | BindingFlags.NonPublic))
-                    if (Serialized(f))
-                        f.SetValue(plain, Value(f.FieldType, f.GetValue(plain), owner, name + "." + f.Name, name + "." + f.Name + " (parent)", depth + 1));
-                return plain;
-            }
+                return Fields(Activator.CreateInstance(type), owner, name, depth);
             return current;
+        }
+
+        // a serializable class or struct: each of its serialized fields filled
+        static object Fields(object plain, Component owner, string name, int depth)
+        {
+            foreach (FieldInfo f in plain.GetType().GetFields(BindingFlags.Instance | BindingFlags.Public | BindingFlags.NonPublic))
+                if (Serialized(f))
+                    f.SetValue(plain, Value(f.FieldType, f.GetValue(plain), owner, name + "." + f.Name, name + "." + f.Name + " (parent)", depth + 1));
+            return plain;
         }
 
         // a game script or a third-party effect: the scene's one; an engine component: one of its own
