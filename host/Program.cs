@@ -13,7 +13,7 @@ using UnityEngine.SceneManagement;
 using UnityEngine.StandIn;
 using UnityEngine.UI;
 
-public static class BuildSettings
+public static partial class BuildSettings
 {
     public static void Register()
     {
@@ -51,6 +51,7 @@ public static class BuildSettings
         SceneStandIn.Length<_Credits>("arrowConsoleText", 2);
         SceneStandIn.Length<_Credits>("consoleSprites", 3);
         SceneStandIn.Length<Yugoslavia3D.Player>("healthSprite", 24);
+        SceneStandIn.Length<Yugoslavia3D.Enemy>("mySprites", 8);
         // a test hook left None: a battle against it replaces the stage's (FF_BattleSystem.cs:215, 1492)
         SceneStandIn.Empty<FF_BattleSystem>("ENEMYGROUP_I_WANT_TO_TEST");
     }
@@ -263,41 +264,6 @@ public static class BuildSettings
             items[i].transform.parent.gameObject.SetActive(false);
         }
         return items;
-    }
-
-
-    static void FinalFantasy()
-    {
-        Root("Main Camera", typeof(Camera), typeof(Assets.Pixelation.Scripts.Chunky), typeof(JetFistGames.RetroTVFX.CRTEffect));
-        GameObject battle = Root("FF", typeof(FF_Game), typeof(FF_BattleSystem), typeof(CanvasGroup));
-        // the battle screen shows when a battle starts (FF_BattleSystem.cs:173)
-        battle.GetComponent<CanvasGroup>().alpha = 0;
-        // a party row's texts, by index: name, HP, "/", max HP, MP (FF_BattleSystem.cs:132-133)
-        for (int i = 0; i < 3; i++)
-        {
-            GameObject row = SceneStandIn.Child(battle.transform.Find("_Windows/_PARTYWindow").gameObject, "Char" + i);
-            foreach (string text in new[] { "name", "HP", "slash", "HPMax", "MP" })
-                SceneStandIn.Child(row, text, typeof(Text));
-        }
-        // the item window's six entries, each with its amount as a child (FF_BattleSystem.cs:469)
-        for (int i = 0; i < 6; i++)
-            SceneStandIn.Child(SceneStandIn.Child(battle.transform.Find("_Windows/_ITEMWindow").gameObject, "selectableItems" + i, typeof(Text)), "amount", typeof(Text));
-        GameObject menu = Root("FF_MenuCanvas", typeof(Canvas), typeof(FF_MainMenu));
-        // each hero's three job pictures, shown while picking a job (FF_MainMenu.cs:233-243)
-        for (int i = 0; i < 3; i++)
-        {
-            GameObject jobs = SceneStandIn.Child(SceneStandIn.Child(menu, "_Character" + i), "AvailableJobs", typeof(CanvasGroup));
-            jobs.GetComponent<CanvasGroup>().alpha = 0;
-            for (int j = 0; j < 3; j++)
-                SceneStandIn.Child(jobs, "job" + j, typeof(RawImage));
-        }
-        Root("EventSystem", typeof(EventSystem));
-    }
-
-    static void Yugoslavia()
-    {
-        Root("Main Camera", typeof(Camera));
-        Root("Player", typeof(CharacterController), typeof(Yugoslavia3D.Player));
     }
 }
 

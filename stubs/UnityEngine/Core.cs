@@ -576,6 +576,18 @@ namespace UnityEngine
 
     public sealed class SpriteRenderer : Renderer
     {
-        public Sprite sprite { get; set; }
+        Sprite _sprite;
+
+        // a new picture in the world shows up, named as its asset
+        public Sprite sprite
+        {
+            get { return _sprite; }
+            set
+            {
+                if (value != null && value != _sprite && gameObject.activeInHierarchy)
+                    Engine.Show("[sprite] " + gameObject.name + ": " + value.name);
+                _sprite = value;
+            }
+        }
     }
 }

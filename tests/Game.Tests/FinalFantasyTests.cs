@@ -2,6 +2,7 @@ using System;
 using System.Collections.Generic;
 using System.IO;
 using System.Linq;
+using System.Reflection;
 using FinalFantasyMinigame;
 using SaveNamespace;
 using UnityEngine;
@@ -10,15 +11,20 @@ using UnityEngine.StandIn;
 using Xunit;
 using Status = FinalFantasyMinigame.FF_Game.Status_Effect;
 
-// the FF minigame (build index 15) with the inspector data of FinalFantasyData
+// the FF minigame (build index 15) as the host's build list holds it
 public class FinalFantasyTests : GameTest
 {
     string MemoFile => Path.Combine(DataPath, "minigame_ffMemo.dat");
 
     public FinalFantasyTests()
     {
-        FinalFantasyData.Install();
-        UnityEngine.Random.InitState(1);
+        NewSession();
+    }
+
+    // the intro shows once per session
+    static void NewSession()
+    {
+        typeof(FF_MainMenu).GetField("skipIntro", BindingFlags.Static | BindingFlags.NonPublic).SetValue(null, false);
     }
 
     static void Keys(string lines)
@@ -70,8 +76,7 @@ public class FinalFantasyTests : GameTest
 
         // a new run continues from the memo; the party only defends and falls
         Engine.Reset();
-        BuildSettings.Register();
-        FinalFantasyData.Install();
+        NewSession();
         Menu("UpArrow, Return");
         Assert.Equal(memo.saved_charData.Select(c => c.level), FF_Game.main.actors.Select(a => a.level));
         for (int i = 0; i < 100 && FF_Game.main.actors.Any(a => a.HP > 0); i++)
