@@ -54,7 +54,7 @@ public static class Game
         // alien slayed info
         PlayerPrefs.DeleteKey("slot" + currentSlot + "_aliens");
         PlayerPrefs.DeleteKey("slot" + currentSlot + "__aliens");
-        PlayerPrefs.DeleteKey("slot" + currentSlot + "_iAintTheSharpestToolInTheSheed");
+        PlayerPrefs.DeleteKey("slot" + currentSlot + "__iAintTheSharpestToolInTheSheed");
 
     }
 

@@ -41,6 +41,16 @@ public class AchievementTests : GameTest
     }
 
     [Fact]
+    public void ADeletedSlotCountsItsQteFailsAfresh()
+    {
+        AchievementUnlock(Achievement.NOT_THE_SHARPEST_KNIFE_IN_THE_DRAWER, false);
+        AchievementUnlock(Achievement.NOT_THE_SHARPEST_KNIFE_IN_THE_DRAWER, false);
+        Game.DeleteChoiceData();
+        AchievementUnlock(Achievement.NOT_THE_SHARPEST_KNIFE_IN_THE_DRAWER, false);
+        Assert.False(SteamHas("NOT_THE_SHARPEST_KNIFE_IN_THE_DRAWER"));
+    }
+
+    [Fact]
     public void SurvivalInstinctsNeedsTheRegretOfScenes8And11And12()
     {
         foreach (int scene in new[] { 8, 11, 8 })
