@@ -45,6 +45,7 @@ public static class BuildSettings
         SceneStandIn.Length<MainMenu>("_warningText", 2);
         foreach (string field in new[] { "title", "choices", "choices_polish", "values", "wedgeColors" })
             SceneStandIn.Length<PieChart_Data>(field, 2);
+        SceneStandIn.Length<PauseMenu>("selecatable", 3);
         SceneStandIn.Length<_Credits>("_resultImages", 9);
         SceneStandIn.Length<_Credits>("_statics", 9);
         SceneStandIn.Length<_Credits>("_imagesForDecisions", 21);

@@ -76,7 +76,8 @@ public class StoryTests : GameTest
         Program.Step("Escape");
         Assert.Contains(Screen, l => l.EndsWith("AlienCounter: 03x"));
         Engine.Run(1);
-        Program.Step("DownArrow");
+        Program.Step("UpArrow");
+        Program.Step("UpArrow");
         Program.Step("Return");
         Engine.Run(1);
         Assert.Equal(1, ActiveScene);
