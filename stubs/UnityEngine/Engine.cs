@@ -176,14 +176,18 @@ namespace UnityEngine.StandIn
             return !mb.destroyed && mb.enabled && mb.gameObject.activeInHierarchy && mb.awoken;
         }
 
-        // the application gains or loses the focus: every live behaviour hears of it
+        // the application gains or loses the focus: every live behaviour hears of it, the pause message
+        // after the focus one when losing it and before it when getting it back
         public static void SetFocus(bool focus)
         {
             foreach (MonoBehaviour mb in behaviours.ToList())
                 if (Live(mb))
                 {
+                    if (focus)
+                        Messages.Send(mb, "OnApplicationPause", false);
                     Messages.Send(mb, "OnApplicationFocus", focus);
-                    Messages.Send(mb, "OnApplicationPause", !focus);
+                    if (!focus)
+                        Messages.Send(mb, "OnApplicationPause", true);
                 }
         }
 

@@ -67,6 +67,17 @@ public class StoryTests : GameTest
     }
 
     [Fact]
+    public void TheTapeResumesWhenTheFocusComesBack()
+    {
+        Play(6, 13);
+        Engine.Run(2);
+        Engine.SetFocus(false);
+        Engine.SetFocus(true);
+        Program.Step("Space");
+        Until("DecisionMakingTime");
+    }
+
+    [Fact]
     public void PauseMenuShowsTheAliensAndGoesToTheMainMenu()
     {
         Game.Save("_aliens", 3);
