@@ -251,6 +251,12 @@ public static class BuildSettings
         ((RectTransform)button.transform).sizeDelta = new Vector2(30, 30);
         GameObject label = SceneStandIn.Child(button, "_image", typeof(Image));
         SceneStandIn.Child(label, "_textStuff", typeof(Text), typeof(Outline)).GetComponent<Text>().text = name;
+        // an examine hotspot's two lines a language, shown in turn (Interactable_Examine.cs), worded with its name
+        if (button.GetComponent<T>() is Interactable_Examine examine)
+        {
+            examine.Text = new[] { "The " + name + ".", "Just the " + name + ", nothing more." };
+            examine.Text_polish = new[] { "To " + name + ".", "Tylko " + name + ", nic więcej." };
+        }
         return button.GetComponent<T>();
     }
 

@@ -172,9 +172,8 @@ public class InteractiveTests : GameTest
         PlayerPrefs.SetInt("__Language", 1);
         Game.SaveCheckpoint(8);
         SceneManager.Load(4);
-        Object.FindObjectOfType<Interactable_Examine>().Text_polish = new[] { "jeden", "dwa" };
         Engine.Run(3);
-        foreach (string line in new[] { "jeden", "dwa", "jeden" })
+        foreach (string line in new[] { "To examine.", "Tylko examine, nic więcej.", "To examine." })
         {
             Slot(0);
             Slot(0);
