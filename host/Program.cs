@@ -185,6 +185,8 @@ public static class BuildSettings
                 Hotspot<Interactable_Examine>(places[0], "examine", 0);
                 Hotspot<Interactable_GoTo>(places[0], "goTo1", 1).goTo = 1;
                 Hotspot<Interactable_Pickup>(places[1], "camera", 2, true);
+                Aliens(places[0], 6, 7);
+                Aliens(places[1], 7);
                 break;
             case "Scene3":
                 // the gun check's two panels (Scene3.cs:145-161), then the places that the go-tos' goTo
@@ -200,9 +202,13 @@ public static class BuildSettings
                 Hotspot<Interactable_GoToScene3>(places[0], "camp", 2).goTo = 3;
                 Hotspot<Interactable_ExamineHelicopter>(places[2], "helicopter", 0);
                 Hotspot<Interactable_End>(places[2], "escape", 1, true);
+                foreach (GameObject place in places)
+                    Aliens(place, 7);
                 break;
             case "Scene8":
-                Hotspot<Interactable_End2>(Places(-1)[0], "hide", 0, true);
+                places = Places(-1);
+                Hotspot<Interactable_End2>(places[0], "hide", 0, true);
+                Aliens(places[0], 6, 7);
                 break;
             case "Scene11":
                 // the items turn up at _scene[0] (bullets) or _scene[3] (supplies) (Scene11.cs:132-173)
@@ -212,6 +218,8 @@ public static class BuildSettings
                 scene11._cans = Items(places[3], "can", 3, 0);
                 scene11._bottles = Items(places[3], "bottle", 2, 3);
                 scene11._bandages = Items(places[3], "bandage", 1, 5);
+                Aliens(places[0], 7);
+                Aliens(places[3], 7);
                 break;
         }
     }
@@ -258,6 +266,13 @@ public static class BuildSettings
             examine.Text_polish = new[] { "To " + name + ".", "Tylko " + name + ", nic więcej." };
         }
         return button.GetComponent<T>();
+    }
+
+    // the aliens of INVASION (12 with Scene7's), each counted when clicked, then gone (Interactable_Alien.cs)
+    static void Aliens(GameObject place, params int[] slots)
+    {
+        foreach (int slot in slots)
+            Hotspot<Interactable_Alien>(place, "alien", slot);
     }
 
     // items that the scene turns up when it calls for them, each under an inactive parent (Scene11.cs:138)

@@ -1,7 +1,6 @@
 using UnityEngine;
 using UnityEngine.SceneManagement;
 using UnityEngine.StandIn;
-using UnityEngine.UI;
 using Xunit;
 
 // the point-and-click scenes, played with the virtual cursor over the hotspots the build list lays out
@@ -190,16 +189,9 @@ public class InteractiveTests : GameTest
         Game.SaveCheckpoint(8);
         SceneManager.Load(4);
         Engine.Run(3);
-        for (int i = 6; i < 8; i++)
-        {
-            GameObject alien = new GameObject("alien", typeof(Image), typeof(Button));
-            alien.transform.SetParent(GameObject.Find("InteractiveScene/place0").transform, false);
-            alien.transform.localPosition = new Vector3(-2.7f + 1.8f * (i % 4), -0.9f, 0) / 1.5f;
-            ((RectTransform)alien.transform).sizeDelta = new Vector2(30, 30);
-            alien.AddComponent<Interactable_Alien>();
-            Engine.Tick();
-            Slot(i);
-        }
+        Slot(6);
+        Slot(6);
+        Slot(7);
         Assert.Equal(12, Game.GetSave("_aliens"));
         Assert.True(SteamHas("INVASION"));
         Assert.Equal(0, Debug.Errors);
