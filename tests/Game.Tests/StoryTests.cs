@@ -67,6 +67,17 @@ public class StoryTests : GameTest
     }
 
     [Fact]
+    public void TheTapeResumesWhenTheFocusComesBack()
+    {
+        Play(6, 13);
+        Engine.Run(2);
+        Engine.SetFocus(false);
+        Engine.SetFocus(true);
+        Program.Step("Space");
+        Until("DecisionMakingTime");
+    }
+
+    [Fact]
     public void PauseMenuShowsTheAliensAndGoesToTheMainMenu()
     {
         Game.Save("_aliens", 3);
@@ -76,7 +87,8 @@ public class StoryTests : GameTest
         Program.Step("Escape");
         Assert.Contains(Screen, l => l.EndsWith("AlienCounter: 03x"));
         Engine.Run(1);
-        Program.Step("DownArrow");
+        Program.Step("UpArrow");
+        Program.Step("UpArrow");
         Program.Step("Return");
         Engine.Run(1);
         Assert.Equal(1, ActiveScene);
