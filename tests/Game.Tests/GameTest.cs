@@ -3,6 +3,7 @@ using System.Collections.Generic;
 using System.IO;
 using Steamworks;
 using UnityEngine;
+using UnityEngine.SceneManagement;
 using UnityEngine.StandIn;
 using Xunit;
 
@@ -25,6 +26,13 @@ public abstract class GameTest : IDisposable
         Debug.Errors = 0;
         UnityEngine.Random.InitState(1);
         BuildSettings.Register();
+    }
+
+    // the slot saved at that checkpoint, the scene loaded
+    protected static void Play(int scene, int checkpoint)
+    {
+        Game.SaveCheckpoint(checkpoint);
+        SceneManager.Load(scene);
     }
 
     protected static bool SteamHas(string name)

@@ -32,8 +32,7 @@ public class InteractiveTests : GameTest
     [Fact]
     public void Scene2CameraPickupEndsTheSearch()
     {
-        Game.SaveCheckpoint(8);
-        SceneManager.Load(4);
+        Play(4, 8);
         Engine.Run(3);
         Program.Step("wait 0.7 LeftArrow UpArrow");
         Program.Step("Return");
@@ -50,8 +49,7 @@ public class InteractiveTests : GameTest
     [Fact]
     public void Scene3GunWorksOnlyWithTheSafetyRightAndLoaded()
     {
-        Game.SaveCheckpoint(10);
-        SceneManager.Load(5);
+        Play(5, 10);
         Engine.Run(3);
         FastForward();
         Slot(1);
@@ -88,8 +86,7 @@ public class InteractiveTests : GameTest
     public void Scene3BinocularsThenHelicopterLeadToTheEscape(bool singlePlay, int next)
     {
         MainMenu.collectorMode = singlePlay;
-        Game.SaveCheckpoint(11);
-        SceneManager.Load(5);
+        Play(5, 11);
         Engine.Run(4);
         Slot(1);
         Engine.Run(1);
@@ -116,8 +113,7 @@ public class InteractiveTests : GameTest
     [Fact]
     public void Scene8HidingTheBodiesLeadsOnToCheckpoint29()
     {
-        Game.SaveCheckpoint(28);
-        SceneManager.Load(10);
+        Play(10, 28);
         Engine.Run(5);
         Slot(0, "Return");
         Engine.Run(6);
@@ -133,8 +129,7 @@ public class InteractiveTests : GameTest
     public void Scene11GoesOnWhenEnoughItemsArePickedUp(string choice, int items)
     {
         Game.Save(choice, 1);
-        Game.SaveCheckpoint(32);
-        SceneManager.Load(13);
+        Play(13, 32);
         Engine.Run(9);
         for (int i = 0; i < items - 1; i++)
             Slot(i);
@@ -152,8 +147,7 @@ public class InteractiveTests : GameTest
     public void GoToMovesToAPlaceAndBackoutReturns()
     {
         Game.notifiedBackwardsTravel = false;
-        Game.SaveCheckpoint(8);
-        SceneManager.Load(4);
+        Play(4, 8);
         Engine.Run(3);
         Slot(1);
         Engine.Run(1);
@@ -169,8 +163,7 @@ public class InteractiveTests : GameTest
     public void ExamineCyclesItsLinesInTheChosenLanguage()
     {
         PlayerPrefs.SetInt("__Language", 1);
-        Game.SaveCheckpoint(8);
-        SceneManager.Load(4);
+        Play(4, 8);
         Engine.Run(3);
         foreach (string line in new[] { "To examine.", "Tylko examine, nic więcej.", "To examine." })
         {
@@ -186,8 +179,7 @@ public class InteractiveTests : GameTest
     public void AliensCountTowardsInvasion()
     {
         Game.Save("_aliens", 10);
-        Game.SaveCheckpoint(8);
-        SceneManager.Load(4);
+        Play(4, 8);
         Engine.Run(3);
         Slot(6);
         Slot(6);

@@ -28,8 +28,7 @@ public class StartTests : GameTest
     public void StorySceneRunsTheSlotsSavedCheckpoint()
     {
         Game.currentSlot = 1;
-        Game.SaveCheckpoint(1);
-        SceneManager.Load(3);
+        Play(3, 1);
         Engine.Run(43);
         Assert.Contains(Screen, l => l.EndsWith("[video] _thirdMovieAudio"));
         Assert.Contains(Screen, l => l.EndsWith("[image] QTE_Up"));

@@ -8,12 +8,6 @@ public class StoryTests : GameTest
 {
     static int ActiveScene => SceneManager.GetActiveScene().buildIndex;
 
-    static void Play(int scene, int checkpoint)
-    {
-        Game.SaveCheckpoint(checkpoint);
-        SceneManager.Load(scene);
-    }
-
     void Until(string words, float seconds = 400)
     {
         Engine.RunUntil(() => Screen.Any(l => l.Contains(words)), seconds);
