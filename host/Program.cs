@@ -163,7 +163,7 @@ public static partial class BuildSettings
             GameObject cursorCanvas = Root("CursorCanvas", typeof(Canvas));
             SceneStandIn.Child(cursorCanvas, "Cursor", typeof(CursorTest));
             // the cursor moves in screen pixels over the view the places pan in, 16 x 9 world units
-            // (Interactable_Mouse.cs: a 1.5x zoomed place pans 4 x 2.25 each way)
+            // (Interactable_Mouse.cs: a place pans 4 each way across and, on a 16:9 screen, 0.75 up and down)
             cursorCanvas.transform.localScale = Vector3.one * 16f / Screen.width;
         }
         GameObject story = Root(scene.Name, scene);
@@ -309,10 +309,14 @@ public static class Program
             return;
         if (words[0] == "click")
         {
-            // the mouse clicks the on-screen button of that name, if it is shown and takes clicks
+            // the mouse clicks the on-screen button of that name, if it is shown and takes clicks: the first such one
             foreach (Button button in UnityEngine.Object.FindObjectsOfType(typeof(Button)))
-                if (button.name == words[1] && button.interactable && (button.targetGraphic == null || button.targetGraphic.isActiveAndEnabled))
+                if (button.name == words[1] && button.interactable && (button.targetGraphic == null || button.targetGraphic.isActiveAndEnabled)
+                    && (button.GetComponentInParent<CanvasGroup>() == null || button.GetComponentInParent<CanvasGroup>().interactable))
+                {
                     button.onClick.Invoke();
+                    break;
+                }
             words = new[] { "Mouse0" };
         }
         if (words[0] == "focus")

@@ -53,6 +53,6 @@ public class CursorTest : MonoBehaviour {
 		if(cursor.anchoredPosition.y > Screen.height/2 && cursorMovement.y > 0) cursorMovement.y = 0;
 		if(cursor.anchoredPosition.y < -(Screen.height/2) && cursorMovement.y < 0) cursorMovement.y = 0;	
 
-		cursor.anchoredPosition += cursorMovement * 5 * (Screen.width/Screen.height);
+		cursor.anchoredPosition += cursorMovement * 5 * ((float)Screen.width/Screen.height);
 	}
 }

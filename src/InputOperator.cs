@@ -8,7 +8,8 @@ public static class InputOperator {
 	public static void Init()
 	{
 		// Create the InControl Manager
-		if (Object.FindObjectOfType<InControlManager>() == null)
+		_inControlManager = Object.FindObjectOfType<InControlManager>();
+		if (_inControlManager == null)
 		{
 			_inControlManager = new GameObject("InControl").AddComponent<InControlManager>();
 		}

@@ -84,7 +84,7 @@ public class ControlManager : MonoBehaviour
     {
         if (usedController)
         {
-            if (_controlMode != ControlMode.XBOX || _controlMode != ControlMode.PS)
+            if (_controlMode != ControlMode.XBOX && _controlMode != ControlMode.PS)
             {
                 SetControllerMode();
             }

@@ -1,6 +1,7 @@
 using System;
 using System.Collections;
 using System.Collections.Generic;
+using System.Linq;
 using System.Reflection;
 using UnityEngine;
 using UnityEngine.UI;
@@ -23,7 +24,8 @@ public static class UIExtensions
 
     public static IEnumerator RotateTo(RectTransform rectTransform, Vector3 euler, float seconds)
     {
-        return Tween(rectTransform.rotation.eulerAngles, euler, seconds, false, Vector3.Lerp, value => rectTransform.rotation = Quaternion.Euler(value));
+        // the shorter way round
+        return Tween(rectTransform.rotation, Quaternion.Euler(euler), seconds, false, Quaternion.Slerp, value => rectTransform.rotation = value);
     }
 
     public static IEnumerator MoveTo(RectTransform rectTransform, Vector2 anchoredPosition, float seconds, bool unscaled)
@@ -55,6 +57,9 @@ public static class UIExtensions
     // calls the behaviour's parameterless method (private ones too) after a delay in real time
     public static void InvokeUnscaled(this MonoBehaviour behaviour, string methodName, float delay)
     {
+        // the calls of behaviours destroyed before them never come: their routines stopped with them
+        foreach (MonoBehaviour gone in _pendingInvokes.Keys.Where(b => b == null).ToList())
+            _pendingInvokes.Remove(gone);
         List<Coroutine> pending;
         if (!_pendingInvokes.TryGetValue(behaviour, out pending))
         {

@@ -197,6 +197,17 @@ public class FinalFantasyTests : GameTest
     }
 
     [Fact]
+    public void ABossRayTurnsTheShortWayRound()
+    {
+        SceneManager.Load(15);
+        RectTransform ray = (RectTransform)new GameObject("ray0").transform;
+        ray.rotation = Quaternion.Euler(0, 0, -10);
+        FF_Game.main.StartCoroutine(UIExtensions.RotateTo(ray, Vector3.zero, 1f));
+        Engine.Run(0.5f);
+        Assert.InRange(ray.eulerAngles.z, 354f, 356f);
+    }
+
+    [Fact]
     public void TheMemoRoundTripsThroughItsFile()
     {
         Assert.False(SaveSystem.Load_FFMemoData().isLoaded);

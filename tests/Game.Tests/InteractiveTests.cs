@@ -6,11 +6,13 @@ using Xunit;
 // the point-and-click scenes, played with the virtual cursor over the hotspots the build list lays out
 public class InteractiveTests : GameTest
 {
-    // the mouse takes the cursor onto the build list's hotspot slot s (2 rows of 4), then the key is pressed
+    // the mouse takes the cursor onto the build list's hotspot slot s (2 rows of 4), then the key is pressed;
+    // the cursor moves 5 pixels a unit of mouse movement, times the screen's aspect ratio (CursorTest.cs)
     static void Slot(int s, string key = "Mouse0")
     {
         Vector2 at = CursorTest.cursor.anchoredPosition;
-        Input.MoveMouse((-324 + 216 * (s % 4) - at.x) / 5, (108 - 216 * (s / 4) - at.y) / 5);
+        float speed = 5f * UnityEngine.Screen.width / UnityEngine.Screen.height;
+        Input.MoveMouse((-324 + 216 * (s % 4) - at.x) / speed, (108 - 216 * (s / 4) - at.y) / speed);
         Engine.Run(0.1f);
         Program.Step(key);
     }
@@ -34,7 +36,7 @@ public class InteractiveTests : GameTest
     {
         Play(4, 8);
         Engine.Run(3);
-        Program.Step("wait 0.7 LeftArrow UpArrow");
+        Program.Step("wait 0.4 LeftArrow UpArrow");
         Program.Step("Return");
         Engine.Run(1);
         Slot(2);
@@ -120,6 +122,7 @@ public class InteractiveTests : GameTest
         Assert.Contains(Screen, l => l.EndsWith("I've wasted a lot of time by hiding those bodies. I should've just buried them."));
         Assert.Equal(29, Game.GetCheckpoint());
         Assert.Contains(Screen, l => l.EndsWith("[video] _endingMovie"));
+        Assert.False(Game.allowedPause);
         Assert.Equal(0, Debug.Errors);
     }
 
@@ -156,6 +159,10 @@ public class InteractiveTests : GameTest
         Program.Step("LeftAlt");
         Engine.Run(1);
         Assert.Equal((1f, 0f), (Alpha("place0"), Alpha("place1")));
+        // the cursor high up pans the place down as far as the 16:9 screen lets it
+        Input.MoveMouse(0, 50);
+        Engine.Run(3);
+        Assert.Equal(-0.75f, GameObject.Find("InteractiveScene/place0").transform.localPosition.y);
         Assert.Equal(0, Debug.Errors);
     }
 

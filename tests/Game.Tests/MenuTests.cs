@@ -117,6 +117,7 @@ public class MenuTests : GameTest
         Transform subject = GameObject.Find("ImageShow").transform.Find("Subject");
         Assert.Same(GameObject.Find("PhotoData").GetComponentsInChildren<Photo_Data>()[1].textLoad(), subject.GetComponent<RawImage>().texture);
         Assert.Equal(3f, subject.localScale.x, 3);
+        Assert.Equal(256 / 250f, ((RectTransform)subject).sizeDelta.x, 3);
 
         Keys("Escape", "DownArrow", "Return", "DownArrow", "DownArrow", "Return", "RightShift");
         MainMenu menu = Object.FindObjectOfType<MainMenu>();

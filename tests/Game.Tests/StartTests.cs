@@ -13,6 +13,9 @@ public class StartTests : GameTest
         Engine.Run(5);
         Program.Step("RightArrow");
         Program.Step("Return");
+        Engine.Run(2);
+        Tutorial tutorial = Object.FindObjectOfType<Tutorial>();
+        Assert.Same(tutorial._img_polish[0], tutorial._imgObject.texture);
         for (int slide = 0; slide < 5; slide++)
         {
             Engine.Run(2);
@@ -22,6 +25,13 @@ public class StartTests : GameTest
         Assert.Equal(1, SceneManager.GetActiveScene().buildIndex);
         Assert.Equal(1, PlayerPrefs.GetInt("__Language"));
         Assert.Contains(Screen, l => l.EndsWith("[text] _textLoading: Wczytywanie..."));
+    }
+
+    [Fact]
+    public void InputKeepsItsActionsWhenTheSceneHoldsAnInControlManager()
+    {
+        new GameObject("InControl", typeof(InControl.InControlManager));
+        Assert.Same(InputOperator.Input, InputOperator.Input);
     }
 
     [Fact]

@@ -74,6 +74,10 @@ public class Yugoslavia3DTests : GameTest
         Assert.Equal("mySprites2", Sprite(Enemy.gameObject));
         Keys("wait 1 W LeftShift");
         Assert.InRange(Player.main.transform.position.x, 8.4f, 8.8f);
+        // turned the way the player looks, the enemy shows its first side
+        Enemy.transform.rotation = Quaternion.Euler(0, 90, 0);
+        Engine.Run(0.1f);
+        Assert.Equal("mySprites0", Sprite(Enemy.gameObject));
         Assert.Equal(0, Debug.Errors);
     }
 

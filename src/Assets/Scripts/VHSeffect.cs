@@ -76,6 +76,10 @@ public class VHSeffect : MonoBehaviour {
 		ApplyConfigurations ();
 	}
 
+	void OnDestroy () {
+		DestroyImmediate (m_Material);
+	}
+
 	/**
 	 * DIFFERENT CONFIGURATION SETTINGS; only applies after changes to the game settings
 	 */

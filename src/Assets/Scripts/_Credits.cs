@@ -230,11 +230,13 @@ public class _Credits : MonoBehaviour
 		{
 			_currentView--;
 		}
+		currentDecisionCheck = _currentView * 3;
 		iTween.MoveTo(_resultHolder, iTween.Hash("x", -12f * _currentView, "time", 0.25f, "ignoretimescale", true, "islocal", true));
 	}
 
 	public void EndShowcase()
 	{
+		_buttonTest2.interactable = false;
 		ArrowRight.gameObject.SetActive(false);
 		ArrowLeft.gameObject.SetActive(false);
 		iTween.AudioTo(_audio.gameObject, iTween.Hash("audiosource", _audio, "volume", 0f, "time", 3));
@@ -400,9 +402,9 @@ public class _Credits : MonoBehaviour
 			}
 			break;
 		case 6:
-			if (Game.GetSave("choice07_ammo") == 0)
+			if (Game.GetSave("choice07_ammo") == 0 || Game.GetSave("choice07_supply") != 0)
 			{
-				if (Game.GetSave("choice07_supply") != 0)
+				if (Game.GetSave("choice07_supply") != 0 && Game.GetSave("choice07_ammo") == 0)
 				{
 					string[] array2 = new string[2] { "Food and water were chosen over ammo and bandages.", "Jedzenie i woda były ważniejsze, niż amunicja i bandaże." };
 					ResultText.text = array2[currentLanguage];
@@ -492,6 +494,7 @@ public class _Credits : MonoBehaviour
 		string[] result_translation = new string[2] { "~END GAME RESULTS~", "~WYNIKI KOŃCOWE~" };
 		string[] time_translation = new string[2] { "TOTAL GAME TIME:", "CZAS GRY:" };
 		string killed_num = ((killed_index >= 10) ? killed_index.ToString() : ("0" + killed_index));
+		currentLanguage = PlayerPrefs.GetInt("__Language");
 		if (MainMenu.skipEnding)
 		{
 			Game.ending[currentLanguage] = data_translation[currentLanguage];
@@ -501,7 +504,6 @@ public class _Credits : MonoBehaviour
 		}
 		else
 		{
-			currentLanguage = PlayerPrefs.GetInt("__Language");
 			_buttonTextTest.text = checkData_translation[currentLanguage];
 			_buttonTextTestEnd.text = exit_translation[currentLanguage];
 			stored_endingName = Game.ending[currentLanguage];

@@ -909,10 +909,10 @@ public class MainMenu : MonoBehaviour
         {
             _showcaseOperator._state = ShowcaseOperator.State.PHOTOS;
 
+            _currentPhoto = 0;
+
             // Remove "new".
             _extrasPhotos_checked[_currentPhoto] = 1;
-
-            _currentPhoto = 0;
             if (currentLanguage == 1)
             {
                 _showcaseOperator.InstallData(photos[_currentPhoto]._title[currentLanguage], photos[_currentPhoto]._description[currentLanguage], "Przybliż", "Następne", "Poprzednie");

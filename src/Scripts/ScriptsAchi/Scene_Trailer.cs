@@ -148,6 +148,7 @@ public class Scene_Trailer : MonoBehaviour
         THEATRE.Stop();
         Object.FindObjectOfType<MainMenu>().RESET_GAME();
         StopAllCoroutines();
+        CancelInvoke("VHSLine");
     }
     IEnumerator Checkpoint_CHOICE2()
     {
@@ -177,6 +178,7 @@ public class Scene_Trailer : MonoBehaviour
 
         yield return new WaitForSeconds(.25f);
         AudioManager.SFX.PlayOneShot(AudioManager.SFX_TapeInsert);
+        CancelInvoke("VHSLine");
         InvokeRepeating("VHSLine", .015f, .015f);
 
         yield return new WaitForSeconds(Random.Range(1f, 3f));

@@ -174,7 +174,7 @@ public class ShowcaseOperator : MonoBehaviour {
 		if(_state == State.MOVIES) {
 			_source.rectTransform.sizeDelta = new Vector2(15f, 8.5f);
 		} else {
-			_source.rectTransform.sizeDelta = new Vector2(img.width / 250 * sizeAdd.x, img.height / 250 * sizeAdd.y);
+			_source.rectTransform.sizeDelta = new Vector2(img.width / 250f * sizeAdd.x, img.height / 250f * sizeAdd.y);
 		}
 
 		_blackscreen.enabled = true;
@@ -287,7 +287,7 @@ public class ShowcaseOperator : MonoBehaviour {
 
 	private void OnDisable()
 	{
-		if (enabled && ControlManager.Instance)
+		if (ControlManager.Instance)
 			ControlManager.main.onModeChanged -= OnControlModeChanged;
 	}
 

@@ -133,6 +133,7 @@ public class Tutorial : MonoBehaviour {
 				}
 			} else if(InputOperator.Input.buttonDOWN.WasPressed) {
 				ShowLanguage(false);
+				return;
 			} else if(InputOperator.Input.buttonRIGHT.WasPressed || InputOperator.Input.buttonLEFT.WasPressed) {
 				_langObj.alpha = 0f;
 				Application.Quit();
@@ -271,7 +272,7 @@ public class Tutorial : MonoBehaviour {
 
 	private void OnDisable()
 	{
-		if (enabled && ControlManager.Instance)
+		if (ControlManager.Instance)
 			ControlManager.main.onModeChanged -= OnControlModeChanged;
 	}
 

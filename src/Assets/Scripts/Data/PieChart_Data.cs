@@ -34,7 +34,7 @@ public class PieChart_Data : MonoBehaviour
         pieVisual = GameObject.Find("MenuCANVAS/extraPanel_Statistics/PieVisual");
         foreach (Image img in pieVisual.GetComponentsInChildren<Image>())
         {
-            Destroy(img);
+            Destroy(img.gameObject);
         }
         string[] _thinking = new string[2] { "Checking for data...", "Sprawdzam dane..." };
         titleText.text = _thinking[PlayerPrefs.GetInt("__Language")];

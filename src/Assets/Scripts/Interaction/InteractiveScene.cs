@@ -36,7 +36,8 @@ public class InteractiveScene : MonoBehaviour {
 		if(_audioID > 0)
 			AudioManager.SFX.PlayOneShot(_transitionAudio[_audioID]);
 
-		Game.allowedPause = true;
+		if(_envID != 2)
+			Game.allowedPause = true;
 	}
 
 	void AudioOnEnd_Disable(AudioSource source){

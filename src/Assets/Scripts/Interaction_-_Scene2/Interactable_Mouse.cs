@@ -97,12 +97,12 @@ public class Interactable_Mouse : MonoBehaviour
 	/// </summary>
 	void OnEnable()
 	{
-		if (Screen.width / Screen.height >= 1.7)
+		if ((float)Screen.width / Screen.height >= 1.7)
 		{
 			_calculationOffset_HEIGHT = 0.75f;
 			Debug.Log("5:3");
 		}
-		else if (Screen.width / Screen.height >= 1.5)
+		else if ((float)Screen.width / Screen.height >= 1.5)
 		{
 			_calculationOffset_HEIGHT = 1.4f;
 			Debug.Log("4:3");

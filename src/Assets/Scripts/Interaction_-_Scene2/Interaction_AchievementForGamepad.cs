@@ -44,7 +44,7 @@ public class Interaction_AchievementForGamepad : Interaction_ForGamepad
 		currentInteraction = this;
 		groupToCheck.alpha = 0.75f;
 	}
-	public new void OnFar()
+	public override void OnFar()
 	{
 		currentInteraction = null;
         groupToCheck.alpha = 0f;

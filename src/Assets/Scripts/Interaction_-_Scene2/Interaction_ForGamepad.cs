@@ -68,7 +68,7 @@ public class Interaction_ForGamepad : MonoBehaviour
 		thisButton.GetComponent<InteractiveEvent>().Show_test(true);
     }
 
-	public void OnFar()
+	public virtual void OnFar()
 	{
 		currentInteraction = null;
         if (thisButton != null && thisButton.GetComponent<InteractiveEvent>() != null)

@@ -251,7 +251,7 @@ public class VHS_system : MonoBehaviour {
         }
     }
     void RemoveText() {
-        if (_gui.VHS_state != GUIsystem.VHS.FASTFORWARD && _gui.VHS_state != GUIsystem.VHS.PAUSE) {
+        if (_gui.VHS_state != GUIsystem.VHS.FASTFORWARD && _gui.VHS_state != GUIsystem.VHS.FASTFORWARD2 && _gui.VHS_state != GUIsystem.VHS.PAUSE) {
             _textVHS.text = string.Empty;
         }
     }

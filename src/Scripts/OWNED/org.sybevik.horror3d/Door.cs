@@ -59,9 +59,9 @@ namespace Yugoslavia3D
         }
         private void OnTriggerExit()
         {
-            StopCoroutine(DoorAnimation(false));
+            StopCoroutine("DoorAnimation");
             currentDoor = null;
-            StartCoroutine(DoorAnimation(false));
+            StartCoroutine("DoorAnimation", false);
         }
     }
 }

@@ -44,7 +44,7 @@ namespace Yugoslavia3D
         int GetAngleIndex()
         {
             //Prerequisite: 8-sides
-            float Angle = toManipulate.transform.rotation.eulerAngles.y;
+            float Angle = (toManipulate.transform.rotation.eulerAngles.y - transform.eulerAngles.y + 360f) % 360f;
             if (Angle >= 292.5f && Angle < 337.5f) return 7;
             if (Angle >= 22.5f && Angle < 67.5f) return 1;
             if (Angle >= 67.5f && Angle < 112.5f) return 2;

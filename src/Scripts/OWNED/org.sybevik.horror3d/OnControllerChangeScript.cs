@@ -18,7 +18,7 @@ public class OnControllerChangeScript : MonoBehaviour
 
     void OnDisable()
     {
-        if (base.enabled && ControlManager.Instance)
+        if (ControlManager.Instance)
             ControlManager.main.onModeChanged -= OnControlModeChanged;
     }
 

@@ -66,7 +66,8 @@ public class QTE : MonoBehaviour
         yield return new WaitForSeconds(0.5f);
         iTween.ValueTo(_currentQTE.gameObject, iTween.Hash("from", _neededMaterial.GetFloat("_SliceAmount"), "to", 0.5f, "time", 0.15f, "ignoretimescale", true, "onupdate", "UpdateFade", "onupdatetarget", gameObject));
         yield return new WaitUntil(() => _neededMaterial.GetFloat("_SliceAmount") >= 0.5f);
-        Destroy(_currentQTE.gameObject);
+        Destroy(_neededMaterial);
+        Destroy(_currentQTE.transform.root.gameObject);
     }
 
     public void QTE_Event(QTE_Type _type, float time, IEnumerator _win, IEnumerator _lose)
