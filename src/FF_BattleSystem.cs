@@ -270,7 +270,7 @@ namespace FinalFantasyMinigame
                     }
                 }
 
-                if (!enemyList.text.Contains(enemies[i].Name))
+                if (enemies.FindIndex(e => e.Name == enemies[i].Name) == i)
                 {
                     enemyList.text += enemies[i].Name + (enemyAmount > 1 ? " x" + enemyAmount : string.Empty) + "\n";
                 }

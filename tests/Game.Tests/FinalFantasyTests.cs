@@ -101,7 +101,9 @@ public class FinalFantasyTests : GameTest
     public void AfterStageFourTheBossFightsAndItsFallOpensTheNextChapter()
     {
         SaveSystem.Save_FFMemoData(Memo(0, 4));
-        Menu("UpArrow, Return");
+        // confirm again while the battle comes in
+        Menu("UpArrow, Return, Return");
+        Assert.Equal(new[] { Status.BRAVE }, FF_Game.main.actors[0].currentStatus);
         Mash(() => SaveSystem.Load_FFMemoData().stage == 5);
         Mash(() => SaveSystem.Load_FFMemoData().chapter == 1);
         Assert.True(SteamHas("FF_STAGE0"));
@@ -156,6 +158,53 @@ public class FinalFantasyTests : GameTest
         }
         int goblin = Fire(0);
         Assert.Equal((int)(goblin * 1.5f), Fire(2));
+    }
+
+    [Fact]
+    public void MultiHitsEnemySpellsAndStealsCanPickTheLastOneAndTheRouletteSkipsFallenHeroes()
+    {
+        Menu("UpArrow, RightArrow, RightArrow, Return");
+        FF_Game game = FF_Game.main;
+        List<FF_Enemy> enemies = game.GetComponent<FF_BattleSystem>().enemyListReference;
+        foreach (FF_Enemy enemy in enemies)
+        {
+            enemy.maxHP = 1000;
+            enemy.HP = 1000;
+        }
+        FF_Game.Ability Spell(string name, bool ally) => new FF_Game.Ability
+            { Name = name, damage = -50, ally = ally, addStatus = new Status[0], clearStatus = new Status[0], element = new FF_Game.Elements[0], animationName = "Spell_" + name };
+        game.magics.AddRange(new[] { Spell("!4-attack", false), Spell("!roulette", false) });
+
+        for (int i = 0; i < 3; i++)
+        {
+            game.StartCoroutine(game.Turn_Actor(0, "MAGIC", 0, game.GetMagicID("!4-attack")));
+            Engine.Run(15);
+        }
+        Assert.True(enemies[2].HP < 1000);
+
+        // a goblin with two spells heals the last goblin
+        enemies[0].magics = new[] { Spell("Bolt", true), Spell("Mend", false) };
+        enemies[2].HP = 500;
+        for (int i = 0; i < 6; i++)
+        {
+            game.StartCoroutine(game.Turn_Enemy(enemies[0], "MAGIC", 2));
+            Engine.Run(4);
+        }
+        Assert.Contains(Screen, l => l.EndsWith("[text] TEXT: Goblin casts Mend"));
+        Assert.True(enemies[2].HP > 500);
+
+        for (int i = 0; i < 8 && !Screen.Any(l => l.EndsWith("Stole Antidote!!!")); i++)
+        {
+            enemies[0].stealItems = new List<string> { "Potion", "Antidote" };
+            game.StartCoroutine(game.Turn_Actor(2, "MAGIC", 0, game.GetMagicID("!steal")));
+            Keys("wait 2, Return, wait 2");
+        }
+        Assert.Contains(Screen, l => l.EndsWith("[text] TEXT: Stole Antidote!!!"));
+
+        game.actors[1].HP = game.actors[2].HP = 0;
+        game.StartCoroutine(game.Turn_Actor(0, "MAGIC", 0, game.GetMagicID("!roulette")));
+        Engine.Run(20);
+        Assert.Equal(0, Debug.Errors);
     }
 
     [Fact]

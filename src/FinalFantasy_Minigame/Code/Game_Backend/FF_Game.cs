@@ -783,6 +783,7 @@ namespace FinalFantasyMinigame
                 // damage calculation...
                     DAMAGE_DEAL = actors[actor_index].Damage - 
                         actors[target_reference].DefenseValue;
+                    DAMAGE_DEAL = DAMAGE_DEAL < 0 ? 0 : DAMAGE_DEAL;
 
                 if (actors[actor_index].currentStatus.Contains(Status_Effect.BRAVE))
                 {
@@ -1181,6 +1182,11 @@ namespace FinalFantasyMinigame
                     (actors[target_reference].HP <= 0 && isActorTarget == true))
                         {
                             target_reference++;
+                        }
+                    if (target_reference >= actors.Count && isActorTarget == true)
+                        {
+                            target_reference = 0;
+                            isActorTarget = false;
                         }
 
                     // set the cursor position to be at the enemy/ally
@@ -1677,7 +1683,7 @@ namespace FinalFantasyMinigame
                         for (int i = 0; i < hitCount && battleMain.enemyListReference.Count > 0; i++)
                         {
                             target_reference = 
-                            UnityEngine.Random.Range(0, battleMain.enemyListReference.Count - 1);
+                            UnityEngine.Random.Range(0, battleMain.enemyListReference.Count);
 
                         // animation calling
                         actors[actor_index].PlayAnimation("Attack_Stab");
@@ -1755,7 +1761,7 @@ namespace FinalFantasyMinigame
                         for (int i = 0; i < 30 && battleMain.enemyListReference.Count > 0; i++)
                         {
                             target_reference = 
-                            UnityEngine.Random.Range(0, battleMain.enemyListReference.Count - 1);
+                            UnityEngine.Random.Range(0, battleMain.enemyListReference.Count);
 
                         // animation calling
                         actors[actor_index].PlayAnimation("Attack_Stab");
@@ -2061,6 +2067,7 @@ namespace FinalFantasyMinigame
                                 { if (magics[selectable_index].isMPDamage) 
                                 {
                                     actors[actor_index].MP -= damageToTheReturn;
+                                    damageToTheReturn = 0;
                                 } }                                
 
                                 yield return new WaitForSeconds(0.5f);
@@ -2765,7 +2772,7 @@ namespace FinalFantasyMinigame
                 #region enemy_targeting
                 // a confused enemy hits one of its own...
 
-                    target_reference = UnityEngine.Random.Range(0, battleMain.enemyListReference.Count - 1);
+                    target_reference = UnityEngine.Random.Range(0, battleMain.enemyListReference.Count);
 
                 // damage calculation...
                     DAMAGE_DEAL = enemy_index.Attack;
@@ -2984,11 +2991,11 @@ namespace FinalFantasyMinigame
                         #region magic_targeting
                         // magic spell selection...
                         selectedMagic = enemy_index.magics.Length > 0 ? UnityEngine.Random.
-                        Range(0, enemy_index.magics.Length - 1) : 0;
+                        Range(0, enemy_index.magics.Length) : 0;
 
                         // target wrapping, actors if the spell targets allies, otherwise the enemies...
                         int countToCheck = enemy_index.magics[selectedMagic].ally ? 
-                            actors.Count : battleMain.enemyListReference.Count - 1;
+                            actors.Count : battleMain.enemyListReference.Count;
 
                         // go to first true-shot...and stop if the actor/enemy needs to skip
                         // a turn or cannot be targeted at all...
@@ -3299,7 +3306,7 @@ namespace FinalFantasyMinigame
                                         }
                                     }
 
-                                    if (enemy_index.magics[selectedMagic].absorb)
+                                    if (enemy_index.magics[selectedMagic].absorb && i == 0)
                                     {
                                         FF_Enemy[] enemyReferenceTest = battleMain.enemyListReference.ToArray();
 
@@ -3310,7 +3317,7 @@ namespace FinalFantasyMinigame
                                             DamageDisplay((DamagesToDeal[0] * -2).ToString(), DamagesToDeal[0] * -2 < 0 ? 
                                                 (enemy_index.magics[selectedMagic].isMPDamage ? 2 : 1) : 
                                                 (enemy_index.magics[selectedMagic].isMPDamage ? 3 : 0), 
-                                                enemyReferenceTest[0].ImageReference.anchoredPosition);
+                                                item.ImageReference.anchoredPosition);
                                         } 
                                     }
                                 }
@@ -3724,7 +3731,7 @@ namespace FinalFantasyMinigame
                 {
                     itemToSteal = enemy_reference.
                         stealItems[Random.Range(0, enemy_reference.
-                        stealItems.Count - 1 )];
+                        stealItems.Count)];
 
                     enemy_reference.stealItems.Remove(itemToSteal);
 

@@ -573,6 +573,7 @@ namespace FinalFantasyMinigame
                             AudioManager.SFX.PlayOneShot(AudioManager.FF_Error);
                             return;
                         }
+                        currentState = MainMenu_State.NONE;
                         for (int i = 0; i < FF_Game.main.actors.Count; i++)
                         {
                             FF_Game.main.actors[i].Name = memoSaveData.saved_charData[i].nameToSave;
@@ -623,7 +624,7 @@ namespace FinalFantasyMinigame
                     StartCoroutine(ToggleNameSelection(false));
                     AudioManager.SFX.PlayOneShot(AudioManager.FF_Select);
                 }
-                else if (currentState != MainMenu_State.JOB_SELECT && currentOption != 2)
+                else if (currentState != MainMenu_State.JOB_SELECT && (currentState != MainMenu_State.OPTIONS || currentOption != 2))
                 {
                     currentState = MainMenu_State.OPTIONS;
                     currentOption = 2;
