@@ -60,18 +60,18 @@ public class Scene11 : VHS_system
 	{
 		if(Game.GetSave("choice07_ammo") != 1 && _items >= 4)
 		{
-			string[] _txtTemp = { "Only four. It's better than nothing...", "Tylko cztery. Lepszy rydz niż nic..." };
+			string[] _text = { "Only four. It's better than nothing...", "Tylko cztery. Lepszy rydz niż nic..." };
 			Game.allowedPause = false;
 			_sceneTest._interactable = false;
-			_gui.Display(_txtTemp[currentLanguage], null, 3);
+			_gui.Display(_text[currentLanguage], null, 3);
 			StartCoroutine(FadeOut());
 		}
 		else if(Game.GetSave("choice07_supply") != 1 && _items >= 6)
 		{
-			string[] _txtTemp = { "Thank God. I should get back to the outpost before in gets dark.", "Dzięki Bogu. Powinienem wracać na posterunek zanim zapadnie zmrok." };
+			string[] _text = { "Thank God. I should get back to the outpost before in gets dark.", "Dzięki Bogu. Powinienem wracać na posterunek zanim zapadnie zmrok." };
 			Game.allowedPause = false;
 			_sceneTest._interactable = false;
-			_gui.Display(_txtTemp[currentLanguage], null, 3);
+			_gui.Display(_text[currentLanguage], null, 3);
 			StartCoroutine(FadeOut());
 		}
 	}
@@ -79,30 +79,30 @@ public class Scene11 : VHS_system
 	private IEnumerator FadeOut()
 	{
 		_sceneTest.Mouse.enabled = false;
-		Button[] _button = null;
+		Button[] _buttons = null;
 		foreach (InteractiveScene.Scene item in _sceneTest._scene)
 		{
-			_button = item._img.GetComponentsInChildren<Button>();
-			foreach (Button item2 in _button)
+			_buttons = item._img.GetComponentsInChildren<Button>();
+			foreach (Button button in _buttons)
 			{
-				if (item2.transform.parent.GetComponent<Image>() != null)
+				if (button.transform.parent.GetComponent<Image>() != null)
 				{
-					item2.transform.parent.GetComponent<Image>().raycastTarget = false;
+					button.transform.parent.GetComponent<Image>().raycastTarget = false;
 				}
-				if (item2.GetComponent<Image>() != null)
+				if (button.GetComponent<Image>() != null)
 				{
-					item2.GetComponent<Image>().raycastTarget = false;
+					button.GetComponent<Image>().raycastTarget = false;
 				}
-				item2.interactable = false;
-				if (item2.GetComponent<InteractiveEvent>() != null)
+				button.interactable = false;
+				if (button.GetComponent<InteractiveEvent>() != null)
 				{
-					item2.GetComponent<InteractiveEvent>().Show(false);
+					button.GetComponent<InteractiveEvent>().Show(false);
 				}
 			}
 		}
-		foreach (InteractiveScene.Scene item3 in _sceneTest._scene)
+		foreach (InteractiveScene.Scene scene in _sceneTest._scene)
 		{
-			iTween.FadeTo(item3._img.gameObject, iTween.Hash("amount", 0f, "time", 0.5f, "ignoretimescale", true));
+			iTween.FadeTo(scene._img.gameObject, iTween.Hash("amount", 0f, "time", 0.5f, "ignoretimescale", true));
 		}
 		_sceneTest.PlayTransitionStuff(-1, 2);
 		yield return new WaitForSeconds(4f);
@@ -120,13 +120,13 @@ public class Scene11 : VHS_system
 			{
 				if(Game.GetSave("choice06_attack") != 1)
 				{
-					string[] _txtTemp = { "I had a few spare bullets. They must've fell out of my pocket somewhere here.", "Miałem kilka zapasowych pocisków. Musiały wypaść mi z kieszeni gdzieś tutaj." };
-					_gui.Display(_txtTemp[currentLanguage], null, 4);
+					string[] _text = { "I had a few spare bullets. They must've fell out of my pocket somewhere here.", "Miałem kilka zapasowych pocisków. Musiały wypaść mi z kieszeni gdzieś tutaj." };
+					_gui.Display(_text[currentLanguage], null, 4);
 				}
 				else
 				{
-					string[] _txtTemp = { "That sniper probably had some spare bullets here. I need to find them.", "Tamten snajper najprawdopodobniej miał tu kilka pocisków. Muszą gdzieś tu być." };
-					_gui.Display(_txtTemp[currentLanguage], null, 4);
+					string[] _text = { "That sniper probably had some spare bullets here. I need to find them.", "Tamten snajper najprawdopodobniej miał tu kilka pocisków. Muszą gdzieś tu być." };
+					_gui.Display(_text[currentLanguage], null, 4);
 				}
 				yield return new WaitForSeconds(3.25f);
 				for (int i = 0; i < 4; i++)
@@ -146,8 +146,8 @@ public class Scene11 : VHS_system
 			}
 			else
 			{
-				string[] _txtTemp = { "They packed up their things and went away from here, but maybe they left something behind?", "Spakowali swoje rzeczy i wyjechali, ale może zostawili coś za sobą?" };
-				_gui.Display(_txtTemp[currentLanguage], null, 5);
+				string[] _text = { "They packed up their things and went away from here, but maybe they left something behind?", "Spakowali swoje rzeczy i wyjechali, ale może zostawili coś za sobą?" };
+				_gui.Display(_text[currentLanguage], null, 5);
 				yield return new WaitForSeconds(3.25f);
 				for (int i = 0; i < 3; i++)
 				{
@@ -195,7 +195,7 @@ public class Scene11 : VHS_system
 		yield return new WaitWhile(() => { return THEATRE.time < THEATRE.clip.length - 1; });
 		_power = false;
 		currentMOVIE = null;
-		if ((int)_gui.VHS_state != 0)
+		if (_gui.VHS_state != GUIsystem.VHS.PLAY)
 		{
 			Play();
 		}
@@ -230,7 +230,7 @@ public class Scene11 : VHS_system
 		_power = true;
 		yield return new WaitWhile(() => { return AudioIsDone(); });
 		currentMOVIE = null;
-		if ((int)_gui.VHS_state != 0)
+		if (_gui.VHS_state != GUIsystem.VHS.PLAY)
 		{
 			Play();
 		}
@@ -249,7 +249,7 @@ public class Scene11 : VHS_system
 		_power = true;
 		yield return new WaitWhile(() => { return AudioIsDone(); });
 		currentMOVIE = null;
-		if ((int)_gui.VHS_state != 0)
+		if (_gui.VHS_state != GUIsystem.VHS.PLAY)
 		{
 			Play();
 		}
@@ -285,7 +285,7 @@ public class Scene11 : VHS_system
 
 	private IEnumerator Checkpoint36()
 	{
-		string[] _text01 = { "Dimitri: The war is over...", "Dimitri: Wojna się skończyła..." };
+		string[] _text = { "Dimitri: The war is over...", "Dimitri: Wojna się skończyła..." };
 		Game.TimerSave();
 		Game.SaveCheckpoint(36);
 		ChangeToMovie(ENDING_Neutral);
@@ -296,19 +296,19 @@ public class Scene11 : VHS_system
 			AchievementManager.AchievementUnlock(AchievementManager.Achievement.ITS_NOT_OVER, true);
 		}
 		yield return new WaitForSeconds(74.5f);
-		_gui.Display(_text01[currentLanguage], null, 3);
+		_gui.Display(_text[currentLanguage], null, 3);
 		yield return new WaitWhile(() => { return AudioIsDone(); });
 		_power = false;
 		currentMOVIE = null;
-		if ((int)_gui.VHS_state != 0)
+		if (_gui.VHS_state != GUIsystem.VHS.PLAY)
 		{
 			Play();
 		}
 		yield return new WaitForSeconds(2f);
 		if(!MainMenu.skipEnding)
 		{
-			string[] _text03 = { "All lies", "Same kłamstwa" };
-			Game.ending[currentLanguage] = _text03[currentLanguage];
+			string[] _endingName = { "All lies", "Same kłamstwa" };
+			Game.ending[currentLanguage] = _endingName[currentLanguage];
 			Game.Save("ending_neutral", 1);
 		}
 		Game.LoadLevelIfNotCollectorMode(2);
@@ -328,15 +328,15 @@ public class Scene11 : VHS_system
 		yield return new WaitWhile(() => { return AudioIsDone(); });
 		_power = false;
 		currentMOVIE = null;
-		if ((int)_gui.VHS_state != 0)
+		if (_gui.VHS_state != GUIsystem.VHS.PLAY)
 		{
 			Play();
 		}
 		yield return new WaitForSeconds(2f);
 		if(!MainMenu.skipEnding)
 		{
-			string[] _text03 = { "Bleeding out", "Wykrwawiając się" };
-			Game.ending[currentLanguage] = _text03[currentLanguage];
+			string[] _endingName = { "Bleeding out", "Wykrwawiając się" };
+			Game.ending[currentLanguage] = _endingName[currentLanguage];
 			Game.Save("ending_bleed", 1);
 		}
 		Game.LoadLevelIfNotCollectorMode(2);
@@ -356,15 +356,15 @@ public class Scene11 : VHS_system
 		yield return new WaitWhile(() => { return AudioIsDone(); });
 		_power = false;
 		currentMOVIE = null;
-		if ((int)_gui.VHS_state != 0)
+		if (_gui.VHS_state != GUIsystem.VHS.PLAY)
 		{
 			Play();
 		}
 		yield return new WaitForSeconds(2f);
 		if(!MainMenu.skipEnding)
 		{
-			string[] _text03 = { "The fall", "Jesień" };
-			Game.ending[currentLanguage] = _text03[currentLanguage];
+			string[] _endingName = { "The fall", "Jesień" };
+			Game.ending[currentLanguage] = _endingName[currentLanguage];
 			Game.Save("ending_fall", 1);
 		}
 		Game.LoadLevelIfNotCollectorMode(2);
@@ -385,7 +385,7 @@ public class Scene11 : VHS_system
 		_power = true;
 		yield return new WaitWhile(() => { return AudioIsDone(); });
 		currentMOVIE = null;
-		if ((int)_gui.VHS_state != 0)
+		if (_gui.VHS_state != GUIsystem.VHS.PLAY)
 		{
 			Play();
 		}
@@ -393,8 +393,8 @@ public class Scene11 : VHS_system
 		yield return new WaitForSeconds(2f);
 		if(!MainMenu.skipEnding)
 		{
-			string[] _text03 = { "<color=yellow>Hope</color>", "<color=yellow>Nadzieja</color>" };
-			Game.ending[currentLanguage] = _text03[currentLanguage];
+			string[] _endingName = { "<color=yellow>Hope</color>", "<color=yellow>Nadzieja</color>" };
+			Game.ending[currentLanguage] = _endingName[currentLanguage];
 			Game.Save("ending_true", 1);
 		}
 		Game.LoadLevelIfNotCollectorMode(2);
