@@ -9,10 +9,10 @@ using SaveNamespace;
 public class Scene_Trailer : MonoBehaviour
 {
     bool _power;
-    float timerTest;
+    float selectTime;
     int choiceSelected = -1;
 
-    ShowcaseOperator showcaseTest;
+    ShowcaseOperator showcase;
     GUIsystem _gui;
 
     public Image QTE;
@@ -135,7 +135,7 @@ public class Scene_Trailer : MonoBehaviour
             AchievementManager.AchievementUnlock(AchievementManager.Achievement.ALMOST_LIKE_DLC, true);
         }
 
-        showcaseTest.CanvasesToggle(true);
+        showcase.CanvasesToggle(true);
 
         _gui._effect0.staticMagnetude = 0;
         _gui._effect0.enabled = _gui._effect1.enabled = false;
@@ -165,12 +165,12 @@ public class Scene_Trailer : MonoBehaviour
 
     IEnumerator Scene_Play()
     {
-        showcaseTest = Object.FindObjectOfType<ShowcaseOperator>();
+        showcase = Object.FindObjectOfType<ShowcaseOperator>();
         _gui = GUIsystem.Init;
 
         _gui._effect0.staticMagnetude = 0;
         _gui._effect0.enabled = _gui._effect1.enabled = false;
-        showcaseTest.CanvasesToggle(false);
+        showcase.CanvasesToggle(false);
         QTE.enabled = false;
         _choiceImg1.interactable = false;
         _choiceImg2.interactable = false;
@@ -227,7 +227,7 @@ public class Scene_Trailer : MonoBehaviour
                 _choiceImg1.OnPointerEnter(empty);
                 _choiceImg2.OnPointerExit(empty);
                 choiceSelected = 0;
-                timerTest = Time.time;
+                selectTime = Time.time;
             }
             else if (InputOperator.Input.dRight.IsPressed && choiceSelected != 1)
             {
@@ -235,10 +235,10 @@ public class Scene_Trailer : MonoBehaviour
                 _choiceImg1.OnPointerExit(empty);
                 _choiceImg2.OnPointerEnter(empty);
                 choiceSelected = 1;
-                timerTest = Time.time;
+                selectTime = Time.time;
             }
             else if (InputOperator.Input.dLeft.IsPressed == false && InputOperator.Input.dRight.IsPressed == false
-                    && choiceSelected >= 0 && Time.time >= timerTest + 1f)
+                    && choiceSelected >= 0 && Time.time >= selectTime + 1f)
             {
                 PointerEventData empty = new PointerEventData(EventSystem.current);
                 _choiceImg1.OnPointerExit(empty);
