@@ -18,7 +18,7 @@ public class ShowcaseOperator : MonoBehaviour {
 	public State _state = State.NONE;
 	public VHS_State VHS_state = VHS_State.STOP;
 
-	private bool _insteractable = false;
+	private bool _interactable = false;
 	private bool _detail = false;
 	private bool _zoom = false;
 	private bool _helpBox = true;
@@ -41,14 +41,14 @@ public class ShowcaseOperator : MonoBehaviour {
 	private MainMenu _menu;
 
 	private void Awake() {
-		var obj = GameObject.Find("ImageShow").transform;
+		var imageShow = GameObject.Find("ImageShow").transform;
 
-		_blackscreen = obj.Find("_blackScreen").GetComponent<RawImage>();
-		_source = obj.Find("Subject").GetComponent<RawImage>();
+		_blackscreen = imageShow.Find("_blackScreen").GetComponent<RawImage>();
+		_source = imageShow.Find("Subject").GetComponent<RawImage>();
 
-		_help = obj.Find("_BlueBorder").gameObject;
-		_info = obj.Find("_Help").gameObject;
-		scenarioData = obj.Find("ScenarioText").GetComponent<Text>();
+		_help = imageShow.Find("_BlueBorder").gameObject;
+		_info = imageShow.Find("_Help").gameObject;
+		scenarioData = imageShow.Find("ScenarioText").GetComponent<Text>();
 
 		_menu = GameObject.Find("Camera").GetComponent<MainMenu>();
 
@@ -58,7 +58,7 @@ public class ShowcaseOperator : MonoBehaviour {
 	}
 
 	private void Update() {
-		if(!_insteractable) {
+		if(!_interactable) {
 			return;
 		}
 
@@ -184,11 +184,11 @@ public class ShowcaseOperator : MonoBehaviour {
 	private void ShowDetail(bool show) {
 		_detail = show;
 
-		foreach(var obj in _info.GetComponentsInChildren<Transform>()) {
+		foreach(var child in _info.GetComponentsInChildren<Transform>()) {
 			if(show) {
-				iTween.FadeTo(obj.gameObject, iTween.Hash("alpha", 1f, "time", 0.5f));
+				iTween.FadeTo(child.gameObject, iTween.Hash("alpha", 1f, "time", 0.5f));
 			} else {
-				iTween.FadeTo(obj.gameObject, iTween.Hash("alpha", 0f, "time", 0.25f));
+				iTween.FadeTo(child.gameObject, iTween.Hash("alpha", 0f, "time", 0.25f));
 			}
 		}
 	}
@@ -204,13 +204,13 @@ public class ShowcaseOperator : MonoBehaviour {
 	}
 
 	private void ShowHelpBox(bool show) {
-		foreach(var obj in _help.GetComponentsInChildren<Transform>()) {
-			if(obj.GetComponent<Text>()) {
-				obj.GetComponent<Text>().enabled = show;
+		foreach(var child in _help.GetComponentsInChildren<Transform>()) {
+			if(child.GetComponent<Text>()) {
+				child.GetComponent<Text>().enabled = show;
 			}
 
-			if(obj.GetComponent<RawImage>()) {
-				obj.GetComponent<RawImage>().enabled = show;
+			if(child.GetComponent<RawImage>()) {
+				child.GetComponent<RawImage>().enabled = show;
 			}
 		}
 	}
@@ -227,7 +227,7 @@ public class ShowcaseOperator : MonoBehaviour {
 	}
 
 	public void ShowInfo(bool show) {
-		_insteractable = show;
+		_interactable = show;
 
 		if(show) {
 			if(_state == State.MOVIES) {
