@@ -27,14 +27,14 @@ public class Tutorial : MonoBehaviour {
 
 	public Texture2D cursirImg;
 
-	void UpdateDistortion(float i) {
-		vhs_hum.volume = i * 0.25f + 0.5f;
+	void UpdateDistortion(float amount) {
+		vhs_hum.volume = amount * 0.25f + 0.5f;
 
-		_effect0.distortion = i * 0.75f;
-		_effect1.staticMagnetude = i;
+		_effect0.distortion = amount * 0.75f;
+		_effect1.staticMagnetude = amount;
 
-		if(i * 0.1f < 0.25f) {
-			_effect1.staticMagnetude = i * 0.1f;
+		if(amount * 0.1f < 0.25f) {
+			_effect1.staticMagnetude = amount * 0.1f;
 		}
 	}
 
@@ -52,7 +52,7 @@ public class Tutorial : MonoBehaviour {
 		StartCoroutine("randomDistortion");
 	}
 
-	IEnumerator KeyboardNotificationTest() {
+	IEnumerator ShowKeyboardNotification() {
 		_keyboardNotification = true;
 		messageLanguage.text = "Use keyboard to navigate\nUżyj klawiatury do nawigowania";
 
@@ -119,7 +119,7 @@ public class Tutorial : MonoBehaviour {
 		}
 
 		if(Input.GetMouseButtonDown(0) && !_keyboardNotification) {
-			StartCoroutine(KeyboardNotificationTest());
+			StartCoroutine(ShowKeyboardNotification());
 		}
 
 		if(_languageChoosing) {
@@ -165,9 +165,9 @@ public class Tutorial : MonoBehaviour {
 
 		_steamMessage.text = "Initializing...\nPlease wait!";
 
-		SteamManager test = FindObjectOfType<SteamManager>();
-		if(test != null) {
-			test.TryInitializing_OMG_IfThisDoesntWork_I_Will_KMS();
+		SteamManager steamManager = FindObjectOfType<SteamManager>();
+		if(steamManager != null) {
+			steamManager.TryInitializing_OMG_IfThisDoesntWork_I_Will_KMS();
 		}
 
 		yield return new WaitForSecondsRealtime(1f);
@@ -196,13 +196,13 @@ public class Tutorial : MonoBehaviour {
 
 	private IEnumerator LoadGame() {
 		Application.backgroundLoadingPriority = ThreadPriority.BelowNormal;
-		AsyncOperation _asyncStuff = SceneManager.LoadSceneAsync(1, LoadSceneMode.Single);
-		_asyncStuff.allowSceneActivation = false;
+		AsyncOperation asyncLoad = SceneManager.LoadSceneAsync(1, LoadSceneMode.Single);
+		asyncLoad.allowSceneActivation = false;
 
-		yield return new WaitUntil(() => _asyncStuff.progress >= 0.9f);
+		yield return new WaitUntil(() => asyncLoad.progress >= 0.9f);
 
 		Application.backgroundLoadingPriority = ThreadPriority.High;
-		_asyncStuff.allowSceneActivation = true;
+		asyncLoad.allowSceneActivation = true;
 	}
 
 	void Fade(bool fadeIn) {
