@@ -647,7 +647,7 @@ public class MainMenu : MonoBehaviour
         showMusic = (Game.GetSave("ending_neutral") != 1 ? false : true);
         showPlot = (Game.GetSave("ending_true") != 1 ? false : true);
 
-        Translate2();
+        TranslatePlayItem();
 
         _staticEffect.alpha = 0f;
         _staticEffect.staticMagnetude = 0f;
@@ -1117,36 +1117,36 @@ public class MainMenu : MonoBehaviour
 
     private void CheckForAchievement_LAST()
     {
-        int newNum = 0;
+        int checkedCount = 0;
         for (int i = 0; i < _extrasPhotos_checked.Length; i++)
         {
-            newNum += _extrasPhotos_checked[i];
+            checkedCount += _extrasPhotos_checked[i];
         }
         for (int i = 0; i < _extrasMovies_checked.Length; i++)
         {
-            newNum += _extrasMovies_checked[i];
+            checkedCount += _extrasMovies_checked[i];
         }
         for (int i = 0; i < _extrasSoundtrack_checked.Length; i++)
         {
-            newNum += _extrasSoundtrack_checked[i];
+            checkedCount += _extrasSoundtrack_checked[i];
         }
 
-        if (_extrasChecked_total - newNum <= 3)
+        if (_extrasChecked_total - checkedCount <= 3)
             AchievementManager.AchievementUnlock(AchievementManager.Achievement.ITS_NOT_THAT_SIMPLE, true);
     }
 
     private void CheckForAchievement_THANKSFORPLAYING()
     {
-        int value = 0;
+        int unlockedCount = 0;
         foreach (RawImage item in achievements)
         {
             if (!item.GetComponent<Achievement_Data>().isLocked)
             {
-                value++;
+                unlockedCount++;
             }
         }
 
-        if (value >= 29)
+        if (unlockedCount >= 29)
         {
             if (Game.GetSave("ending_true") == 1 && Game.GetSave("ending_fall") == 1 && Game.GetSave("ending_bleed") == 1 && Game.GetSave("ending_neutral") == 1)
             {
@@ -1952,7 +1952,7 @@ public class MainMenu : MonoBehaviour
                         selectableSave.Find("_deleteText").GetComponent<Text>().text = currentLanguage == 0 ? "Hold the <color=cyan>DELETE</color> button to" + "\n"
                                 + "clear save slot data." : "Przytrzymaj <color=cyan>DELETE</color> aby" + "\n" + "usunąć stan gry.";
 
-                        deleteNum = 0;
+                        deleteProgress = 0;
                     }
                     break;
                 #endregion
@@ -1989,12 +1989,12 @@ public class MainMenu : MonoBehaviour
     }
     #endregion
     #region Save Operate
-    private int deleteNum = 0;
+    private int deleteProgress = 0;
     private void DeleteSlot()
     {
-        deleteNum++;
+        deleteProgress++;
 
-        switch (deleteNum)
+        switch (deleteProgress)
         {
             case 1:
                 if (currentLanguage == 1)
@@ -2046,7 +2046,7 @@ public class MainMenu : MonoBehaviour
                 else
                     selectableSave.Find("_deleteText").GetComponent<Text>().text = "Hold the <color=cyan>DELETE</color> button to" + "\n" + "clear save slot data.";
 
-                deleteNum = 0;
+                deleteProgress = 0;
 
                 Game.currentSlot = _currentSaveSlot;
 
@@ -2115,9 +2115,9 @@ public class MainMenu : MonoBehaviour
         }
     }
     #endregion
-    private void UpdateHighlighterPivot(float i) { _highlighter.rectTransform.pivot = new Vector2(i, 0.5f); }
+    private void UpdateHighlighterPivot(float pivotX) { _highlighter.rectTransform.pivot = new Vector2(pivotX, 0.5f); }
 
-    private void UpdateHighlighterSize(Vector2 i) { _highlighter.rectTransform.sizeDelta = i; }
+    private void UpdateHighlighterSize(Vector2 size) { _highlighter.rectTransform.sizeDelta = size; }
 
     private void Refresh()
     {
@@ -2469,7 +2469,7 @@ public class MainMenu : MonoBehaviour
                     "K.I.A.", "Never", "False Courage", "Execution", "F. Sacrifice"
                 };
 
-                string[] ending_nameLK = new string[10]
+                string[] ending_namePL = new string[10]
                 {
                     "Same kłamstwa", "Wykrwawiając się", "Jesień", "Nadzieja", "Za honor",
                     "K.I.A.", "Nigdy", "Fałszywa odwaga", "Egzekucja", "Poświęcenie"
@@ -2478,7 +2478,7 @@ public class MainMenu : MonoBehaviour
                 for (int i = 0; i < selectableEndingList.Length; i++)
                 {
                     selectableEndingList[i].enabled = true;
-                    selectableEndingList[i].text = (currentLanguage == 0 ? ending_nameEN[i] : ending_nameLK[i]);
+                    selectableEndingList[i].text = (currentLanguage == 0 ? ending_nameEN[i] : ending_namePL[i]);
                     selectableEndingList[i].color = (Game.GetSave(ending_save[i]) != 0 ? Color.white : Color.gray);
                 }
                 selectableEndingList[_currentEndingList].color = Color.red;
@@ -2663,10 +2663,10 @@ public class MainMenu : MonoBehaviour
         _extrasPhotos_checked[_currentPhoto] = 1;
     }
 
-    private bool IntToBool(int num) { return num == 1; }
-    private int BoolToInt(bool num)
+    private bool IntToBool(int value) { return value == 1; }
+    private int BoolToInt(bool value)
     {
-        if (num)
+        if (value)
             return 1;
 
         return 0;
@@ -2699,7 +2699,7 @@ public class MainMenu : MonoBehaviour
         OptionsExtra_info[3].text = !VHSeffect.disableChromaticAberration ? (currentLanguage == 1 ? "<WŁĄCZONY>" : "<ON>") : (currentLanguage == 1 ? "<WYŁĄCZONY>" : "<OFF>");
     }
 
-    private void Translate2()
+    private void TranslatePlayItem()
     {
         int CHECKPOINT = Game.GetCheckpoint();
 
