@@ -209,8 +209,7 @@ public class _Credits : MonoBehaviour
 	private void DisplayRawDecision(int whichOne)
 	{
 		ShowChoice(whichOne);
-		RawImage[] statics = _statics;
-		foreach (RawImage rawImage in statics)
+		foreach (RawImage rawImage in _statics)
 		{
 			rawImage.enabled = true;
 		}
@@ -292,8 +291,8 @@ public class _Credits : MonoBehaviour
 			{
 				if (Game.GetSave("choice01_escape") != 0)
 				{
-					string[] array10 = new string[2] { "You chose to escape the patrolling guards.", "Postanowiłeś uciec strażnikom." };
-					ResultText.text = array10[currentLanguage];
+					string[] result = new string[2] { "You chose to escape the patrolling guards.", "Postanowiłeś uciec strażnikom." };
+					ResultText.text = result[currentLanguage];
 				}
 				else
 				{
@@ -302,8 +301,8 @@ public class _Credits : MonoBehaviour
 			}
 			else
 			{
-				string[] array11 = new string[2] { "You thought and attempted to kill a sleeping guard.", "Chciałeś i spróbowałeś zabić śpiącego strażnika." };
-				ResultText.text = array11[currentLanguage];
+				string[] result = new string[2] { "You thought and attempted to kill a sleeping guard.", "Chciałeś i spróbowałeś zabić śpiącego strażnika." };
+				ResultText.text = result[currentLanguage];
 			}
 			break;
 		case 1:
@@ -311,8 +310,8 @@ public class _Credits : MonoBehaviour
 			{
 				if (Game.GetSave("choice02_armed") != 0)
 				{
-					string[] array6 = new string[2] { "You decided to arm yourself before attacking.", "Uzbroiłeś się przed zaatakowaniem strażnika." };
-					ResultText.text = array6[currentLanguage];
+					string[] result = new string[2] { "You decided to arm yourself before attacking.", "Uzbroiłeś się przed zaatakowaniem strażnika." };
+					ResultText.text = result[currentLanguage];
 				}
 				else
 				{
@@ -321,8 +320,8 @@ public class _Credits : MonoBehaviour
 			}
 			else
 			{
-				string[] array7 = new string[2] { "You decided attack the soldier first.", "Zaatakowałeś strażnika gołymi rękoma." };
-				ResultText.text = array7[currentLanguage];
+				string[] result = new string[2] { "You decided attack the soldier first.", "Zaatakowałeś strażnika gołymi rękoma." };
+				ResultText.text = result[currentLanguage];
 			}
 			break;
 		case 2:
@@ -330,8 +329,8 @@ public class _Credits : MonoBehaviour
 			{
 				if (Game.GetSave("choice03_accept") != 0)
 				{
-					string[] array8 = new string[2] { "You accepted their offer.", "Zaakceptowałeś ich ofertę." };
-					ResultText.text = array8[currentLanguage];
+					string[] result = new string[2] { "You accepted their offer.", "Zaakceptowałeś ich ofertę." };
+					ResultText.text = result[currentLanguage];
 				}
 				else
 				{
@@ -340,8 +339,8 @@ public class _Credits : MonoBehaviour
 			}
 			else
 			{
-				string[] array9 = new string[2] { "You showed them what you really think.", "Pokazałeś im co naprawdę o tym myślisz." };
-				ResultText.text = array9[currentLanguage];
+				string[] result = new string[2] { "You showed them what you really think.", "Pokazałeś im co naprawdę o tym myślisz." };
+				ResultText.text = result[currentLanguage];
 			}
 			break;
 		case 3:
@@ -349,8 +348,8 @@ public class _Credits : MonoBehaviour
 			{
 				if (Game.GetSave("choice04_knockout") != 0)
 				{
-					string[] array8 = new string[2] { "You chose to knock out the patrolling guard.", "Ogłuszyłeś strażnika, który patrolował teren." };
-					ResultText.text = array8[currentLanguage];
+					string[] result = new string[2] { "You chose to knock out the patrolling guard.", "Ogłuszyłeś strażnika, który patrolował teren." };
+					ResultText.text = result[currentLanguage];
 				}
 				else
 				{
@@ -359,8 +358,8 @@ public class _Credits : MonoBehaviour
 			}
 			else
 			{
-				string[] array9 = new string[2] { "You chose to take the life of a patrolling guard.", "Odebrałeś życie strażnikowi, który patrolował teren." };
-				ResultText.text = array9[currentLanguage];
+				string[] result = new string[2] { "You chose to take the life of a patrolling guard.", "Odebrałeś życie strażnikowi, który patrolował teren." };
+				ResultText.text = result[currentLanguage];
 			}
 			break;
 		case 4:
@@ -368,8 +367,8 @@ public class _Credits : MonoBehaviour
 			{
 				if (Game.GetSave("choice05_shovel") != 0)
 				{
-					string[] array8 = new string[2] { "You took a risk and obtained the shovel.", "Zaryzykowałeś i zabrałeś łopatę." };
-					ResultText.text = array8[currentLanguage];
+					string[] result = new string[2] { "You took a risk and obtained the shovel.", "Zaryzykowałeś i zabrałeś łopatę." };
+					ResultText.text = result[currentLanguage];
 				}
 				else
 				{
@@ -378,8 +377,8 @@ public class _Credits : MonoBehaviour
 			}
 			else
 			{
-				string[] array9 = new string[2] { "You decided to move on with your battle, leaving the shovel behind.", "Ruszyłeś dalej, zostawiając łopatę." };
-				ResultText.text = array9[currentLanguage];
+				string[] result = new string[2] { "You decided to move on with your battle, leaving the shovel behind.", "Ruszyłeś dalej, zostawiając łopatę." };
+				ResultText.text = result[currentLanguage];
 			}
 			break;
 		case 5:
@@ -387,8 +386,8 @@ public class _Credits : MonoBehaviour
 			{
 				if (Game.GetSave("choice06_sneak") != 0)
 				{
-					string[] array4 = new string[2] { "You took your enemies down by surprise.", "Zaatakowałeś posterunek od flanki." };
-					ResultText.text = array4[currentLanguage];
+					string[] result = new string[2] { "You took your enemies down by surprise.", "Zaatakowałeś posterunek od flanki." };
+					ResultText.text = result[currentLanguage];
 				}
 				else
 				{
@@ -397,8 +396,8 @@ public class _Credits : MonoBehaviour
 			}
 			else
 			{
-				string[] array5 = new string[2] { "You showed your enemies war.", "Pokazałeś wrogom jak wygląda wojna." };
-				ResultText.text = array5[currentLanguage];
+				string[] result = new string[2] { "You showed your enemies war.", "Pokazałeś wrogom jak wygląda wojna." };
+				ResultText.text = result[currentLanguage];
 			}
 			break;
 		case 6:
@@ -406,13 +405,13 @@ public class _Credits : MonoBehaviour
 			{
 				if (Game.GetSave("choice07_supply") != 0 && Game.GetSave("choice07_ammo") == 0)
 				{
-					string[] array2 = new string[2] { "Food and water were chosen over ammo and bandages.", "Jedzenie i woda były ważniejsze, niż amunicja i bandaże." };
-					ResultText.text = array2[currentLanguage];
+					string[] result = new string[2] { "Food and water were chosen over ammo and bandages.", "Jedzenie i woda były ważniejsze, niż amunicja i bandaże." };
+					ResultText.text = result[currentLanguage];
 				}
 				else if (Game.GetSave("choice07_supply") != 0 && Game.GetSave("choice07_ammo") != 0)
 				{
-					string[] array3 = new string[2] { "You were able to obtain both types of supplies.", "Byłeś w stanie zebrać wszystkie zapasy." };
-					ResultText.text = array3[currentLanguage];
+					string[] result = new string[2] { "You were able to obtain both types of supplies.", "Byłeś w stanie zebrać wszystkie zapasy." };
+					ResultText.text = result[currentLanguage];
 				}
 				else
 				{
@@ -421,8 +420,8 @@ public class _Credits : MonoBehaviour
 			}
 			else
 			{
-				string[] array = new string[2] { "Battle supplies were more important than survival supplies.", "Wyposażenie było ważnejsze, niż jedzenie." };
-				ResultText.text = array[currentLanguage];
+				string[] result = new string[2] { "Battle supplies were more important than survival supplies.", "Wyposażenie było ważnejsze, niż jedzenie." };
+				ResultText.text = result[currentLanguage];
 			}
 			break;
 		case 7:
@@ -430,8 +429,8 @@ public class _Credits : MonoBehaviour
 			{
 				if (Game.GetSave("choice08_spare") != 0)
 				{
-					string[] array8 = new string[2] { "Surrendered soldier was spared.", "Jeniec został oszczędzony." };
-					ResultText.text = array8[currentLanguage];
+					string[] result = new string[2] { "Surrendered soldier was spared.", "Jeniec został oszczędzony." };
+					ResultText.text = result[currentLanguage];
 				}
 				else
 				{
@@ -440,8 +439,8 @@ public class _Credits : MonoBehaviour
 			}
 			else
 			{
-				string[] array9 = new string[2] { "Surrendered soldier was killed.", "Jeniec został zabity." };
-				ResultText.text = array9[currentLanguage];
+				string[] result = new string[2] { "Surrendered soldier was killed.", "Jeniec został zabity." };
+				ResultText.text = result[currentLanguage];
 			}
 			break;
 		case 8:
@@ -449,23 +448,23 @@ public class _Credits : MonoBehaviour
 			{
 				if (stored_endingName == "Final Sacrifice" || stored_endingName == "Poświęcenie")
 				{
-					string[] array8 = new string[2] { "You saved Rodion. Ivan's Dead. You did what you could.", "Ocaliłeś Rodiona. Ivan nie żyje. Zrobiłeś co mogłeś." };
-					ResultText.text = array8[currentLanguage];
+					string[] result = new string[2] { "You saved Rodion. Ivan's Dead. You did what you could.", "Ocaliłeś Rodiona. Ivan nie żyje. Zrobiłeś co mogłeś." };
+					ResultText.text = result[currentLanguage];
 				}
 				else if (stored_endingName == "Rodion Execution" || stored_endingName == "Egzekucja Rodiona")
 				{
-					string[] array9 = new string[2] { "You've betrayed Rodion.", "Zdradziłeś Rodiona." };
-					ResultText.text = array9[currentLanguage];
+					string[] result = new string[2] { "You've betrayed Rodion.", "Zdradziłeś Rodiona." };
+					ResultText.text = result[currentLanguage];
 				}
 				else if (stored_endingName == "False Courage" || stored_endingName == "Fałszywa odwaga")
 				{
-					string[] array8 = new string[2] { "You saved Rodion. You died for your friend.", "Ocaliłeś Rodiona. Zginąłeś za przyjaciela." };
-					ResultText.text = array8[currentLanguage];
+					string[] result = new string[2] { "You saved Rodion. You died for your friend.", "Ocaliłeś Rodiona. Zginąłeś za przyjaciela." };
+					ResultText.text = result[currentLanguage];
 				}
 				else if (stored_endingName == "K.I.A." || stored_endingName == "K.I.A.")
 				{
-					string[] array8 = new string[2] { "You left Rodion to die. You were defeated by Ivan.", "Zostawiłeś Rodiona na śmierć. Zostałeś pokonany przez Ivana." };
-					ResultText.text = array8[currentLanguage];
+					string[] result = new string[2] { "You left Rodion to die. You were defeated by Ivan.", "Zostawiłeś Rodiona na śmierć. Zostałeś pokonany przez Ivana." };
+					ResultText.text = result[currentLanguage];
 				}
 				else
 				{
@@ -474,8 +473,8 @@ public class _Credits : MonoBehaviour
 			}
 			else
 			{
-				string[] array9 = new string[2] { "You left Rodion to die. You killed Ivan, but they pulled the trigger.", "Zostawiłeś Rodiona na śmierć. Zabiłeś Ivana, ale oni pociągnęli za spust." };
-				ResultText.text = array9[currentLanguage];
+				string[] result = new string[2] { "You left Rodion to die. You killed Ivan, but they pulled the trigger.", "Zostawiłeś Rodiona na śmierć. Zabiłeś Ivana, ale oni pociągnęli za spust." };
+				ResultText.text = result[currentLanguage];
 			}
 			break;
 		default:
@@ -621,8 +620,7 @@ public class _Credits : MonoBehaviour
 
 	private void StaticAnimations()
 	{
-		RawImage[] statics = _statics;
-		foreach (RawImage rawImage in statics)
+		foreach (RawImage rawImage in _statics)
 		{
 			rawImage.uvRect = new Rect(new Vector2(UnityEngine.Random.Range(0f, 50f), UnityEngine.Random.Range(0f, 50f)), new Vector2(1f, 1f));
 			rawImage.uvRect = new Rect(new Vector2(UnityEngine.Random.Range(0f, 50f), UnityEngine.Random.Range(0f, 50f)), new Vector2(1f, 1f));
