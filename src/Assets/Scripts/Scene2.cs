@@ -65,7 +65,7 @@ public class Scene2 : VHS_system
 		AchievementManager.AchievementUnlock(AchievementManager.Achievement.ON_THE_LOOSE);
 		yield return new WaitUntil(() => THEATRE.time > 33F);
 		_power = false;
-		if(_gui.VHS_state != 0)
+		if(_gui.VHS_state != GUIsystem.VHS.PLAY)
 			Play();
 		yield return new WaitWhile(() => AudioIsDone());
 		
@@ -119,7 +119,7 @@ public class Scene2 : VHS_system
 		_power = false;
 		currentMOVIE = null;
 		THEATRE.clip = null;
-		if(_gui.VHS_state != 0)
+		if(_gui.VHS_state != GUIsystem.VHS.PLAY)
 			Play();
 		yield return new WaitForSeconds(0.25F);
 		if(isSaved == false)
@@ -178,7 +178,7 @@ public class Scene2 : VHS_system
 	{
 		Save(9);
 		_power = false;
-		if(_gui.VHS_state != 0)
+		if(_gui.VHS_state != GUIsystem.VHS.PLAY)
 			Play();
 		
 		ChangeToMovie(_endingMovie);
@@ -188,7 +188,7 @@ public class Scene2 : VHS_system
 		yield return new WaitWhile(() => AudioIsDone());
 		_power = false;
 		currentMOVIE = null;
-		if(_gui.VHS_state != 0)
+		if(_gui.VHS_state != GUIsystem.VHS.PLAY)
 			Play();
 		Effect(EffectType.VERY_STRONG);
 		yield return new WaitForSeconds(1.25F);

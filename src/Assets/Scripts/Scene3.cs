@@ -77,7 +77,7 @@ public class Scene3 : VHS_system
 		_power = true;
 		yield return new WaitWhile(() => THEATRE.time < (THEATRE.clip.length - 3D));
 		_power = false;
-		if(_gui.VHS_state != 0)
+		if(_gui.VHS_state != GUIsystem.VHS.PLAY)
 			Play();
 		yield return new WaitWhile(() => AudioIsDone());
 		
@@ -89,7 +89,7 @@ public class Scene3 : VHS_system
 		Save(11);
 		isIntro = false;
 		_power = false;
-		if(_gui.VHS_state != 0)
+		if(_gui.VHS_state != GUIsystem.VHS.PLAY)
 			Play();
 		
 		yield return new WaitForSeconds(1.25F);
@@ -125,7 +125,7 @@ public class Scene3 : VHS_system
 		yield return new WaitWhile(() => THEATRE.time < (THEATRE.clip.length - 3D));
 		_power = false;
 		currentMOVIE = null;
-		if(_gui.VHS_state != 0)
+		if(_gui.VHS_state != GUIsystem.VHS.PLAY)
 			Play();
 		yield return new WaitWhile(() => AudioIsDone());
 		
@@ -177,7 +177,7 @@ public class Scene3 : VHS_system
 		yield return new WaitWhile(() => THEATRE.time < (THEATRE.clip.length - 1D));
 		_power = false;
 		currentMOVIE = null;
-		if(_gui.VHS_state != 0)
+		if(_gui.VHS_state != GUIsystem.VHS.PLAY)
 			Play();
 		yield return new WaitWhile(() => AudioIsDone());
 		
@@ -196,7 +196,7 @@ public class Scene3 : VHS_system
 		yield return new WaitWhile(() => THEATRE.time < (THEATRE.clip.length - 1D));
 		_power = false;
 		currentMOVIE = null;
-		if(_gui.VHS_state != 0)
+		if(_gui.VHS_state != GUIsystem.VHS.PLAY)
 			Play();
 		yield return new WaitWhile(() => AudioIsDone());
 		
@@ -226,7 +226,7 @@ public class Scene3 : VHS_system
 		yield return new WaitWhile(() => THEATRE.time < (THEATRE.clip.length - 1D));
 		_power = false;
 		currentMOVIE = null;
-		if(_gui.VHS_state != 0)
+		if(_gui.VHS_state != GUIsystem.VHS.PLAY)
 			Play();
 		yield return new WaitWhile(() => AudioIsDone());
 		

@@ -54,7 +54,7 @@ public class Scene4 : VHS_system
 		yield return new WaitUntil(() => THEATRE.time > 7D);
 		currentMOVIE = null;
 		_power = false;
-		if(_gui.VHS_state != 0)
+		if(_gui.VHS_state != GUIsystem.VHS.PLAY)
 			Play();
 		yield return new WaitUntil(() => THEATRE.time > 9D);
 		
@@ -69,7 +69,7 @@ public class Scene4 : VHS_system
 		yield return new WaitUntil(() => THEATRE.time > 22D);
 		currentMOVIE = null;
 		_power = false;
-		if(_gui.VHS_state != 0)
+		if(_gui.VHS_state != GUIsystem.VHS.PLAY)
 			Play();
 		yield return new WaitUntil(() => THEATRE.time > 25D);
 		
@@ -85,7 +85,7 @@ public class Scene4 : VHS_system
 		yield return new WaitWhile(() => AudioIsDone());
 		currentMOVIE = null;
 		THEATRE.isLooping = false;
-		if(_gui.VHS_state != 0)
+		if(_gui.VHS_state != GUIsystem.VHS.PLAY)
 			Play();
 		Effect(EffectType.VERY_STRONG);
 		string[] gameoverText = { "Rewind and try again.", "Cofnij taśmę i spróbuj ponownie." };
@@ -123,7 +123,7 @@ public class Scene4 : VHS_system
 		yield return new WaitWhile(() => THEATRE.time < (THEATRE.clip.length - 1D));
 		_power = false;
 		currentMOVIE = null;
-		if(_gui.VHS_state != 0)
+		if(_gui.VHS_state != GUIsystem.VHS.PLAY)
 			Play();
 		yield return new WaitWhile(() => AudioIsDone());
 		
@@ -139,7 +139,7 @@ public class Scene4 : VHS_system
 		yield return new WaitUntil(() => THEATRE.time > 40F);
 		_power = false;
 		currentMOVIE = null;
-		if(_gui.VHS_state != 0)
+		if(_gui.VHS_state != GUIsystem.VHS.PLAY)
 			Play();
 		yield return new WaitUntil(() => THEATRE.time > 48D);
 		
