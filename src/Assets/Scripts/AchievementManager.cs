@@ -102,19 +102,19 @@ public static class AchievementManager
 			Debug.LogError("Steam Manager is not initialized! What is the point even?1+1+");
 			return;
 		}
-		if ((int)_data >= 30)
+		if (_data >= Achievement.FF_STAGE0)
 		{
 			SteamUserStats.SetAchievement(_data.ToString());
 			SteamUserStats.StoreStats();
 			return;
 		}
-		int num = (int)_data;
+		int id = (int)_data;
 		string text = string.Empty;
-		if (num < 10)
+		if (id < 10)
 		{
 			text = "0";
 		}
-		text = "slot" + Game.currentSlot + "_ach" + text + num;
+		text = "slot" + Game.currentSlot + "_ach" + text + id;
 		switch (_data)
 		{
 		case Achievement.INVASION:
