@@ -9,22 +9,22 @@ public class Scene1 : VHS_system
     public VideoClip _thirdMovieAudio, _thirdMovieAudio_Lose;
     public VideoClip _choiceLEFT, _choiceRIGHT;
     public VideoClip _fourthMovieData;
-    private string[] _text00 = new string[2] {
+    private string[] _tutorialWarning = new string[2] {
         "<color=red>TUTORIAL:</color>   It's not going to be that easy.\nPay attention and you might survive.",
         "<color=red>SAMOUCZEK:</color> Nie myśl, że będzie tak łatwo.\nSkup się, a może uda Ci się przeżyć."
     };
-    private string[] _text01 = new string[2] {
+    private string[] _tutorialRewind = new string[2] {
         "<color=red>TUTORIAL:</color>   In case of a failure, rewind the tape\nusing <color=green>LEFT SHIFT</color> and try again.",
         "<color=red>SAMOUCZEK:</color> W razie porażki, przewiń taśmę używając\n<color=green>LEWEGO SHIFTA</color> i spróbuj ponownie."
     };
-    private string[] _text02 = new string[2] {
+    private string[] _rewindPrompt = new string[2] {
         "Push the <color=red>LEFT SHIFT</color> to rewind!", "Wciśnij <color=red>LEWY SHIFT</color>, aby cofnąć nagranie!"
     };
-    private string[] _text03 = new string[2] {
+    private string[] _tutorialFastForward = new string[2] {
         "<color=red>TUTORIAL:</color>   You can fast forward the tape\nto the point you died. It stops near a QTE.",
         "<color=red>SAMOUCZEK:</color> Możesz przewinąć tasmę do punktu w którym\nzginąłeś. FASTFORWARD zatrzymuje się przy QTE."
     };
-    private string[] _text04 = new string[2] { "Rewind and try again.", "Cofnij taśmę i spróbuj ponownie." };
+    private string[] _gameoverText = new string[2] { "Rewind and try again.", "Cofnij taśmę i spróbuj ponownie." };
     public Sprite[] _choiceImg;
     public Sprite[] _enter = new Sprite[3];
     private string[] decisionL = new string[2] {
@@ -80,13 +80,13 @@ public class Scene1 : VHS_system
         {
             AchievementManager.AchievementUnlock(AchievementManager.Achievement.WELCOME_TO_YUGOSLAVIA, true);
             yield return new WaitForSeconds(5.25f);
-            _gui.Display(_text01[currentLanguage], null, 8);
+            _gui.Display(_tutorialRewind[currentLanguage], null, 8);
             yield return new WaitForSeconds(8.25f);
-            _gui.Display(_text02[currentLanguage], _gui.defaultSprite(1), 10);
+            _gui.Display(_rewindPrompt[currentLanguage], _gui.defaultSprite(1), 10);
             yield return new WaitForSeconds(0.25f);
         }
         Debug.Log("Done with :     secondary movie");
-        _gui.Display(_text00[currentLanguage], null, 8);
+        _gui.Display(_tutorialWarning[currentLanguage], null, 8);
         yield return new WaitForSeconds(8.25f);
     }
     private IEnumerator Checkpoint1()
@@ -103,7 +103,7 @@ public class Scene1 : VHS_system
             _gui.Display("<color=red>SAMOUCZEK:</color> [...] FASTFORWARD zatrzymuje się\nprzy QTE.",
                 _gui.defaultSprite(2), 5);
         }
-        else { _gui.Display(_text03[currentLanguage], _gui.defaultSprite(2), 8); }
+        else { _gui.Display(_tutorialFastForward[currentLanguage], _gui.defaultSprite(2), 8); }
         yield return new WaitUntil(() => THEATRE.time > 39f);
 
         _power = false;
@@ -121,14 +121,14 @@ public class Scene1 : VHS_system
         yield return new WaitForSeconds(1.25f);
         _power = true;
         yield return new WaitForSeconds(2.75f);
-        _gui.Display(_text04[currentLanguage], _gui.defaultSprite(1));
+        _gui.Display(_gameoverText[currentLanguage], _gui.defaultSprite(1));
         yield return new WaitWhile(() => AudioIsDone());
         currentMOVIE = null;
         THEATRE.enabled = false;
         if (_gui.VHS_state != GUIsystem.VHS.PLAY) { Play(); }
 
         Effect(EffectType.MEDIUM);
-        _gui.Display(_text04[currentLanguage], _gui.defaultSprite(1), 15);
+        _gui.Display(_gameoverText[currentLanguage], _gui.defaultSprite(1), 15);
     }
 
     private IEnumerator Checkpoint1_win()
