@@ -22,23 +22,23 @@ public class Interactable_Pickup : InteractiveEvent
 		iTween.FadeTo(transform.parent.gameObject, iTween.Hash("amount", 0f, "time", 0.25f));
 		Show(false);
 
-		Button[] currentScene = null;
+		Button[] buttons = null;
 		
 		foreach (InteractiveScene.Scene item in _scene._scene)
 		{
-			currentScene = item._img.GetComponentsInChildren<Button>();
+			buttons = item._img.GetComponentsInChildren<Button>();
 
-			foreach (Button item2 in currentScene)
+			foreach (Button button in buttons)
 			{
-				if (item2.transform.parent.GetComponent<Image>() != null)
-					item2.transform.parent.GetComponent<Image>().raycastTarget = false;
-				if (item2.GetComponent<Image>() != null)
-					item2.GetComponent<Image>().raycastTarget = false;
+				if (button.transform.parent.GetComponent<Image>() != null)
+					button.transform.parent.GetComponent<Image>().raycastTarget = false;
+				if (button.GetComponent<Image>() != null)
+					button.GetComponent<Image>().raycastTarget = false;
 
-				item2.interactable = false;
+				button.interactable = false;
 
-				if (item2.GetComponent<InteractiveEvent>() != null)
-					item2.GetComponent<InteractiveEvent>().Show(false);
+				if (button.GetComponent<InteractiveEvent>() != null)
+					button.GetComponent<InteractiveEvent>().Show(false);
 			}
 		}
 
