@@ -13,7 +13,7 @@ public class VHS_system : MonoBehaviour {
     public int currentLanguage;
     float timebeforepause;
     int times_waited;
-    bool achievement_count;
+    bool checkingToiletBreak;
     [SerializeField] VideoClip[] _movieOverlay;
     VideoPlayer _movieObject;
     RawImage _vhsLine;
@@ -25,11 +25,11 @@ public class VHS_system : MonoBehaviour {
     protected AudioHighPassFilter HighPassFilter;
     protected QTE _qte;
     protected DecisionManager _decisionManager;
-    static int notificationSquadSave = 0;
+    static int saveNotificationCount = 0;
     protected void SAVE_GUI() {
         string _string = currentLanguage == 0 ? "Progress saved" : "Postęp został zapisany";
-        notificationSquadSave++;
-        _gui.Display(notificationSquadSave >= 3 ? string.Empty : _string, _gui.defaultSprite(0), 3);
+        saveNotificationCount++;
+        _gui.Display(saveNotificationCount >= 3 ? string.Empty : _string, _gui.defaultSprite(0), 3);
     }
     void Awake() {
         Game.allowedPause = false;
@@ -145,7 +145,7 @@ public class VHS_system : MonoBehaviour {
         _HumSource.Play();
         _textVHS.text = "REWIND <<";
         times_waited = 0;
-        achievement_count = false;
+        checkingToiletBreak = false;
         Time.timeScale = 1;
         _power = false;
         SceneManager.LoadSceneAsync(SceneManager.GetActiveScene().buildIndex);
@@ -160,7 +160,7 @@ public class VHS_system : MonoBehaviour {
         timebeforepause = Time.time;
         times_waited = 0;
         this.InvokeUnscaled("CheckForToiletAchievement", 1.0F);
-        achievement_count = true;
+        checkingToiletBreak = true;
     }
     void Play_event() {
         Effect(EffectType.NONE);
@@ -169,7 +169,7 @@ public class VHS_system : MonoBehaviour {
         _textVHS.text = "PLAY >";
         Invoke("RemoveText", 1.5F);
         times_waited = 0;
-        achievement_count = false;
+        checkingToiletBreak = false;
         Time.timeScale = 1;
     }
     protected virtual void OnPause_event(bool toggle) {
@@ -209,7 +209,7 @@ public class VHS_system : MonoBehaviour {
 
             _textVHS.text = "FASTFORWARD >>";
             times_waited = 0;
-            achievement_count = false;
+            checkingToiletBreak = false;
             Time.timeScale = 5;
             
             THEATRE.playbackSpeed = 5;
@@ -225,7 +225,7 @@ public class VHS_system : MonoBehaviour {
 
             _textVHS.text = "FASTFORWARD >>>";
             times_waited = 0;
-            achievement_count = false;
+            checkingToiletBreak = false;
             Time.timeScale = 10;
 
             THEATRE.playbackSpeed = 10;
@@ -233,7 +233,7 @@ public class VHS_system : MonoBehaviour {
         }
     }
     void CheckForToiletAchievement() {
-        if (!achievement_count) {
+        if (!checkingToiletBreak) {
             return;
         }
         if (timebeforepause - Time.time >= -60 && times_waited <= 60) {
