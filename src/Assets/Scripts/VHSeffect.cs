@@ -91,9 +91,9 @@ public class VHSeffect : MonoBehaviour {
 	 		return;
 	 	}
 
-	 	var vhs_ = GUIsystem.Init.transform.Find("_movieOverlay");
-		vhs_.GetComponent<UnityEngine.UI.RawImage>().enabled = Game.VHS_layer;
-		vhs_.GetComponent<UnityEngine.Video.VideoPlayer>().enabled = Game.VHS_layer;
+	 	var movieOverlay = GUIsystem.Init.transform.Find("_movieOverlay");
+		movieOverlay.GetComponent<UnityEngine.UI.RawImage>().enabled = Game.VHS_layer;
+		movieOverlay.GetComponent<UnityEngine.Video.VideoPlayer>().enabled = Game.VHS_layer;
         
 	 }
 
