@@ -70,7 +70,7 @@ public class PieChart_Data : MonoBehaviour
         }
         for (int i = 0; i < values.Length; i++)
         {
-            Image newWedge = Instantiate(wedgePrefab) as Image;
+            Image newWedge = Instantiate(wedgePrefab);
             newWedge.transform.SetParent(pieVisual.transform, false);
             newWedge.color = wedgeColors[i];
             newWedge.fillAmount = values[i] / sum;

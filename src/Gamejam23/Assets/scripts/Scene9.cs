@@ -94,7 +94,7 @@ public class Scene9 : VHS_system
             string[] text = new string[] { "I still have time to go for supplies.", "Nadal mam czas na znalezienie innych zapasów." };
             string[] decisionL = new string[] { "Since the shovel bought me some time, I can use it to find the remaining supplies.", "Łopata kupiła mi trochę czasu. Mogę znaleźć resztę zapasów." };
             string[] decisionR = new string[] { "But maybe I should just get it over with it and abandon the supplies.", "Z drugiej strony, czy naprawdę potrzebuję wszystkich?" };
-            _gui.Display(text[currentLanguage], (Sprite)null);
+            _gui.Display(text[currentLanguage], null);
             yield return new WaitForSeconds(4.75F);
             _decisionManager.Choice(_choiceImg_supply, new string[] { decisionL[currentLanguage], decisionR[currentLanguage] },
                 new IEnumerator[] { AddSave(12), Teleport(13) });
