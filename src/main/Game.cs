@@ -7,14 +7,14 @@ public static class Game
     public static int currentSlot = 0;
 
     // saving/loading data
-    public static void Save(string data, int index)
+    public static void Save(string key, int value)
     {
-        PlayerPrefs.SetInt("slot" + currentSlot + "_" + data, index);
+        PlayerPrefs.SetInt("slot" + currentSlot + "_" + key, value);
     }
 
-    public static int GetSave(string data)
+    public static int GetSave(string key)
     {
-        return PlayerPrefs.GetInt("slot" + currentSlot + "_" + data);
+        return PlayerPrefs.GetInt("slot" + currentSlot + "_" + key);
     }
 
     public static void DeleteChoiceData()
