@@ -120,16 +120,16 @@ public class Scene8 : VHS_system
 
         yield return new WaitWhile(() => AudioIsDone());
 
-        string[] text1 = { "I should go searching for ammunition and bandages first in case I need to defend myself.", "Moim priorytetem powinna być amunicja i bandaże, gdybym musiał się okopać." };
-        string[] text2 = { "Searching for food and water would make me stay alive longer on my own.", "Z drugiej strony dzięki jedzeniu i wodzie przeżyłbym trochę dłużej." };
+        string[] decisionL = { "I should go searching for ammunition and bandages first in case I need to defend myself.", "Moim priorytetem powinna być amunicja i bandaże, gdybym musiał się okopać." };
+        string[] decisionR = { "Searching for food and water would make me stay alive longer on my own.", "Z drugiej strony dzięki jedzeniu i wodzie przeżyłbym trochę dłużej." };
 
         if (Game.GetSave("choice05_shovel") == 0)
         {
-            text1 = new string[] { "I have wasted too much time, I should abandon the supplies and get the battle equipment.", "Zmarnowałem za dużo czasu. Powinienem porzucić jedzenie, aby zdobyć wyposażenie." };
-            text2 = new string[] { "I have wasted too much time, I have better chance surviving than fighting.", "Nie mam zbyt wiele czasu. Mam większe szanse na przetrwanie mając jedzenie." };
+            decisionL = new string[] { "I have wasted too much time, I should abandon the supplies and get the battle equipment.", "Zmarnowałem za dużo czasu. Powinienem porzucić jedzenie, aby zdobyć wyposażenie." };
+            decisionR = new string[] { "I have wasted too much time, I have better chance surviving than fighting.", "Nie mam zbyt wiele czasu. Mam większe szanse na przetrwanie mając jedzenie." };
         }
 
-        _decisionManager.Choice(_choiceImg, new string[] { text1[currentLanguage], text2[currentLanguage] }, new IEnumerator[] { GoForAmmo(), GoForFood() });
+        _decisionManager.Choice(_choiceImg, new string[] { decisionL[currentLanguage], decisionR[currentLanguage] }, new IEnumerator[] { GoForAmmo(), GoForFood() });
     }
 
     private IEnumerator GoForAmmo()
