@@ -228,26 +228,26 @@ namespace Yugoslavia3D
         void MoveDetect(float x_axis, float y_axis)
         {
             Vector3 motion = new Vector3(InputOperator.Input.strife.Value, 0f, y_axis);
-            motion = transform.TransformDirection(motion) * ((bool)InputOperator.Input.sprint ? 7.0f : 3.0f);
+            motion = transform.TransformDirection(motion) * (InputOperator.Input.sprint ? 7.0f : 3.0f);
 
-            transform.Rotate(0, x_axis * Time.deltaTime * ((bool)InputOperator.Input.sprint ? 255.0f : 100.0f), 0);
+            transform.Rotate(0, x_axis * Time.deltaTime * (InputOperator.Input.sprint ? 255.0f : 100.0f), 0);
 
             controller.Move(motion * Time.deltaTime);
 
 
-            if (InputOperator.Input.changeWeapon[0].WasPressed || gamepadWeaponChange((Vector2)InputOperator.Input.changeWeaponController) == 0)
+            if (InputOperator.Input.changeWeapon[0].WasPressed || gamepadWeaponChange(InputOperator.Input.changeWeaponController) == 0)
             {
                 WeaponChange(0);
             }
-            else if (InputOperator.Input.changeWeapon[1].WasPressed || gamepadWeaponChange((Vector2)InputOperator.Input.changeWeaponController) == 1)
+            else if (InputOperator.Input.changeWeapon[1].WasPressed || gamepadWeaponChange(InputOperator.Input.changeWeaponController) == 1)
             {
                 WeaponChange(1);
             }
-            else if (InputOperator.Input.changeWeapon[2].WasPressed || gamepadWeaponChange((Vector2)InputOperator.Input.changeWeaponController) == 2)
+            else if (InputOperator.Input.changeWeapon[2].WasPressed || gamepadWeaponChange(InputOperator.Input.changeWeaponController) == 2)
             {
                 WeaponChange(2);
             }
-            else if (InputOperator.Input.changeWeapon[3].WasPressed || gamepadWeaponChange((Vector2)InputOperator.Input.changeWeaponController) == 3)
+            else if (InputOperator.Input.changeWeapon[3].WasPressed || gamepadWeaponChange(InputOperator.Input.changeWeaponController) == 3)
             {
                 WeaponChange(3);
             }
