@@ -41,7 +41,7 @@ namespace Yugoslavia3D
 
         int floor;
         int lives = 3;
-        int score, weaponIndex;
+        int score, fireFrame;
         int currentWeaponEquiped;
 
         bool firing, hasGKey = false, hasRing = false, hasSKey = false;
@@ -72,28 +72,28 @@ namespace Yugoslavia3D
         {
             if (weapons[currentWeaponEquiped].ammo > 0 || weapons[currentWeaponEquiped].weaponType == WeaponType.KNIFE)
             {
-                if (weaponIndex < weapons[currentWeaponEquiped].fireAnimations.Length)
+                if (fireFrame < weapons[currentWeaponEquiped].fireAnimations.Length)
                 {
-                    renderModel.sprite = weapons[currentWeaponEquiped].fireAnimations[weaponIndex];
-                    weaponIndex++;
+                    renderModel.sprite = weapons[currentWeaponEquiped].fireAnimations[fireFrame];
+                    fireFrame++;
                     Invoke("Animate", 0.1f);
                     firing = true;
                     if (weapons[currentWeaponEquiped].weaponType == WeaponType.RIFLE || weapons[currentWeaponEquiped].weaponType == WeaponType.CHAINGUN)
                     {
-                        if (weaponIndex > 3 && InputOperator.Input.fire)
+                        if (fireFrame > 3 && InputOperator.Input.fire)
                         {
                             DealDamage();
-                            weaponIndex = 2;
+                            fireFrame = 2;
                         }
                     }
                 }
                 else
                 {
-                    weaponIndex = 0;
+                    fireFrame = 0;
                     renderModel.sprite = weapons[currentWeaponEquiped].fireAnimations[0];
                     firing = false;
                 }
-                switch (weaponIndex)
+                switch (fireFrame)
                 {
                     case 2:
                         AudioManager.SFX.PlayOneShot(weapons[currentWeaponEquiped].weaponHit);
@@ -164,11 +164,11 @@ namespace Yugoslavia3D
 
         public void FlashEffect(bool isDamage)
         {
-            Image h = GameObject.Find("flash").GetComponent<Image>();
+            Image flash = GameObject.Find("flash").GetComponent<Image>();
             
-            h.color = isDamage ? Color.red : new Color(1f, 0.98f, 0.66f, 1f);
-            h.CrossFadeAlpha(1, 0, false);
-            h.CrossFadeAlpha(0, 1, false);
+            flash.color = isDamage ? Color.red : new Color(1f, 0.98f, 0.66f, 1f);
+            flash.CrossFadeAlpha(1, 0, false);
+            flash.CrossFadeAlpha(0, 1, false);
         }
 
         public bool HasKey(bool gold)
