@@ -10,7 +10,7 @@ public class OnControllerChangeScript : MonoBehaviour
     void OnControlModeChanged(ControlManager.ControlMode newMode)
     {
         collectorModeImage.sprite = collectorModeSprites[(int)newMode];
-        if ((int)newMode == 0)
+        if (newMode == ControlManager.ControlMode.PC)
             collectorModeImage.rectTransform.sizeDelta = new Vector2(1, 0.5f);
         else
             collectorModeImage.rectTransform.sizeDelta = new Vector2(1, 1f);
