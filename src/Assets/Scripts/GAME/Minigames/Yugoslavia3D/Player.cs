@@ -41,7 +41,7 @@ namespace Yugoslavia3D
 
         int floor;
         int lives = 3;
-        int score, weaponIndex;
+        int score, fireFrame;
         int currentWeaponEquiped;
 
         bool firing, hasGKey = false, hasRing = false, hasSKey = false;
@@ -72,28 +72,28 @@ namespace Yugoslavia3D
         {
             if (weapons[currentWeaponEquiped].ammo > 0 || weapons[currentWeaponEquiped].weaponType == WeaponType.KNIFE)
             {
-                if (weaponIndex < weapons[currentWeaponEquiped].fireAnimations.Length)
+                if (fireFrame < weapons[currentWeaponEquiped].fireAnimations.Length)
                 {
-                    renderModel.sprite = weapons[currentWeaponEquiped].fireAnimations[weaponIndex];
-                    weaponIndex++;
+                    renderModel.sprite = weapons[currentWeaponEquiped].fireAnimations[fireFrame];
+                    fireFrame++;
                     Invoke("Animate", 0.1f);
                     firing = true;
                     if (weapons[currentWeaponEquiped].weaponType == WeaponType.RIFLE || weapons[currentWeaponEquiped].weaponType == WeaponType.CHAINGUN)
                     {
-                        if (weaponIndex > 3 && InputOperator.Input.fire)
+                        if (fireFrame > 3 && InputOperator.Input.fire)
                         {
                             DealDamage();
-                            weaponIndex = 2;
+                            fireFrame = 2;
                         }
                     }
                 }
                 else
                 {
-                    weaponIndex = 0;
+                    fireFrame = 0;
                     renderModel.sprite = weapons[currentWeaponEquiped].fireAnimations[0];
                     firing = false;
                 }
-                switch (weaponIndex)
+                switch (fireFrame)
                 {
                     case 2:
                         AudioManager.SFX.PlayOneShot(weapons[currentWeaponEquiped].weaponHit);
@@ -164,11 +164,11 @@ namespace Yugoslavia3D
 
         public void FlashEffect(bool isDamage)
         {
-            Image h = GameObject.Find("flash").GetComponent<Image>();
+            Image flash = GameObject.Find("flash").GetComponent<Image>();
             
-            h.color = isDamage ? Color.red : new Color(1f, 0.98f, 0.66f, 1f);
-            h.CrossFadeAlpha(1, 0, false);
-            h.CrossFadeAlpha(0, 1, false);
+            flash.color = isDamage ? Color.red : new Color(1f, 0.98f, 0.66f, 1f);
+            flash.CrossFadeAlpha(1, 0, false);
+            flash.CrossFadeAlpha(0, 1, false);
         }
 
         public bool HasKey(bool gold)
@@ -228,26 +228,26 @@ namespace Yugoslavia3D
         void MoveDetect(float x_axis, float y_axis)
         {
             Vector3 motion = new Vector3(InputOperator.Input.strife.Value, 0f, y_axis);
-            motion = transform.TransformDirection(motion) * ((bool)InputOperator.Input.sprint ? 7.0f : 3.0f);
+            motion = transform.TransformDirection(motion) * (InputOperator.Input.sprint ? 7.0f : 3.0f);
 
-            transform.Rotate(0, x_axis * Time.deltaTime * ((bool)InputOperator.Input.sprint ? 255.0f : 100.0f), 0);
+            transform.Rotate(0, x_axis * Time.deltaTime * (InputOperator.Input.sprint ? 255.0f : 100.0f), 0);
 
             controller.Move(motion * Time.deltaTime);
 
 
-            if (InputOperator.Input.changeWeapon[0].WasPressed || gamepadWeaponChange((Vector2)InputOperator.Input.changeWeaponController) == 0)
+            if (InputOperator.Input.changeWeapon[0].WasPressed || gamepadWeaponChange(InputOperator.Input.changeWeaponController) == 0)
             {
                 WeaponChange(0);
             }
-            else if (InputOperator.Input.changeWeapon[1].WasPressed || gamepadWeaponChange((Vector2)InputOperator.Input.changeWeaponController) == 1)
+            else if (InputOperator.Input.changeWeapon[1].WasPressed || gamepadWeaponChange(InputOperator.Input.changeWeaponController) == 1)
             {
                 WeaponChange(1);
             }
-            else if (InputOperator.Input.changeWeapon[2].WasPressed || gamepadWeaponChange((Vector2)InputOperator.Input.changeWeaponController) == 2)
+            else if (InputOperator.Input.changeWeapon[2].WasPressed || gamepadWeaponChange(InputOperator.Input.changeWeaponController) == 2)
             {
                 WeaponChange(2);
             }
-            else if (InputOperator.Input.changeWeapon[3].WasPressed || gamepadWeaponChange((Vector2)InputOperator.Input.changeWeaponController) == 3)
+            else if (InputOperator.Input.changeWeapon[3].WasPressed || gamepadWeaponChange(InputOperator.Input.changeWeaponController) == 3)
             {
                 WeaponChange(3);
             }
