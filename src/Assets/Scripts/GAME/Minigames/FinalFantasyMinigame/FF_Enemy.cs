@@ -84,14 +84,14 @@ namespace FinalFantasyMinigame {
 			yield break;
 		}
 		public IEnumerator DamageAnimation() {
-			int numToTest = 0;
+			int blinkCount = 0;
 			do {
-				numToTest++;
+				blinkCount++;
 				spriteReference.enabled = false;
 				yield return new WaitForSeconds(0.05f);
 				spriteReference.enabled = true;
 				yield return new WaitForSeconds(0.05f);
-			} while (numToTest < 3);
+			} while (blinkCount < 3);
 
 			yield break;
 		}
@@ -179,7 +179,7 @@ namespace FinalFantasyMinigame {
 			Camera.main.backgroundColor = Color.black;
 			yield return new WaitForSeconds (1f);
 			AudioManager.SFX.PlayOneShot(FF_Game.main.enemyDefeatSFX [3]);
-			StartCoroutine (ExtraRaysTest ());
+			StartCoroutine (FadeInRays ());
 			while (currentTime <= 1) {
 				currentTime += Time.deltaTime * 0.125f;
 				normalizedValue = currentTime;
@@ -208,12 +208,12 @@ namespace FinalFantasyMinigame {
 			yield return new WaitForSeconds (1.5f);
 			Destroy (spriteReference.gameObject);
 		}
-		IEnumerator ExtraRaysTest() {
-			int[] rayCount = new int[] { 0, 1, 2, 3, 4, 5, 6 };
-			foreach(int rayIndex in rayCount) {
-				StartCoroutine (UIExtensions.FadeColor (transform.Find ("ray" + rayIndex).GetComponent<Image> (), Color.white, 1f + ((float)rayIndex * 0.4f)));
+		IEnumerator FadeInRays() {
+			int[] rayIndices = new int[] { 0, 1, 2, 3, 4, 5, 6 };
+			foreach(int rayIndex in rayIndices) {
+				StartCoroutine (UIExtensions.FadeColor (transform.Find ("ray" + rayIndex).GetComponent<Image> (), Color.white, 1f + (rayIndex * 0.4f)));
 				StartCoroutine (UIExtensions.RotateTo (transform.Find ("ray" + rayIndex).GetComponent<RectTransform> (), new Vector3 (0, 0, Random.Range (0f, 360f)), 30f));
-				yield return new WaitForSeconds (0.25f + ((float)rayIndex * 0.35f));
+				yield return new WaitForSeconds (0.25f + (rayIndex * 0.35f));
 			}
 			yield break;
 		}
