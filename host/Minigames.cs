@@ -31,7 +31,7 @@ public static partial class BuildSettings
         for (int i = 0; i < 6; i++)
             SceneStandIn.Child(SceneStandIn.Child(battle.transform.Find("_Windows/_ITEMWindow").gameObject, "selectableItems" + i, typeof(Text)), "amount", typeof(Text));
         GameObject menu = Root("FF_MenuCanvas", typeof(Canvas), typeof(FF_MainMenu));
-        // each hero's three job pictures, shown while picking a job (FF_MainMenu.cs:233-243)
+        // each hero's three job pictures, shown while picking a job (FF_MainMenu.cs:232-242)
         for (int i = 0; i < 3; i++)
         {
             GameObject jobs = SceneStandIn.Child(SceneStandIn.Child(menu, "_Character" + i), "AvailableJobs", typeof(CanvasGroup));

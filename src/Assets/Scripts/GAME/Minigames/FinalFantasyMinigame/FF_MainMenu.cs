@@ -84,7 +84,7 @@ namespace FinalFantasyMinigame
 
         private IEnumerator IntroShow()
         {
-            float currentTimeTest = 0; 
+            float textShownAt = 0; 
             menuGroups[1].alpha = 1; 
             currentState = MainMenu_State.INTRO;
             foreach (Text intro in introText)
@@ -92,8 +92,8 @@ namespace FinalFantasyMinigame
             yield return new WaitForSeconds(0.5f);
             for (int i = 0; i < introText.Length; i++)
             {
-                currentTimeTest = Time.time; StartCoroutine(NESColorFade(introText[i], true));
-                yield return new WaitUntil(() => Time.time > currentTimeTest + (3 + i) || Input.buttonDOWN.WasPressed);
+                textShownAt = Time.time; StartCoroutine(NESColorFade(introText[i], true));
+                yield return new WaitUntil(() => Time.time > textShownAt + (3 + i) || Input.buttonDOWN.WasPressed);
             }
             yield return new WaitUntil(() => Input.buttonDOWN.WasPressed);
             foreach (Text intro in introText)
@@ -181,8 +181,8 @@ namespace FinalFantasyMinigame
 
         private void RefreshSettings()
         {
-            int[] argh;
-            int[] command;
+            int[] cursorX;
+            int[] cursorY;
             switch (currentState)
             {
                 case MainMenu_State.JOB:
@@ -195,9 +195,9 @@ namespace FinalFantasyMinigame
                     cursor.rectTransform.anchoredPosition = new Vector2(200 * (currentMenu - 1) - 100, -50);
                     break;
                 case MainMenu_State.NAME_SELECT:
-                    argh = new int[13] { -305, -265, -225, -185, -145, -105, -15, 35, 75, 115, 155, 195, 235 };
-                    command = new int[6] { 80, 45, 10, -25, -60, -95 };
-                    cursor.rectTransform.anchoredPosition = new Vector2(argh[currentNameX], command[currentNameY]);
+                    cursorX = new int[13] { -305, -265, -225, -185, -145, -105, -15, 35, 75, 115, 155, 195, 235 };
+                    cursorY = new int[6] { 80, 45, 10, -25, -60, -95 };
+                    cursor.rectTransform.anchoredPosition = new Vector2(cursorX[currentNameX], cursorY[currentNameY]);
                     break;
                 case MainMenu_State.NAME_CANCEL:
                     cursor.rectTransform.anchoredPosition = new Vector2(-30, -130);
@@ -206,8 +206,8 @@ namespace FinalFantasyMinigame
                     cursor.rectTransform.anchoredPosition = new Vector2(170, -130);
                     break;
                 case MainMenu_State.OPTIONS:
-                    argh = new int[4] { -145, -45, 130, 250 };
-                    cursor.rectTransform.anchoredPosition = new Vector2(argh[currentOption], -130);
+                    cursorX = new int[4] { -145, -45, 130, 250 };
+                    cursor.rectTransform.anchoredPosition = new Vector2(cursorX[currentOption], -130);
                     break;
             }
             if (currentState != MainMenu_State.NAME_SELECT && currentState != MainMenu_State.NAME_CONFIRM && currentState != MainMenu_State.NAME_CANCEL && currentState != MainMenu_State.NONE)
@@ -217,8 +217,7 @@ namespace FinalFantasyMinigame
                     transform.Find("_Character" + i + "/name").GetComponent<Text>().text = actorNames[i];
                     var currentJob = (GetCharacterJobs(i))[actorJob[i]];
                     transform.Find("_Character" + i + "/class").GetComponent<Text>().text = currentJob.jobName;
-                    var currentJob2 = (GetCharacterJobs(i))[actorJob[i]];
-                    transform.Find("_Character" + i + "/CharacterWithAnimations/sprite").GetComponent<RawImage>().texture = currentJob2.jobSprite.texture;
+                    transform.Find("_Character" + i + "/CharacterWithAnimations/sprite").GetComponent<RawImage>().texture = currentJob.jobSprite.texture;
                 }
             }
         }
