@@ -27,7 +27,7 @@ public static partial class BuildSettings
             foreach (string text in new[] { "name", "HP", "slash", "HPMax", "MP" })
                 SceneStandIn.Child(row, text, typeof(Text));
         }
-        // the item window's six entries, each with its amount as a child (FF_BattleSystem.cs:469)
+        // the item window's six entries, each with its amount as a child (FF_BattleSystem.cs:467)
         for (int i = 0; i < 6; i++)
             SceneStandIn.Child(SceneStandIn.Child(battle.transform.Find("_Windows/_ITEMWindow").gameObject, "selectableItems" + i, typeof(Text)), "amount", typeof(Text));
         GameObject menu = Root("FF_MenuCanvas", typeof(Canvas), typeof(FF_MainMenu));

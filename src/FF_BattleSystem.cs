@@ -43,7 +43,7 @@ namespace FinalFantasyMinigame
         [SerializeField]
         private Slot_State[] slots;
 
-        private FF_Game.Group_Type TargerSelectionType;
+        private FF_Game.Group_Type TargetSelectionType;
         private Image cursor;
         [SerializeField]
         private List<string> inventory = new List<string>();
@@ -57,7 +57,7 @@ namespace FinalFantasyMinigame
         #endregion
 
         #region Temporary stuff
-        private List<IEnumerator> coroutines_to_test = new List<IEnumerator>();
+        private List<IEnumerator> queuedTurns = new List<IEnumerator>();
         private List<string> victorySpoils = new List<string>();
         private List<FF_Enemy> enemies = new List<FF_Enemy>();
         private string currentFunctionCommand = string.Empty;
@@ -117,7 +117,7 @@ namespace FinalFantasyMinigame
 
         public IEnumerator BattleStart()
         {
-            Transform test = null;
+            Transform partyRow = null;
             Image[] transitionsToBeMade = new Image[2];
             List<string> spellsThatHaveBeenLearned = new List<string>();
             float normalizedValue = 0;
@@ -126,18 +126,18 @@ namespace FinalFantasyMinigame
             #region Commence Actor grabbing
             for (int i = 0; i < 3; i++)
             {
-                test = transform.Find("_Windows/_PARTYWindow/Char" + i);
+                partyRow = transform.Find("_Windows/_PARTYWindow/Char" + i);
 
-                foreach (Text childrenTest in test.GetComponentsInChildren<Text>())
+                foreach (Text label in partyRow.GetComponentsInChildren<Text>())
                 {
-                    childrenTest.text = string.Empty;
+                    label.text = string.Empty;
                 }
 
                 if (FF_Game.main.actors.Count > i)
                 {
                     FF_Game.main.actors[i].LearnMagic(ref spellsThatHaveBeenLearned);
-                    FF_Game.main.actors[i].AssingObjects(new Text[] { test.GetChild(0).GetComponent<Text>(), test.GetChild(1).GetComponent<Text>(), test.GetChild(3).GetComponent<Text>(), test.GetChild(4).GetComponent<Text>() }, transform.Find("char" + i + "/sprite").GetComponent<RawImage>());
-                    test.GetChild(2).GetComponent<Text>().text = "/";
+                    FF_Game.main.actors[i].AssingObjects(new Text[] { partyRow.GetChild(0).GetComponent<Text>(), partyRow.GetChild(1).GetComponent<Text>(), partyRow.GetChild(3).GetComponent<Text>(), partyRow.GetChild(4).GetComponent<Text>() }, transform.Find("char" + i + "/sprite").GetComponent<RawImage>());
+                    partyRow.GetChild(2).GetComponent<Text>().text = "/";
                 }
                 else
                 {
@@ -207,23 +207,23 @@ namespace FinalFantasyMinigame
             cursor.enabled = show;
         }
 
-        private void CreateEnemies(RectTransform specialEnemyShit)
+        private void CreateEnemies(RectTransform specialEnemyGroup)
         {
-            RectTransform temp = null;
+            RectTransform enemyGroup = null;
 
-            if (specialEnemyShit != null)
+            if (specialEnemyGroup != null)
             {
-                temp = Instantiate(specialEnemyShit);
+                enemyGroup = Instantiate(specialEnemyGroup);
                 AudioManager.main.StartCoroutine(AudioManager.BGM_Play(FF_Game.main.finalBoss));
             }
             else if (battleStage >= 5)
             {
-                temp = Instantiate(bossStages[chapter].enemyGroups[UnityEngine.Random.Range(0, bossStages[chapter].enemyGroups.Length)]);
+                enemyGroup = Instantiate(bossStages[chapter].enemyGroups[UnityEngine.Random.Range(0, bossStages[chapter].enemyGroups.Length)]);
                 AudioManager.main.StartCoroutine(AudioManager.BGM_Play((chapter >= stages.Length - 1 ? FF_Game.main.finalBoss : FF_Game.main.bossMusic)));
             }
             else
             {
-                temp = Instantiate(stages[chapter].enemyGroups[UnityEngine.Random.Range(0, stages[chapter].enemyGroups.Length)]);
+                enemyGroup = Instantiate(stages[chapter].enemyGroups[UnityEngine.Random.Range(0, stages[chapter].enemyGroups.Length)]);
                 AudioManager.main.StartCoroutine(AudioManager.BGM_Play(FF_Game.main.battleMusic));
             }
 
@@ -232,11 +232,11 @@ namespace FinalFantasyMinigame
             {
                 Destroy(transform.Find("ENEMY_GROUP").GetChild(i).gameObject);
             }
-            temp.SetParent(transform.Find("ENEMY_GROUP"));
-            temp.anchoredPosition3D = Vector3.zero;
-            temp.localScale = Vector3.one;
+            enemyGroup.SetParent(transform.Find("ENEMY_GROUP"));
+            enemyGroup.anchoredPosition3D = Vector3.zero;
+            enemyGroup.localScale = Vector3.one;
 
-            foreach(FF_Enemy enemy in temp.GetComponentsInChildren<FF_Enemy>())
+            foreach(FF_Enemy enemy in enemyGroup.GetComponentsInChildren<FF_Enemy>())
             {
                 if (UnityEngine.Random.value >= 0.95f && enemy.stealItems.Count > 0)
                 {
@@ -284,7 +284,6 @@ namespace FinalFantasyMinigame
 
         private IEnumerator FunctionTurns()
         {
-            List<IEnumerator> enemyEnums = new List<IEnumerator>();
             FF_Game.Actor currentActor = null;
             int deadActors = 0;
             int referenceForBackwards = 0;
@@ -316,7 +315,7 @@ namespace FinalFantasyMinigame
 
                 if (currentActor.currentStatus.Contains(FF_Game.Status_Effect.CONFUSION))
                 {
-                    coroutines_to_test.Add(FF_Game.main.Turn_Actor(currentlyActiveActor, "ATTACK", UnityEngine.Random.Range(0, 3), 0));
+                    queuedTurns.Add(FF_Game.main.Turn_Actor(currentlyActiveActor, "ATTACK", UnityEngine.Random.Range(0, 3), 0));
                     currentlyActiveActor++;
                     if (currentlyActiveActor > 2)
                     {
@@ -351,16 +350,15 @@ namespace FinalFantasyMinigame
 
             for (int i = 0; i < enemies.Count; i++)
             {
-                coroutines_to_test.Add(FF_Game.main.Turn_Enemy(enemies[i], (enemies[i].actions.Length <= 1 ? enemies[i].actions[0] : enemies[i].actions[UnityEngine.Random.Range(0, enemies[i].actions.Length)]), UnityEngine.Random.Range(0, FF_Game.main.actors.Count + 1)));
+                queuedTurns.Add(FF_Game.main.Turn_Enemy(enemies[i], (enemies[i].actions.Length <= 1 ? enemies[i].actions[0] : enemies[i].actions[UnityEngine.Random.Range(0, enemies[i].actions.Length)]), UnityEngine.Random.Range(0, FF_Game.main.actors.Count + 1)));
             }
 
-            enemyEnums = coroutines_to_test;
-            foreach (IEnumerator enumTest in enemyEnums)
+            foreach (IEnumerator turn in queuedTurns)
             {
-                yield return StartCoroutine(enumTest);
+                yield return StartCoroutine(turn);
             }
             yield return StartCoroutine(Status_Poison());
-            coroutines_to_test.Clear();
+            queuedTurns.Clear();
 
             EnemyWindow_Refresh();
             if (enemies.Count == 0)
@@ -483,13 +481,13 @@ namespace FinalFantasyMinigame
 
         private void RefreshMagic()
         {
-            FF_Game.Ability item = new FF_Game.Ability();
+            FF_Game.Ability magic = new FF_Game.Ability();
 
             for (int i = 0; i < 6; i++)
             {
-                item = FF_Game.main.magics[FF_Game.main.GetMagicID(FF_Game.main.actors[currentlyActiveActor].MagicList.Count <= i + itemSkip ? string.Empty : FF_Game.main.actors[currentlyActiveActor].MagicList[i + itemSkip])];
-                selectableItems[i].text = FF_Game.main.actors[currentlyActiveActor].MagicList.Count <= i + itemSkip ? string.Empty : item.Name;
-                selectableItems[i].rectTransform.GetChild(0).GetComponent<Text>().text = FF_Game.main.actors[currentlyActiveActor].MagicList.Count <= i + itemSkip ? string.Empty : (item.amount >= 10 ? item.amount.ToString() : "0" + item.amount.ToString());
+                magic = FF_Game.main.magics[FF_Game.main.GetMagicID(FF_Game.main.actors[currentlyActiveActor].MagicList.Count <= i + itemSkip ? string.Empty : FF_Game.main.actors[currentlyActiveActor].MagicList[i + itemSkip])];
+                selectableItems[i].text = FF_Game.main.actors[currentlyActiveActor].MagicList.Count <= i + itemSkip ? string.Empty : magic.Name;
+                selectableItems[i].rectTransform.GetChild(0).GetComponent<Text>().text = FF_Game.main.actors[currentlyActiveActor].MagicList.Count <= i + itemSkip ? string.Empty : (magic.amount >= 10 ? magic.amount.ToString() : "0" + magic.amount.ToString());
             }
 
             if (currentItem < 0)
@@ -506,12 +504,12 @@ namespace FinalFantasyMinigame
 
         private void RefreshTargetSelect()
         {
-            Image temp = null;
+            Image extraCursor = null;
             Vector2 position = Vector2.zero;
 
             cursor.enabled = false;
             CleanUpCursors();
-            if (TargerSelectionType == FF_Game.Group_Type.SINGLE || TargerSelectionType == FF_Game.Group_Type.SINGLE_ONLY)
+            if (TargetSelectionType == FF_Game.Group_Type.SINGLE || TargetSelectionType == FF_Game.Group_Type.SINGLE_ONLY)
             {
                 if (currentTarget < 0)
                 {
@@ -537,13 +535,13 @@ namespace FinalFantasyMinigame
                     cursor_extra = new Image[FF_Game.main.actors.Count];
                     foreach (FF_Game.Actor actor in FF_Game.main.actors)
                     {
-                        temp = Instantiate(cursor);
-                        temp.rectTransform.SetParent(transform);
-                        temp.rectTransform.localScale = Vector3.one;
-                        temp.rectTransform.anchoredPosition3D = new Vector3(actor.Position_wAnim.x - 50, actor.Position_wAnim.y, 0);
-                        temp.enabled = true;
+                        extraCursor = Instantiate(cursor);
+                        extraCursor.rectTransform.SetParent(transform);
+                        extraCursor.rectTransform.localScale = Vector3.one;
+                        extraCursor.rectTransform.anchoredPosition3D = new Vector3(actor.Position_wAnim.x - 50, actor.Position_wAnim.y, 0);
+                        extraCursor.enabled = true;
 
-                        cursor_extra[cursor_extra_count] = temp;
+                        cursor_extra[cursor_extra_count] = extraCursor;
                         cursor_extra_count++;
                     }
                 }
@@ -552,13 +550,13 @@ namespace FinalFantasyMinigame
                     cursor_extra = new Image[enemies.Count];
                     foreach (FF_Enemy enemy in enemies)
                     {
-                        temp = Instantiate(cursor);
-                        temp.rectTransform.SetParent(transform);
-                        temp.rectTransform.localScale = Vector3.one;
-                        temp.rectTransform.anchoredPosition3D = new Vector3(enemy.ImageReference.anchoredPosition.x - 100, enemy.ImageReference.anchoredPosition.y, 0);
-                        temp.enabled = true;
+                        extraCursor = Instantiate(cursor);
+                        extraCursor.rectTransform.SetParent(transform);
+                        extraCursor.rectTransform.localScale = Vector3.one;
+                        extraCursor.rectTransform.anchoredPosition3D = new Vector3(enemy.ImageReference.anchoredPosition.x - 100, enemy.ImageReference.anchoredPosition.y, 0);
+                        extraCursor.enabled = true;
 
-                        cursor_extra[cursor_extra_count] = temp;
+                        cursor_extra[cursor_extra_count] = extraCursor;
                         cursor_extra_count++;
                     }
                 }
@@ -794,10 +792,10 @@ namespace FinalFantasyMinigame
 
                         SetUIState(UI_State.NONE);
                         AudioManager.SFX.PlayOneShot(AudioManager.FF_Move);
-                        if (coroutines_to_test.Count > 0)
+                        if (queuedTurns.Count > 0)
                         {
-                            Debug.Log("max count: " + coroutines_to_test.Count + "      removing:" + (coroutines_to_test.Count - 1));
-                            coroutines_to_test.RemoveAt(coroutines_to_test.Count - 1);
+                            Debug.Log("max count: " + queuedTurns.Count + "      removing:" + (queuedTurns.Count - 1));
+                            queuedTurns.RemoveAt(queuedTurns.Count - 1);
                         }
                     }
                     else if (InputOperator.Input.buttonDOWN.WasPressed)
@@ -806,7 +804,7 @@ namespace FinalFantasyMinigame
                         {
                             canSwitchTargets = false;
                             currentFunctionCommand = "Attack";
-                            TargerSelectionType = FF_Game.Group_Type.SINGLE;
+                            TargetSelectionType = FF_Game.Group_Type.SINGLE;
                             SetUIState(UI_State.SELECT_ENEMY);
                             AudioManager.SFX.PlayOneShot(AudioManager.FF_Select);
                         }
@@ -832,7 +830,7 @@ namespace FinalFantasyMinigame
                             else
                             {
                                 currentFunctionCommand = "Defend";
-                                coroutines_to_test.Add(FF_Game.main.Turn_Actor(currentlyActiveActor, currentFunctionCommand, currentTarget, currentItem));
+                                queuedTurns.Add(FF_Game.main.Turn_Actor(currentlyActiveActor, currentFunctionCommand, currentTarget, currentItem));
                                 SetUIState(UI_State.NONE);
                                 AudioManager.SFX.PlayOneShot(AudioManager.FF_Select);
                             }
@@ -860,7 +858,7 @@ namespace FinalFantasyMinigame
                         else
                         {
                             currentFunctionCommand = "Defend";
-                            coroutines_to_test.Add(FF_Game.main.Turn_Actor(currentlyActiveActor, currentFunctionCommand, currentTarget, currentItem));
+                            queuedTurns.Add(FF_Game.main.Turn_Actor(currentlyActiveActor, currentFunctionCommand, currentTarget, currentItem));
                             SetUIState(UI_State.NONE);
                             AudioManager.SFX.PlayOneShot(AudioManager.FF_Select);
                         }
@@ -931,7 +929,7 @@ namespace FinalFantasyMinigame
                             if (FF_Game.main.items[i].Name.ToUpper() == inventory[currentItem + itemSkip].ToUpper())
                             {
                                 currentItem = i;
-                                TargerSelectionType = FF_Game.main.items[i].groups;
+                                TargetSelectionType = FF_Game.main.items[i].groups;
                                 canSwitchTargets = FF_Game.main.items[i].groups == FF_Game.Group_Type.SINGLE || FF_Game.main.items[i].groups == FF_Game.Group_Type.ALL;
                                 SetUIState(FF_Game.main.items[i].ally ? UI_State.SELECT_ALLY : UI_State.SELECT_ENEMY);
                                 AudioManager.SFX.PlayOneShot(AudioManager.FF_Select);
@@ -1013,7 +1011,7 @@ namespace FinalFantasyMinigame
                                         return;
                                     }
                                     currentItem = i;
-                                    TargerSelectionType = FF_Game.main.magics[i].groups;
+                                    TargetSelectionType = FF_Game.main.magics[i].groups;
                                     canSwitchTargets = FF_Game.main.magics[i].groups == FF_Game.Group_Type.SINGLE || FF_Game.main.magics[i].groups == FF_Game.Group_Type.ALL;
                                     SetUIState(FF_Game.main.magics[i].ally ? UI_State.SELECT_ALLY : UI_State.SELECT_ENEMY);
                                     AudioManager.SFX.PlayOneShot(AudioManager.FF_Select);
@@ -1027,7 +1025,7 @@ namespace FinalFantasyMinigame
                     case UI_State.SELECT_ALLY:
                         if (InputOperator.Input.dUp.WasPressed)
                         {
-                            if (TargerSelectionType == FF_Game.Group_Type.SINGLE || TargerSelectionType == FF_Game.Group_Type.SINGLE_ONLY)
+                            if (TargetSelectionType == FF_Game.Group_Type.SINGLE || TargetSelectionType == FF_Game.Group_Type.SINGLE_ONLY)
                             {
                                 currentTarget--;
                                 RefreshTargetSelect();
@@ -1036,7 +1034,7 @@ namespace FinalFantasyMinigame
                         }
                         if (InputOperator.Input.dDown.WasPressed)
                         {
-                            if (TargerSelectionType == FF_Game.Group_Type.SINGLE || TargerSelectionType == FF_Game.Group_Type.SINGLE_ONLY)
+                            if (TargetSelectionType == FF_Game.Group_Type.SINGLE || TargetSelectionType == FF_Game.Group_Type.SINGLE_ONLY)
                             {
                                 currentTarget++;
                                 RefreshTargetSelect();
@@ -1047,8 +1045,8 @@ namespace FinalFantasyMinigame
                         {
                             if (InputOperator.Input.dLeft.WasPressed || InputOperator.Input.dRight.WasPressed)
                             {
-                                TargerSelectionType = TargerSelectionType == FF_Game.Group_Type.SINGLE ? FF_Game.Group_Type.ALL : (TargerSelectionType == FF_Game.Group_Type.ALL ? FF_Game.Group_Type.SINGLE : TargerSelectionType);
-                                currentTarget = TargerSelectionType == FF_Game.Group_Type.ALL || TargerSelectionType == FF_Game.Group_Type.ALL_ONLY ? -25 : 0;
+                                TargetSelectionType = TargetSelectionType == FF_Game.Group_Type.SINGLE ? FF_Game.Group_Type.ALL : (TargetSelectionType == FF_Game.Group_Type.ALL ? FF_Game.Group_Type.SINGLE : TargetSelectionType);
+                                currentTarget = TargetSelectionType == FF_Game.Group_Type.ALL || TargetSelectionType == FF_Game.Group_Type.ALL_ONLY ? -25 : 0;
                                 RefreshTargetSelect();
                                 return;
                             }
@@ -1060,14 +1058,14 @@ namespace FinalFantasyMinigame
                         }
                         else if (InputOperator.Input.buttonDOWN.WasPressed)
                         {
-                            coroutines_to_test.Add(FF_Game.main.Turn_Actor(currentlyActiveActor, currentFunctionCommand, currentTarget, currentItem));
+                            queuedTurns.Add(FF_Game.main.Turn_Actor(currentlyActiveActor, currentFunctionCommand, currentTarget, currentItem));
                             SetUIState(UI_State.NONE);
                             AudioManager.SFX.PlayOneShot(AudioManager.FF_Select);
                         }
                         break;
                 //ENEMY WINDOW
                     case UI_State.SELECT_ENEMY:
-                        if (InputOperator.Input.dUp.WasPressed && (TargerSelectionType == FF_Game.Group_Type.SINGLE || TargerSelectionType == FF_Game.Group_Type.SINGLE_ONLY))
+                        if (InputOperator.Input.dUp.WasPressed && (TargetSelectionType == FF_Game.Group_Type.SINGLE || TargetSelectionType == FF_Game.Group_Type.SINGLE_ONLY))
                         {
                             if (enemies[currentTarget].GetComponent<Selectable>().FindSelectableOnUp() != null)
                             {
@@ -1082,7 +1080,7 @@ namespace FinalFantasyMinigame
                                 }
                             }
                         }
-                        else if (InputOperator.Input.dDown.WasPressed && (TargerSelectionType == FF_Game.Group_Type.SINGLE || TargerSelectionType == FF_Game.Group_Type.SINGLE_ONLY))
+                        else if (InputOperator.Input.dDown.WasPressed && (TargetSelectionType == FF_Game.Group_Type.SINGLE || TargetSelectionType == FF_Game.Group_Type.SINGLE_ONLY))
                         {
                             if (enemies[currentTarget].GetComponent<Selectable>().FindSelectableOnDown() != null)
                             { 
@@ -1099,14 +1097,14 @@ namespace FinalFantasyMinigame
                         }
                         else if (InputOperator.Input.dLeft.WasPressed || InputOperator.Input.dRight.WasPressed)
                         {
-                            if (TargerSelectionType != FF_Game.Group_Type.ALL_ONLY)
+                            if (TargetSelectionType != FF_Game.Group_Type.ALL_ONLY)
                             {
                                 if (canSwitchTargets)
                                 {
                                     if (currentTarget < 0 || (InputOperator.Input.dLeft && enemies[currentTarget].GetComponent<Selectable>().FindSelectableOnLeft() == null || InputOperator.Input.dRight && enemies[currentTarget].GetComponent<Selectable>().FindSelectableOnRight() == null))
                                     {
-                                        TargerSelectionType = TargerSelectionType == FF_Game.Group_Type.SINGLE ? FF_Game.Group_Type.ALL : (TargerSelectionType == FF_Game.Group_Type.ALL ? FF_Game.Group_Type.SINGLE : TargerSelectionType);
-                                        currentTarget = TargerSelectionType == FF_Game.Group_Type.ALL || TargerSelectionType == FF_Game.Group_Type.ALL_ONLY ? -25 : 0;
+                                        TargetSelectionType = TargetSelectionType == FF_Game.Group_Type.SINGLE ? FF_Game.Group_Type.ALL : (TargetSelectionType == FF_Game.Group_Type.ALL ? FF_Game.Group_Type.SINGLE : TargetSelectionType);
+                                        currentTarget = TargetSelectionType == FF_Game.Group_Type.ALL || TargetSelectionType == FF_Game.Group_Type.ALL_ONLY ? -25 : 0;
                                         RefreshTargetSelect();
                                         return;
                                     }
@@ -1130,7 +1128,7 @@ namespace FinalFantasyMinigame
                         }
                         else if (InputOperator.Input.buttonDOWN.WasPressed)
                         {
-                            coroutines_to_test.Add(FF_Game.main.Turn_Actor(currentlyActiveActor, currentFunctionCommand, currentTarget, currentItem));
+                            queuedTurns.Add(FF_Game.main.Turn_Actor(currentlyActiveActor, currentFunctionCommand, currentTarget, currentItem));
                             SetUIState(UI_State.NONE);
                             AudioManager.SFX.PlayOneShot(AudioManager.FF_Select);
                         }
@@ -1288,7 +1286,7 @@ namespace FinalFantasyMinigame
                                            FF_Game.main.mixRecipes[j].item1.ToLower() == mixItems[1].ToLower() && FF_Game.main.mixRecipes[j].item2.ToLower() == mixItems[0].ToLower())
                                         {
                                             currentItem = j;
-                                            TargerSelectionType = FF_Game.main.mixRecipes[j].result.groups;
+                                            TargetSelectionType = FF_Game.main.mixRecipes[j].result.groups;
                                             canSwitchTargets = FF_Game.main.mixRecipes[j].result.groups == FF_Game.Group_Type.SINGLE || FF_Game.main.mixRecipes[j].result.groups == FF_Game.Group_Type.ALL;
                                             SetUIState(FF_Game.main.mixRecipes[j].result.ally ? UI_State.SELECT_ALLY : UI_State.SELECT_ENEMY);
                                             Debug.Log("found: " + FF_Game.main.mixRecipes[j].result.Name + "       ID: " + j);
@@ -1296,7 +1294,7 @@ namespace FinalFantasyMinigame
                                         }
                                     }
                                     currentItem = -1;
-                                    TargerSelectionType = FF_Game.Group_Type.ALL_ONLY;
+                                    TargetSelectionType = FF_Game.Group_Type.ALL_ONLY;
                                     canSwitchTargets = false;
                                     SetUIState(UI_State.SELECT_ALLY);
                                     AudioManager.SFX.PlayOneShot(AudioManager.FF_Select);
@@ -1502,7 +1500,7 @@ namespace FinalFantasyMinigame
                 }
                 if(chapter >= 0 && chapter < 7)
                 {
-                    AchievementManager.AchievementUnlock((AchievementManager.Achievement)(30 + chapter));
+                    AchievementManager.AchievementUnlock(AchievementManager.Achievement.FF_STAGE0 + chapter);
                 }
                 chapter++;
                 transform.Find("background").GetComponent<Image>().sprite = System.DateTime.Now.Hour < 19 && System.DateTime.Now.Hour > 6 ? backgrounds[chapter].spriteDay : backgrounds[chapter].spriteNight;
