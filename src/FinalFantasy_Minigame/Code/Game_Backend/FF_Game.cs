@@ -736,7 +736,7 @@ namespace FinalFantasyMinigame
             bool         skipSomeCode        = false;         // skips if the selected spell is !jump or !kick
             
             // custom strings
-            string magicID                   = string.Empty;
+            string spellName                 = string.Empty;
 
             // refresh the enemy window to make sure the health is intact and
             // update the labels
@@ -989,10 +989,10 @@ namespace FinalFantasyMinigame
                 case ("MAGIC"):
                     {
                     // get the spell name from the list of magics...
-                    magicID = magics[selectable_index].Name.ToLower();
+                    spellName = magics[selectable_index].Name.ToLower();
 
                     // skip some code if it's a battle-only spell...
-                    skipSomeCode = (magicID == "!kick" || magicID == "!jump");
+                    skipSomeCode = (spellName == "!kick" || spellName == "!jump");
 
                     // and the battle window displays the usage text of the spell
                             battleMain.Action_Window(
@@ -1011,7 +1011,7 @@ namespace FinalFantasyMinigame
                         yield return new WaitForSeconds(0.5f);
 
                     // secret spells are handled differently :3c
-                    switch (magicID)
+                    switch (spellName)
                     {
                         #region !aim 
                         case("!aim"):
@@ -1380,7 +1380,7 @@ namespace FinalFantasyMinigame
                             }
 
                     // secret spells that change the damage or finish the turn on their own
-                    switch (magicID)
+                    switch (spellName)
                     {
                         #region !scan           
                         case("!scan"):
@@ -1678,7 +1678,7 @@ namespace FinalFantasyMinigame
                         case("!4-attack"):
                         {
                         // number of hits on random enemies
-                        int hitCount = magicID == "!2-attack" ? 2 : magicID == "!3-attack" ? 3 : 4;
+                        int hitCount = spellName == "!2-attack" ? 2 : spellName == "!3-attack" ? 3 : 4;
 
                         for (int i = 0; i < hitCount && battleMain.enemyListReference.Count > 0; i++)
                         {
@@ -1852,21 +1852,21 @@ namespace FinalFantasyMinigame
                                 if (!magics[selectable_index].ally)
                                 {
                                     waitSeconds = 1;
-                                FF_Enemy[] enemyReferenceTest = battleMain.enemyListReference.ToArray();
-                                int[] DamagesToDeal = new int[enemyReferenceTest.Length];
+                                FF_Enemy[] enemies = battleMain.enemyListReference.ToArray();
+                                int[] DamagesToDeal = new int[enemies.Length];
 
-                                for (int i = 0; i < enemyReferenceTest.Length; i++)
+                                for (int i = 0; i < enemies.Length; i++)
                                 {
                                     DamagesToDeal[i] = magics[selectable_index].damage + ((int)UnityEngine.Random.Range(magics[selectable_index].damage * 0.4f * -1, magics[selectable_index].damage * 0.25f));
 
-                                    foreach (var weakness in enemyReferenceTest[i].weakness)
+                                    foreach (var weakness in enemies[i].weakness)
                                     {
                                         if (HasElement(magics[selectable_index].element, weakness))
                                         {
                                             DamagesToDeal[i] = (int)(DamagesToDeal[i] * 1.5f);
                                         }
                                     }
-                                    foreach (var absorb in enemyReferenceTest[i].absorb)
+                                    foreach (var absorb in enemies[i].absorb)
                                     {
                                         if (HasElement(magics[selectable_index].element, absorb))
                                         {
@@ -1874,7 +1874,7 @@ namespace FinalFantasyMinigame
                                             break;
                                         }
                                     }
-                                    foreach (var nullify in enemyReferenceTest[i].nullify)
+                                    foreach (var nullify in enemies[i].nullify)
                                     {
                                         if (HasElement(magics[selectable_index].element, nullify))
                                         {
@@ -1884,26 +1884,26 @@ namespace FinalFantasyMinigame
                                     }
                                     foreach (var status in magics[selectable_index].addStatus)
                                     {
-                                        if (!enemyReferenceTest[i].status.Contains(status))
+                                        if (!enemies[i].status.Contains(status))
                                         {
-                                            enemyReferenceTest[i].status.Add(status);
+                                            enemies[i].status.Add(status);
                                         }
                                     }
 
                                     // the damage is spread between the enemies
-                                    if (enemyReferenceTest.Length > 1)
+                                    if (enemies.Length > 1)
                                     {
-                                        DamagesToDeal[i] = (int)(DamagesToDeal[i] / (enemyReferenceTest.Length / 2.5f));
+                                        DamagesToDeal[i] = (int)(DamagesToDeal[i] / (enemies.Length / 2.5f));
                                     }
 
                                     // nothing to drain if the enemy has no MP left
-                                    if (magics[selectable_index].isMPDamage && enemyReferenceTest[i].MP <= 0)
+                                    if (magics[selectable_index].isMPDamage && enemies[i].MP <= 0)
                                     {
                                         DamagesToDeal[i] = 0;
                                     }
 
                                     if (!magics[selectable_index].hideDMG) {
-                                        DamageDisplay(DamagesToDeal[i].ToString(), DamagesToDeal[i] < 0 ? (magics[selectable_index].isMPDamage ? 2 : 1) : (magics[selectable_index].isMPDamage ? 3 : 0), enemyReferenceTest[i].ImageReference.anchoredPosition);
+                                        DamageDisplay(DamagesToDeal[i].ToString(), DamagesToDeal[i] < 0 ? (magics[selectable_index].isMPDamage ? 2 : 1) : (magics[selectable_index].isMPDamage ? 3 : 0), enemies[i].ImageReference.anchoredPosition);
                                     }
 
                                     if (magics[selectable_index].absorb)
@@ -1924,20 +1924,20 @@ namespace FinalFantasyMinigame
 
                                     yield return new WaitForSeconds(0.5f);
 
-                                for (int i = 0; i < enemyReferenceTest.Length; i++)
+                                for (int i = 0; i < enemies.Length; i++)
                                 {                                  
                                 if (!magics[selectable_index].isMPDamage)
                                 {
-                                    StartCoroutine(enemyReferenceTest[i].DealDamage(DamagesToDeal[i]));
+                                    StartCoroutine(enemies[i].DealDamage(DamagesToDeal[i]));
                                 }
                                 else
                                 {
-                                    enemyReferenceTest[i].MP -= DamagesToDeal[i];
+                                    enemies[i].MP -= DamagesToDeal[i];
                                 }
 
-                                if (enemyReferenceTest[i].HP <= 0 && waitSeconds < enemyReferenceTest[i].waitForDeathToFinish)
+                                if (enemies[i].HP <= 0 && waitSeconds < enemies[i].waitForDeathToFinish)
                                 {
-                                    waitSeconds = enemyReferenceTest[i].waitForDeathToFinish;
+                                    waitSeconds = enemies[i].waitForDeathToFinish;
                                 }
                                 }  
                                 yield return new WaitForSeconds(waitSeconds);
@@ -1980,23 +1980,23 @@ namespace FinalFantasyMinigame
                             for (int i = 0; i < actors.Count; i++)
                                 {
                                 if (actors[i].HP > 0) {
-                                            foreach (var temp in magics[selectable_index].clearStatus)
+                                            foreach (var status in magics[selectable_index].clearStatus)
                                     {
                                     if (actors[i].
-                                        currentStatus.Contains(temp))
+                                        currentStatus.Contains(status))
                                     {
                                         actors[i].
-                                        currentStatus.Remove(temp);
+                                        currentStatus.Remove(status);
                                     }
                                             }
 
-                                            foreach (var temp in magics[selectable_index].addStatus)
+                                            foreach (var status in magics[selectable_index].addStatus)
                                     {
                                         if (!actors[i].
-                                        currentStatus.Contains(temp))
+                                        currentStatus.Contains(status))
                                         {
                                         actors[i].
-                                        currentStatus.Add(temp);
+                                        currentStatus.Add(status);
                                         }
                                     }
 
@@ -2347,9 +2347,9 @@ namespace FinalFantasyMinigame
                         if (items[selectable_index].groups == Group_Type.ALL || 
                         items[selectable_index].groups == Group_Type.ALL_ONLY)
                         {
-                            FF_Enemy[] enemyReferenceTest = battleMain.enemyListReference.ToArray();
+                            FF_Enemy[] enemies = battleMain.enemyListReference.ToArray();
 
-                            foreach (var item in enemyReferenceTest)
+                            foreach (var item in enemies)
                             {
                                 DamageDisplay(DAMAGE_DEAL.ToString(), DAMAGE_DEAL < 0 ? 
                                     (items[selectable_index].isMPDamage ? 2 : 1) : 
@@ -2359,7 +2359,7 @@ namespace FinalFantasyMinigame
 
                             yield return new WaitForSeconds(0.5f);
 
-                            foreach (var item in enemyReferenceTest)
+                            foreach (var item in enemies)
                             {
                                 if (!items[selectable_index].isMPDamage) 
                                 {
@@ -2654,9 +2654,9 @@ namespace FinalFantasyMinigame
                         if (mixRecipes[selectable_index].result.groups == Group_Type.ALL || 
                         mixRecipes[selectable_index].result.groups == Group_Type.ALL_ONLY)
                         {
-                            FF_Enemy[] enemyReferenceTest = battleMain.enemyListReference.ToArray();
+                            FF_Enemy[] enemies = battleMain.enemyListReference.ToArray();
 
-                            foreach (var item in enemyReferenceTest)
+                            foreach (var item in enemies)
                             {
                                 DamageDisplay(DAMAGE_DEAL.ToString(), DAMAGE_DEAL < 0 ? 
                                     (mixRecipes[selectable_index].result.isMPDamage ? 2 : 1) : 
@@ -2666,7 +2666,7 @@ namespace FinalFantasyMinigame
 
                             yield return new WaitForSeconds(0.5f);
 
-                            foreach (var item in enemyReferenceTest)
+                            foreach (var item in enemies)
                             {
                                 if (!mixRecipes[selectable_index].result.isMPDamage) 
                                 {
@@ -3239,9 +3239,9 @@ namespace FinalFantasyMinigame
                             {
                                 waitSeconds = 1;
                                 int[] DamagesToDeal = new int[battleMain.enemyListReference.ToArray().Length];
-                            FF_Enemy[] enemyReferenceTest = battleMain.enemyListReference.ToArray();
+                            FF_Enemy[] enemies = battleMain.enemyListReference.ToArray();
 
-                            for (int i = 0; i < enemyReferenceTest.Length; i++)
+                            for (int i = 0; i < enemies.Length; i++)
                             {
                                 DamagesToDeal[i] = enemy_index.magics[selectedMagic].damage + 
                                     ((int)UnityEngine.Random.Range(
@@ -3252,20 +3252,20 @@ namespace FinalFantasyMinigame
                                     DamageDisplay(DamagesToDeal[i].ToString(), DamagesToDeal[i] < 0 ? 
                                         (enemy_index.magics[selectedMagic].isMPDamage ? 2 : 1) : 
                                         (enemy_index.magics[selectedMagic].isMPDamage ? 3 : 0), 
-                                        enemyReferenceTest[i].ImageReference.anchoredPosition);
+                                        enemies[i].ImageReference.anchoredPosition);
                                 }
                             }
 
                                 yield return new WaitForSeconds(0.5f);
 
-                            for (int i = 0; i < enemyReferenceTest.Length; i++)
+                            for (int i = 0; i < enemies.Length; i++)
                             {                                  
-                                StartCoroutine(enemyReferenceTest[i].DealDamage(DamagesToDeal[i]));
+                                StartCoroutine(enemies[i].DealDamage(DamagesToDeal[i]));
 
-                                if (enemyReferenceTest[i].HP <= 0 && 
-                                waitSeconds < enemyReferenceTest[i].waitForDeathToFinish)
+                                if (enemies[i].HP <= 0 && 
+                                waitSeconds < enemies[i].waitForDeathToFinish)
                                 {
-                                    waitSeconds = enemyReferenceTest[i].waitForDeathToFinish;
+                                    waitSeconds = enemies[i].waitForDeathToFinish;
                                 }
                             }  
 
@@ -3308,9 +3308,9 @@ namespace FinalFantasyMinigame
 
                                     if (enemy_index.magics[selectedMagic].absorb && i == 0)
                                     {
-                                        FF_Enemy[] enemyReferenceTest = battleMain.enemyListReference.ToArray();
+                                        FF_Enemy[] enemies = battleMain.enemyListReference.ToArray();
 
-                                        foreach (var item in enemyReferenceTest)
+                                        foreach (var item in enemies)
                                         {
                                         if (enemy_index.magics[selectedMagic].hideDMG) { break; }
                                         
@@ -3328,14 +3328,14 @@ namespace FinalFantasyMinigame
                                 {
                                     if (actors[i].HP > 0)
                                     {
-                                        foreach (var temp in enemy_index.magics[selectedMagic].clearStatus)
+                                        foreach (var status in enemy_index.magics[selectedMagic].clearStatus)
                                         {
-                                            if (actors[i].currentStatus.Contains(temp)) { actors[i].currentStatus.Remove(temp); }
+                                            if (actors[i].currentStatus.Contains(status)) { actors[i].currentStatus.Remove(status); }
                                         }
 
-                                        foreach (var temp in enemy_index.magics[selectedMagic].addStatus)
+                                        foreach (var status in enemy_index.magics[selectedMagic].addStatus)
                                         {
-                                            if (!actors[i].currentStatus.Contains(temp)) { actors[i].currentStatus.Add(temp); }
+                                            if (!actors[i].currentStatus.Contains(status)) { actors[i].currentStatus.Add(status); }
                                         }
 
                                         actors[i].DealDamage(DamagesToDeal[i]);
@@ -3344,10 +3344,10 @@ namespace FinalFantasyMinigame
 
                             if (enemy_index.magics[selectedMagic].absorb)
                             {
-                            FF_Enemy[] enemyReferenceTest = battleMain.enemyListReference.ToArray();
+                            FF_Enemy[] enemies = battleMain.enemyListReference.ToArray();
                             waitSeconds = 1;
 
-                        foreach (var item in enemyReferenceTest)
+                        foreach (var item in enemies)
                         {                                    
                         StartCoroutine(item.DealDamage(DamagesToDeal[0] * -2));
 
@@ -3433,9 +3433,9 @@ namespace FinalFantasyMinigame
         
         private bool HasElement(Elements[] elementBundle, Elements elementToLook)
         {
-            foreach (var item in elementBundle)
+            foreach (var element in elementBundle)
             {
-                if (item == elementToLook)
+                if (element == elementToLook)
                 {
                     return true;
                 }
