@@ -124,7 +124,7 @@ public class ControlManager : MonoBehaviour
         }
     }
 
-    public static bool Instance
+    public static bool HasInstance
     {
         get
         {

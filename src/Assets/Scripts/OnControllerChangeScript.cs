@@ -18,7 +18,7 @@ public class OnControllerChangeScript : MonoBehaviour
 
     void OnDisable()
     {
-        if (ControlManager.Instance)
+        if (ControlManager.HasInstance)
             ControlManager.main.onModeChanged -= OnControlModeChanged;
     }
 

@@ -287,7 +287,7 @@ public class ShowcaseOperator : MonoBehaviour {
 
 	private void OnDisable()
 	{
-		if (ControlManager.Instance)
+		if (ControlManager.HasInstance)
 			ControlManager.main.onModeChanged -= OnControlModeChanged;
 	}
 

@@ -272,7 +272,7 @@ public class Tutorial : MonoBehaviour {
 
 	private void OnDisable()
 	{
-		if (ControlManager.Instance)
+		if (ControlManager.HasInstance)
 			ControlManager.main.onModeChanged -= OnControlModeChanged;
 	}
 
