@@ -2728,7 +2728,7 @@ namespace FinalFantasyMinigame
         }
 
         // this function handles the enemy brain and what to do when it has its turn.
-        public IEnumerator Turn_Enemy(FF_Enemy enemy_index, string command, int target)
+        public IEnumerator Turn_Enemy(FF_Enemy enemy, string command, int target)
         {
             // this animator variable is used as both the status effect 
             // instantiater or spell instantiater.
@@ -2752,22 +2752,22 @@ namespace FinalFantasyMinigame
             // seriously, do not run the script if all the actors are dead...
             // and skip the turn when the enemy is paralyzed.
             if ((actors[0].HP <= 0 && actors[1].HP <= 0 && actors[2].HP <= 0) ||
-                enemy_index.status.Contains(Status_Effect.PARALYSIS))
+                enemy.status.Contains(Status_Effect.PARALYSIS))
             {
                     yield break;
             }
 
             // NULLSUB CHECK
-            if (enemy_index == null || 
+            if (enemy == null || 
                 battleMain.enemyListReference.Count <= 0 ||
-                (enemy_index != null && enemy_index.HP <= 0)) 
+                (enemy != null && enemy.HP <= 0)) 
             {
             yield break;
             }
 
             #region enemy_confused_action
             // make sure the battler is capable of attacking to anyone
-            if (enemy_index.status.Contains(Status_Effect.CONFUSION))
+            if (enemy.status.Contains(Status_Effect.CONFUSION))
             {
                 #region enemy_targeting
                 // a confused enemy hits one of its own...
@@ -2775,15 +2775,15 @@ namespace FinalFantasyMinigame
                     target_reference = UnityEngine.Random.Range(0, battleMain.enemyListReference.Count);
 
                 // damage calculation...
-                    DAMAGE_DEAL = enemy_index.Attack;
+                    DAMAGE_DEAL = enemy.Attack;
 
                     // if damage is beyond what it needs to be...
                     DAMAGE_DEAL = DAMAGE_DEAL < 0 ? 0 :
-                    enemy_index.status.Contains(Status_Effect.PROTECT) ? (int)(DAMAGE_DEAL * 0.25f) :
+                    enemy.status.Contains(Status_Effect.PROTECT) ? (int)(DAMAGE_DEAL * 0.25f) :
                     DAMAGE_DEAL;
 
                     // boost damage over time if the battler thinks he's unbeatable.
-                if (enemy_index.status.Contains(Status_Effect.BRAVE))
+                if (enemy.status.Contains(Status_Effect.BRAVE))
                 {
                     DAMAGE_DEAL *= 2;
                 }
@@ -2791,13 +2791,13 @@ namespace FinalFantasyMinigame
 
                 #region enemy_attack_action
                 // enemy action calling
-                    enemy_index.image.enabled = false;
+                    enemy.image.enabled = false;
                     yield return new WaitForSeconds(0.05f);
-                    enemy_index.image.enabled = true;
+                    enemy.image.enabled = true;
                     yield return new WaitForSeconds(0.1f);
 
                     // if this condition is true, the battler misses...
-                    if (UnityEngine.Random.value > enemy_index.Accuracy)
+                    if (UnityEngine.Random.value > enemy.Accuracy)
                     {
                         // zero out damage to avoid carry-over...
                         DAMAGE_DEAL = 0;
@@ -2924,7 +2924,7 @@ namespace FinalFantasyMinigame
                     }
 
                         // damage calculation...
-                        DAMAGE_DEAL = enemy_index.Attack - (actors[target_reference].DefenseValue * 
+                        DAMAGE_DEAL = enemy.Attack - (actors[target_reference].DefenseValue * 
                         (actors[target_reference].defending ? 3 : 1));
 
                         // clamp the damage and check for protect.
@@ -2933,19 +2933,19 @@ namespace FinalFantasyMinigame
                         (int)(DAMAGE_DEAL * 0.25f) : DAMAGE_DEAL;
 
                         // boost damage over time if the battler thinks he's unbeatable.
-                        if (enemy_index.status.Contains(Status_Effect.BRAVE))
+                        if (enemy.status.Contains(Status_Effect.BRAVE))
                         {
                             DAMAGE_DEAL *= 2;
                         }
 
                         // enemy action calling
-                        enemy_index.image.enabled = false;
+                        enemy.image.enabled = false;
                         yield return new WaitForSeconds(0.05f);
-                        enemy_index.image.enabled = true;
+                        enemy.image.enabled = true;
                         yield return new WaitForSeconds(0.1f);
 
                         // if this condition is true, the enemy battler missed...
-                        if (UnityEngine.Random.value > enemy_index.Accuracy)
+                        if (UnityEngine.Random.value > enemy.Accuracy)
                         {
                             // 0 the damage so that it doesn't carry over...
                             DAMAGE_DEAL = 0;
@@ -2990,18 +2990,18 @@ namespace FinalFantasyMinigame
                     {
                         #region magic_targeting
                         // magic spell selection...
-                        selectedMagic = enemy_index.magics.Length > 0 ? UnityEngine.Random.
-                        Range(0, enemy_index.magics.Length) : 0;
+                        selectedMagic = enemy.magics.Length > 0 ? UnityEngine.Random.
+                        Range(0, enemy.magics.Length) : 0;
 
                         // target wrapping, actors if the spell targets allies, otherwise the enemies...
-                        int countToCheck = enemy_index.magics[selectedMagic].ally ? 
+                        int countToCheck = enemy.magics[selectedMagic].ally ? 
                             actors.Count : battleMain.enemyListReference.Count;
 
                         // go to first true-shot...and stop if the actor/enemy needs to skip
                         // a turn or cannot be targeted at all...
                         while (target_reference >= countToCheck || 
                         (target_reference >= 0 && (target_reference < countToCheck && 
-                        (target_reference >= 0 && (enemy_index.magics[selectedMagic].ally && 
+                        (target_reference >= 0 && (enemy.magics[selectedMagic].ally && 
                         actors[target_reference].HP <= 0)))))
                         {
                             target_reference--;
@@ -3010,7 +3010,7 @@ namespace FinalFantasyMinigame
                         // first priority flipping...
                         while ((target_reference < 0 && target_reference < countToCheck) || 
                         (target_reference < countToCheck && 
-                        (target_reference >= 0 && (enemy_index.magics[selectedMagic].ally && 
+                        (target_reference >= 0 && (enemy.magics[selectedMagic].ally && 
                         actors[target_reference].HP <= 0)))) 
                         {
                             target_reference++;
@@ -3018,10 +3018,10 @@ namespace FinalFantasyMinigame
 
                         // Cleanup... end action if something is not right...
                         if (target_reference < 0 || target_reference >= countToCheck) {
-                            if (enemy_index.magics[selectedMagic].groups == Group_Type.SINGLE || 
-                            enemy_index.magics[selectedMagic].groups == Group_Type.SINGLE_ONLY)
+                            if (enemy.magics[selectedMagic].groups == Group_Type.SINGLE || 
+                            enemy.magics[selectedMagic].groups == Group_Type.SINGLE_ONLY)
                             {
-                                if (enemy_index.magics[selectedMagic].ally == true && 
+                                if (enemy.magics[selectedMagic].ally == true && 
                                 actors[target_reference].HP <= 0)
                                 {
                                     Debug.Log("Enemy tried to select a target that he/she/it/ze/zer/xe/xmu/2+2/? wasn't supposed to. Skipping turn.");
@@ -3034,8 +3034,8 @@ namespace FinalFantasyMinigame
                             }
                         }
 
-                        if (enemy_index.magics[selectedMagic].groups == Group_Type.ALL || 
-                        enemy_index.magics[selectedMagic].groups == Group_Type.ALL_ONLY)
+                        if (enemy.magics[selectedMagic].groups == Group_Type.ALL || 
+                        enemy.magics[selectedMagic].groups == Group_Type.ALL_ONLY)
                         {
                             target_reference = -25;
                         }
@@ -3045,44 +3045,44 @@ namespace FinalFantasyMinigame
                             if (actors[i].currentStatus.Contains(Status_Effect.BAIT) && actors[i].HP > 0)
                             {
                                 target_reference = i;
-                                yield return StartCoroutine(Turn_Enemy(enemy_index,"ATTACK",target_reference));
+                                yield return StartCoroutine(Turn_Enemy(enemy,"ATTACK",target_reference));
                                 yield break;
                             }
                         }
 
                         // Safety Check: not enough MP for the selected magic means a normal attack instead.
-                        if (enemy_index.MP - enemy_index.magics[selectedMagic].amount < 0)
+                        if (enemy.MP - enemy.magics[selectedMagic].amount < 0)
                         {
-                            yield return StartCoroutine(Turn_Enemy(enemy_index, "ATTACK", target_reference));
+                            yield return StartCoroutine(Turn_Enemy(enemy, "ATTACK", target_reference));
                             yield break;
                         }
 
-                        enemy_index.MP -= enemy_index.magics[selectedMagic].amount;
+                        enemy.MP -= enemy.magics[selectedMagic].amount;
                         #endregion
 
                         #region magic_animation_handler
                         // animations  
                         yield return new WaitForSeconds(0.5f);
-                        enemy_index.image.enabled = false;
+                        enemy.image.enabled = false;
                         yield return new WaitForSeconds(0.05f);
-                        enemy_index.image.enabled = true;
+                        enemy.image.enabled = true;
                         yield return new WaitForSeconds(0.1f);
 
                         // special exception for enemies: an exploding spell that also kills them :D
 
-                        if (enemy_index.magics[selectedMagic].Name == "Explode")
+                        if (enemy.magics[selectedMagic].Name == "Explode")
                         {
-                            if (enemy_index.HP > enemy_index.maxHP / 2)
+                            if (enemy.HP > enemy.maxHP / 2)
                             {
                             yield return StartCoroutine(
-                            Turn_Enemy(enemy_index, "ATTACK", target_reference)
+                            Turn_Enemy(enemy, "ATTACK", target_reference)
                             );
                             yield break;
                             }
 
-                            battleMain.Action_Window(enemy_index.magics[selectedMagic].usageText.
-                            Replace("@", enemy_index.Name).
-                            Replace("€", enemy_index.magics[selectedMagic].Name));
+                            battleMain.Action_Window(enemy.magics[selectedMagic].usageText.
+                            Replace("@", enemy.Name).
+                            Replace("€", enemy.magics[selectedMagic].Name));
 
                             animationEffect = Instantiate(spellHandlerAsset);
 
@@ -3092,33 +3092,33 @@ namespace FinalFantasyMinigame
 
                             animationEffect.GetComponent<RectTransform>().
                             anchoredPosition3D =
-                            enemy_index.ImageReference.anchoredPosition3D;
+                            enemy.ImageReference.anchoredPosition3D;
 
-                            animationEffect.Play(enemy_index.magics[selectedMagic].animationName, 0, 0f);
+                            animationEffect.Play(enemy.magics[selectedMagic].animationName, 0, 0f);
 
                             yield return new WaitForEndOfFrame();
 
                             Destroy(animationEffect.gameObject, 
                             animationEffect.GetCurrentAnimatorStateInfo(0).length);
-                            if (enemy_index.magics[selectedMagic].sfx != null)
-                            { AudioManager.SFX.PlayOneShot(enemy_index.magics[selectedMagic].sfx); }
+                            if (enemy.magics[selectedMagic].sfx != null)
+                            { AudioManager.SFX.PlayOneShot(enemy.magics[selectedMagic].sfx); }
                             yield return new WaitForSeconds(animationEffect.GetCurrentAnimatorStateInfo(0).length / 2);
 
-                            enemy_index.image.enabled = false;
+                            enemy.image.enabled = false;
 
                             yield return new WaitForSeconds(animationEffect.GetCurrentAnimatorStateInfo(0).length / 2);
-                            Destroy(enemy_index.gameObject);
+                            Destroy(enemy.gameObject);
                         }
                         else
                         {
                         // displays usage text
                     battleMain.Action_Window(
-                            enemy_index.magics[selectedMagic].usageText.
-                            Replace("@", enemy_index.Name).
-                            Replace("€", enemy_index.magics[selectedMagic].Name)
+                            enemy.magics[selectedMagic].usageText.
+                            Replace("@", enemy.Name).
+                            Replace("€", enemy.magics[selectedMagic].Name)
                             );
 
-                        if (!string.IsNullOrEmpty(enemy_index.magics[selectedMagic].castAnimationName))
+                        if (!string.IsNullOrEmpty(enemy.magics[selectedMagic].castAnimationName))
                         {
                             animationEffect = Instantiate(castHandlerAsset);
 
@@ -3126,16 +3126,16 @@ namespace FinalFantasyMinigame
 
                             animationEffect.transform.localScale = Vector3.one;
 
-                            animationEffect.GetComponent<RectTransform>().anchoredPosition3D = enemy_index.ImageReference.anchoredPosition3D;
+                            animationEffect.GetComponent<RectTransform>().anchoredPosition3D = enemy.ImageReference.anchoredPosition3D;
 
-                            animationEffect.Play(enemy_index.magics[selectedMagic].castAnimationName, 0, 0f);
+                            animationEffect.Play(enemy.magics[selectedMagic].castAnimationName, 0, 0f);
 
                             yield return new WaitForEndOfFrame();
 
                             Destroy(animationEffect.gameObject, animationEffect.GetCurrentAnimatorStateInfo(0).length);
 
-                            if (enemy_index.magics[selectedMagic].castSfx != null) {
-                                AudioManager.SFX.PlayOneShot(enemy_index.magics[selectedMagic].castSfx);
+                            if (enemy.magics[selectedMagic].castSfx != null) {
+                                AudioManager.SFX.PlayOneShot(enemy.magics[selectedMagic].castSfx);
                             }
 
                             yield return new WaitForSeconds(animationEffect.GetCurrentAnimatorStateInfo(0).length);
@@ -3145,11 +3145,11 @@ namespace FinalFantasyMinigame
 
                         yield return new WaitForSeconds(0.5f);
 
-                    if (!string.IsNullOrEmpty(enemy_index.magics[selectedMagic].animationName))
+                    if (!string.IsNullOrEmpty(enemy.magics[selectedMagic].animationName))
                         {
                         if (target_reference > -10 &&
-                            (enemy_index.magics[selectedMagic].groups == Group_Type.SINGLE || 
-                             enemy_index.magics[selectedMagic].groups == Group_Type.SINGLE_ONLY))
+                            (enemy.magics[selectedMagic].groups == Group_Type.SINGLE || 
+                             enemy.magics[selectedMagic].groups == Group_Type.SINGLE_ONLY))
                         {
                             animationEffect = Instantiate(spellHandlerAsset);
 
@@ -3157,16 +3157,16 @@ namespace FinalFantasyMinigame
 
                             animationEffect.transform.localScale = Vector3.one;
 
-                            animationEffect.GetComponent<RectTransform>().anchoredPosition3D = enemy_index.magics[selectedMagic].ally ? actors[target_reference].Position3D_wAnim : battleMain.enemyListReference[target_reference].ImageReference.anchoredPosition3D;
+                            animationEffect.GetComponent<RectTransform>().anchoredPosition3D = enemy.magics[selectedMagic].ally ? actors[target_reference].Position3D_wAnim : battleMain.enemyListReference[target_reference].ImageReference.anchoredPosition3D;
 
-                            animationEffect.Play(enemy_index.magics[selectedMagic].animationName, 0, 0f);
+                            animationEffect.Play(enemy.magics[selectedMagic].animationName, 0, 0f);
 
                             yield return new WaitForEndOfFrame();
 
                             Destroy(animationEffect.gameObject, animationEffect.GetCurrentAnimatorStateInfo(0).length);
 
-                            if (enemy_index.magics[selectedMagic].sfx != null) {
-                                AudioManager.SFX.PlayOneShot(enemy_index.magics[selectedMagic].sfx);
+                            if (enemy.magics[selectedMagic].sfx != null) {
+                                AudioManager.SFX.PlayOneShot(enemy.magics[selectedMagic].sfx);
                             }
 
                             yield return new WaitForSeconds(animationEffect.GetCurrentAnimatorStateInfo(0).length);
@@ -3176,7 +3176,7 @@ namespace FinalFantasyMinigame
                         else
                         {
                         // when targeting all the members in coherence to the group type.
-                        if (enemy_index.magics[selectedMagic].ally) {
+                        if (enemy.magics[selectedMagic].ally) {
                             foreach (var item in actors)
                             {
                                 if (item.HP <= 0) { continue; }
@@ -3189,7 +3189,7 @@ namespace FinalFantasyMinigame
 
                                 animationEffect.GetComponent<RectTransform>().anchoredPosition3D = item.Position3D_wAnim;
 
-                                animationEffect.Play(enemy_index.magics[selectedMagic].animationName, 0, 0f);
+                                animationEffect.Play(enemy.magics[selectedMagic].animationName, 0, 0f);
 
                                 yield return new WaitForEndOfFrame();
 
@@ -3208,7 +3208,7 @@ namespace FinalFantasyMinigame
 
                                 animationEffect.GetComponent<RectTransform>().anchoredPosition3D = item.ImageReference.anchoredPosition3D;
 
-                                animationEffect.Play(enemy_index.magics[selectedMagic].animationName, 0, 0f);
+                                animationEffect.Play(enemy.magics[selectedMagic].animationName, 0, 0f);
 
                                 yield return new WaitForEndOfFrame();
 
@@ -3216,26 +3216,26 @@ namespace FinalFantasyMinigame
                             }
                         }
 
-                            if (enemy_index.magics[selectedMagic].sfx != null) {
-                                AudioManager.SFX.PlayOneShot(enemy_index.magics[selectedMagic].sfx);
+                            if (enemy.magics[selectedMagic].sfx != null) {
+                                AudioManager.SFX.PlayOneShot(enemy.magics[selectedMagic].sfx);
                             }
                             yield return new WaitForSeconds(animationEffect.GetCurrentAnimatorStateInfo(0).length);
                         }
                         }
 
-                        DAMAGE_DEAL = enemy_index.magics[selectedMagic].damage + 
+                        DAMAGE_DEAL = enemy.magics[selectedMagic].damage + 
                             ((int)UnityEngine.Random.Range(
-                            enemy_index.magics[selectedMagic].damage * 0.4f * -1, 
-                            enemy_index.magics[selectedMagic].damage * 0.25f) );
+                            enemy.magics[selectedMagic].damage * 0.4f * -1, 
+                            enemy.magics[selectedMagic].damage * 0.25f) );
 
                         #region enemy_spell_calculation
 
-                        if (enemy_index.status.Contains(Status_Effect.FOCUS)) {
+                        if (enemy.status.Contains(Status_Effect.FOCUS)) {
                             DAMAGE_DEAL *= 2;
                         }
 
                         if (target_reference <= -10) {
-                            if (!enemy_index.magics[selectedMagic].ally)
+                            if (!enemy.magics[selectedMagic].ally)
                             {
                                 waitSeconds = 1;
                                 int[] DamagesToDeal = new int[battleMain.enemyListReference.ToArray().Length];
@@ -3243,15 +3243,15 @@ namespace FinalFantasyMinigame
 
                             for (int i = 0; i < enemies.Length; i++)
                             {
-                                DamagesToDeal[i] = enemy_index.magics[selectedMagic].damage + 
+                                DamagesToDeal[i] = enemy.magics[selectedMagic].damage + 
                                     ((int)UnityEngine.Random.Range(
-                                    enemy_index.magics[selectedMagic].damage * 0.4f * -1, 
-                                    enemy_index.magics[selectedMagic].damage * 0.25f) );
+                                    enemy.magics[selectedMagic].damage * 0.4f * -1, 
+                                    enemy.magics[selectedMagic].damage * 0.25f) );
 
-                                if (!enemy_index.magics[selectedMagic].hideDMG) {
+                                if (!enemy.magics[selectedMagic].hideDMG) {
                                     DamageDisplay(DamagesToDeal[i].ToString(), DamagesToDeal[i] < 0 ? 
-                                        (enemy_index.magics[selectedMagic].isMPDamage ? 2 : 1) : 
-                                        (enemy_index.magics[selectedMagic].isMPDamage ? 3 : 0), 
+                                        (enemy.magics[selectedMagic].isMPDamage ? 2 : 1) : 
+                                        (enemy.magics[selectedMagic].isMPDamage ? 3 : 0), 
                                         enemies[i].ImageReference.anchoredPosition);
                                 }
                             }
@@ -3287,10 +3287,10 @@ namespace FinalFantasyMinigame
 
                                 for (int i = 0; i < actors.Count; i++)
                                 {                                  
-                                    DamagesToDeal[i] = enemy_index.magics[selectedMagic].damage + 
+                                    DamagesToDeal[i] = enemy.magics[selectedMagic].damage + 
                                     ((int)UnityEngine.Random.Range(
-                                    enemy_index.magics[selectedMagic].damage * 0.4f * -1, 
-                                    enemy_index.magics[selectedMagic].damage * 0.25f) );
+                                    enemy.magics[selectedMagic].damage * 0.4f * -1, 
+                                    enemy.magics[selectedMagic].damage * 0.25f) );
 
                                     DamagesToDeal[i] = actors[i].currentStatus.Contains(Status_Effect.SHELL) ? (int)(DamagesToDeal[i] * 0.25f) : DamagesToDeal[i];
 
@@ -3298,25 +3298,25 @@ namespace FinalFantasyMinigame
                                     {
                                         actors[i].DealDamage(0);
 
-                                        if (!enemy_index.magics[selectedMagic].hideDMG) {
+                                        if (!enemy.magics[selectedMagic].hideDMG) {
                                             DamageDisplay(DamagesToDeal[i].ToString(), DamagesToDeal[i] < 0 ? 
-                                                (enemy_index.magics[selectedMagic].isMPDamage ? 2 : 1) : 
-                                                (enemy_index.magics[selectedMagic].isMPDamage ? 3 : 0), 
+                                                (enemy.magics[selectedMagic].isMPDamage ? 2 : 1) : 
+                                                (enemy.magics[selectedMagic].isMPDamage ? 3 : 0), 
                                                 actors[i].Position_wAnim);
                                         }
                                     }
 
-                                    if (enemy_index.magics[selectedMagic].absorb && i == 0)
+                                    if (enemy.magics[selectedMagic].absorb && i == 0)
                                     {
                                         FF_Enemy[] enemies = battleMain.enemyListReference.ToArray();
 
                                         foreach (var item in enemies)
                                         {
-                                        if (enemy_index.magics[selectedMagic].hideDMG) { break; }
+                                        if (enemy.magics[selectedMagic].hideDMG) { break; }
                                         
                                             DamageDisplay((DamagesToDeal[0] * -2).ToString(), DamagesToDeal[0] * -2 < 0 ? 
-                                                (enemy_index.magics[selectedMagic].isMPDamage ? 2 : 1) : 
-                                                (enemy_index.magics[selectedMagic].isMPDamage ? 3 : 0), 
+                                                (enemy.magics[selectedMagic].isMPDamage ? 2 : 1) : 
+                                                (enemy.magics[selectedMagic].isMPDamage ? 3 : 0), 
                                                 item.ImageReference.anchoredPosition);
                                         } 
                                     }
@@ -3328,12 +3328,12 @@ namespace FinalFantasyMinigame
                                 {
                                     if (actors[i].HP > 0)
                                     {
-                                        foreach (var status in enemy_index.magics[selectedMagic].clearStatus)
+                                        foreach (var status in enemy.magics[selectedMagic].clearStatus)
                                         {
                                             if (actors[i].currentStatus.Contains(status)) { actors[i].currentStatus.Remove(status); }
                                         }
 
-                                        foreach (var status in enemy_index.magics[selectedMagic].addStatus)
+                                        foreach (var status in enemy.magics[selectedMagic].addStatus)
                                         {
                                             if (!actors[i].currentStatus.Contains(status)) { actors[i].currentStatus.Add(status); }
                                         }
@@ -3342,7 +3342,7 @@ namespace FinalFantasyMinigame
                                     }
                                 }
 
-                            if (enemy_index.magics[selectedMagic].absorb)
+                            if (enemy.magics[selectedMagic].absorb)
                             {
                             FF_Enemy[] enemies = battleMain.enemyListReference.ToArray();
                             waitSeconds = 1;
@@ -3363,11 +3363,11 @@ namespace FinalFantasyMinigame
                                 battleMain.EnemyWindow_Refresh();
                         }
                         } else {
-                            if (!enemy_index.magics[selectedMagic].ally) { 
-                                if (!enemy_index.magics[selectedMagic].hideDMG) {
+                            if (!enemy.magics[selectedMagic].ally) { 
+                                if (!enemy.magics[selectedMagic].hideDMG) {
                                     DamageDisplay(DAMAGE_DEAL.ToString(), DAMAGE_DEAL < 0 ? 
-                                        (enemy_index.magics[selectedMagic].isMPDamage ? 2 : 1) : 
-                                        (enemy_index.magics[selectedMagic].isMPDamage ? 3 : 0), 
+                                        (enemy.magics[selectedMagic].isMPDamage ? 2 : 1) : 
+                                        (enemy.magics[selectedMagic].isMPDamage ? 3 : 0), 
                                         battleMain.enemyListReference[target_reference].ImageReference.anchoredPosition);
 
                                     yield return new WaitForSeconds(0.5f);
@@ -3387,7 +3387,7 @@ namespace FinalFantasyMinigame
                                     }
 
                                 foreach (var status in 
-                            enemy_index.magics[selectedMagic].clearStatus)
+                            enemy.magics[selectedMagic].clearStatus)
                                     {
                                         if (actors[target_reference].
                                     currentStatus.Contains(status)) 
@@ -3395,7 +3395,7 @@ namespace FinalFantasyMinigame
                                     currentStatus.Remove(status); }
                                     }
                                 foreach (var status in 
-                                enemy_index.magics[selectedMagic].addStatus)
+                                enemy.magics[selectedMagic].addStatus)
                                     {
                                         if (!actors[target_reference].
                                     currentStatus.Contains(status)) 
@@ -3404,19 +3404,19 @@ namespace FinalFantasyMinigame
                                     }
                                     actors[target_reference].DealDamage(0);
 
-                                    if (!enemy_index.magics[selectedMagic].hideDMG) {
+                                    if (!enemy.magics[selectedMagic].hideDMG) {
                                         DamageDisplay(DAMAGE_DEAL.ToString(), DAMAGE_DEAL < 0 ? 
-                                            (enemy_index.magics[selectedMagic].isMPDamage ? 2 : 1) : 
-                                            (enemy_index.magics[selectedMagic].isMPDamage ? 3 : 0), 
+                                            (enemy.magics[selectedMagic].isMPDamage ? 2 : 1) : 
+                                            (enemy.magics[selectedMagic].isMPDamage ? 3 : 0), 
                                             actors[target_reference].
                                         Position_wAnim);
 
-                                        if (enemy_index.magics[selectedMagic].absorb) { DamageDisplay((DAMAGE_DEAL * -2).ToString(), DAMAGE_DEAL * -2 < 0 ? 
-                                            (enemy_index.magics[selectedMagic].isMPDamage ? 2 : 1) : 
-                                            (enemy_index.magics[selectedMagic].isMPDamage ? 3 : 0), 
-                                            enemy_index.
+                                        if (enemy.magics[selectedMagic].absorb) { DamageDisplay((DAMAGE_DEAL * -2).ToString(), DAMAGE_DEAL * -2 < 0 ? 
+                                            (enemy.magics[selectedMagic].isMPDamage ? 2 : 1) : 
+                                            (enemy.magics[selectedMagic].isMPDamage ? 3 : 0), 
+                                            enemy.
                                         ImageReference.anchoredPosition); 
-                                        yield return StartCoroutine(enemy_index.DealDamage(DAMAGE_DEAL * -2));}
+                                        yield return StartCoroutine(enemy.DealDamage(DAMAGE_DEAL * -2));}
                                         yield return new WaitForSeconds(0.5f);
                                     }                                    
                                     actors[target_reference].DealDamage(DAMAGE_DEAL);
