@@ -5,22 +5,22 @@ using System.Collections;
 // Control over the VCR, the overlay HUD stuff used for the VCR
 
 public class GUIsystem : MonoBehaviour {
-	private VHSeffect _effect0_store;
-	public VHSeffect _effect0 {
+	private VHSeffect _vhsEffect_store;
+	public VHSeffect _vhsEffect {
 		get {
-			if (_effect0_store == null) {
-				_effect0_store = FindObjectOfType<VHSeffect>();
+			if (_vhsEffect_store == null) {
+				_vhsEffect_store = FindObjectOfType<VHSeffect>();
 			}
-			return _effect0_store;
+			return _vhsEffect_store;
 		}
 	}
-	private VHSPostProcessEffect _effect1_store;
-	public VHSPostProcessEffect _effect1 {
+	private VHSPostProcessEffect _postProcessEffect_store;
+	public VHSPostProcessEffect _postProcessEffect {
 		get {
-			if (_effect1_store == null) {
-				_effect1_store = FindObjectOfType<VHSPostProcessEffect>();
+			if (_postProcessEffect_store == null) {
+				_postProcessEffect_store = FindObjectOfType<VHSPostProcessEffect>();
 			}
-			return _effect1_store;
+			return _postProcessEffect_store;
 		}
 	}
 	

@@ -144,8 +144,8 @@ public class DecisionManager : MonoBehaviour
         _staticBackground[1].enabled = false;
 
         // distpappear gui instruction on how to navigate
-        _gui._effect0.enabled = false;
-        _gui._effect1.enabled = false;
+        _gui._vhsEffect.enabled = false;
+        _gui._postProcessEffect.enabled = false;
 
         // disable interactivity
         foreach (Button _b in _button) _b.interactable = false;
@@ -190,8 +190,8 @@ public class DecisionManager : MonoBehaviour
         _staticBackground[1].enabled = false;
 
         // instruction
-        _gui._effect0.enabled = false;
-        _gui._effect1.enabled = false;
+        _gui._vhsEffect.enabled = false;
+        _gui._postProcessEffect.enabled = false;
 
         // interactive things
         foreach (Button _b in _button) _b.interactable = false;
@@ -216,7 +216,7 @@ public class DecisionManager : MonoBehaviour
         effect_contrast.saturation = _amount;
 
         // bad vhsdistortion
-        _gui._effect1.distortion = toggle ? 2.5f : 0f;
+        _gui._postProcessEffect.distortion = toggle ? 2.5f : 0f;
     }
 
     // toggle text visibilty only (not buttons)
@@ -270,8 +270,8 @@ public class DecisionManager : MonoBehaviour
         Cursor.visible = true;
 
         // distortion effect
-        _gui._effect0.enabled = true;
-        _gui._effect1.enabled = true;
+        _gui._vhsEffect.enabled = true;
+        _gui._postProcessEffect.enabled = true;
 
         // _images
         foreach (Image image in imagesSprite) { image.enabled = true; }

@@ -136,7 +136,7 @@ public class PauseMenu : MonoBehaviour
         {
             if (!DecisionManager.isMakingChoice)
             {
-                _vhs._gui._effect0.enabled = InteractiveScene.main != null && InteractiveScene.main._interactable ? false : _interactable;
+                _vhs._gui._vhsEffect.enabled = InteractiveScene.main != null && InteractiveScene.main._interactable ? false : _interactable;
                 PauseToggle(!_interactable);
             }
         }

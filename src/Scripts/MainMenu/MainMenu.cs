@@ -2692,7 +2692,7 @@ public class MainMenu : MonoBehaviour
 
         Game.VHS_saturation = _VHSsaturation;
         Game.VHS_layer = _VHSlayer;
-        GUIsystem.Init._effect0.ApplyConfigurations();
+        GUIsystem.Init._vhsEffect.ApplyConfigurations();
 
         OptionsExtra_info[1].text = _VHSsaturation ? (currentLanguage == 1 ? "<WŁĄCZONY>" : "<ON>") : (currentLanguage == 1 ? "<WYŁĄCZONY>" : "<OFF>");
         OptionsExtra_info[2].text = _VHSlayer ? (currentLanguage == 1 ? "<WŁĄCZONY>" : "<ON>") : (currentLanguage == 1 ? "<WYŁĄCZONY>" : "<OFF>");

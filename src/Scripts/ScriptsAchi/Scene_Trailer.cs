@@ -87,8 +87,8 @@ public class Scene_Trailer : MonoBehaviour
 
         if (_gui.VHS_state != GUIsystem.VHS.PLAY) _gui.VHS_state = GUIsystem.VHS.PLAY;
         Time.timeScale = 1f;
-        _gui._effect0.staticMagnetude = 0;
-        _gui._effect0.enabled = _gui._effect1.enabled = false;
+        _gui._vhsEffect.staticMagnetude = 0;
+        _gui._vhsEffect.enabled = _gui._postProcessEffect.enabled = false;
         THEATRE.playbackSpeed = 1;
         THEATRE.isLooping = false;
         _power = false;
@@ -137,8 +137,8 @@ public class Scene_Trailer : MonoBehaviour
 
         showcase.CanvasesToggle(true);
 
-        _gui._effect0.staticMagnetude = 0;
-        _gui._effect0.enabled = _gui._effect1.enabled = false;
+        _gui._vhsEffect.staticMagnetude = 0;
+        _gui._vhsEffect.enabled = _gui._postProcessEffect.enabled = false;
         QTE.enabled = false;
         _choiceImg1.interactable = false;
         _choiceImg2.interactable = false;
@@ -168,8 +168,8 @@ public class Scene_Trailer : MonoBehaviour
         showcase = Object.FindObjectOfType<ShowcaseOperator>();
         _gui = GUIsystem.Init;
 
-        _gui._effect0.staticMagnetude = 0;
-        _gui._effect0.enabled = _gui._effect1.enabled = false;
+        _gui._vhsEffect.staticMagnetude = 0;
+        _gui._vhsEffect.enabled = _gui._postProcessEffect.enabled = false;
         showcase.CanvasesToggle(false);
         QTE.enabled = false;
         _choiceImg1.interactable = false;
@@ -264,15 +264,15 @@ public class Scene_Trailer : MonoBehaviour
             {
                 Time.timeScale = 1;
                 _gui.VHS_state = GUIsystem.VHS.PLAY;
-                _gui._effect0.enabled = _gui._effect1.enabled = false;
+                _gui._vhsEffect.enabled = _gui._postProcessEffect.enabled = false;
                 THEATRE.Play();
             }
             else
             {
                 Time.timeScale = 5;
                 _gui.VHS_state = GUIsystem.VHS.FASTFORWARD;
-                _gui._effect0.staticMagnetude = 5;
-                _gui._effect0.enabled = _gui._effect1.enabled = true;
+                _gui._vhsEffect.staticMagnetude = 5;
+                _gui._vhsEffect.enabled = _gui._postProcessEffect.enabled = true;
                 THEATRE.Play();
             }
 
@@ -283,17 +283,17 @@ public class Scene_Trailer : MonoBehaviour
             {
                 Time.timeScale = 0;
                 _gui.VHS_state = GUIsystem.VHS.PAUSE;
-                _gui._effect0.staticMagnetude = 2.5f;
-                _gui._effect0.enabled = true;
-                _gui._effect1.enabled = false;
+                _gui._vhsEffect.staticMagnetude = 2.5f;
+                _gui._vhsEffect.enabled = true;
+                _gui._postProcessEffect.enabled = false;
                 THEATRE.Pause();
             }
             else
             {
                 Time.timeScale = 1;
                 _gui.VHS_state = GUIsystem.VHS.PLAY;
-                _gui._effect0.staticMagnetude = 0f;
-                _gui._effect0.enabled = _gui._effect1.enabled = false;
+                _gui._vhsEffect.staticMagnetude = 0f;
+                _gui._vhsEffect.enabled = _gui._postProcessEffect.enabled = false;
                 THEATRE.Play();
             }
         }

@@ -34,7 +34,7 @@ public class VHS_system : MonoBehaviour {
     void Awake() {
         Game.allowedPause = false;
         _gui = GUIsystem.Init;
-        _gui._effect0.ApplyConfigurations();
+        _gui._vhsEffect.ApplyConfigurations();
         Resources.UnloadUnusedAssets();
         THEATRE = GameObject.Find("_movie_theatre").GetComponent<VideoPlayer>();
         HighPassFilter = THEATRE.GetComponent<AudioHighPassFilter>();
@@ -73,66 +73,66 @@ public class VHS_system : MonoBehaviour {
         this.InvokeUnscaled("ChangeOverlay", Random.Range(1F, 10F));
     }
     protected void Effect(EffectType _type) {
-        _gui._effect0.ShuffleNoise();
+        _gui._vhsEffect.ShuffleNoise();
         switch (_type) {
             case EffectType.NONE:
-                _gui._effect0.staticMagnetude = 0;
-                _gui._effect0.alpha = 0;
-                _gui._effect0.enabled = false;
-                _gui._effect1.enabled = false;
-                _gui._effect0.scrollYMask = false;
-                _gui._effect1.distortion = 0;
+                _gui._vhsEffect.staticMagnetude = 0;
+                _gui._vhsEffect.alpha = 0;
+                _gui._vhsEffect.enabled = false;
+                _gui._postProcessEffect.enabled = false;
+                _gui._vhsEffect.scrollYMask = false;
+                _gui._postProcessEffect.distortion = 0;
                 break;
             case EffectType.SMALL:
-                _gui._effect0.staticMagnetude = 4;
-                _gui._effect0.alpha = Random.Range(0.1F, 0.5F);
-                _gui._effect0.intensity = Random.Range(0.25F, 0.75F);
-                _gui._effect0.staticMaskY = Random.Range(-1F, 1F);
-                _gui._effect0.scrollYMask = Random.value > 0.75F ? true : false;
-                _gui._effect0.enabled = true;
-                _gui._effect1.enabled = true;
+                _gui._vhsEffect.staticMagnetude = 4;
+                _gui._vhsEffect.alpha = Random.Range(0.1F, 0.5F);
+                _gui._vhsEffect.intensity = Random.Range(0.25F, 0.75F);
+                _gui._vhsEffect.staticMaskY = Random.Range(-1F, 1F);
+                _gui._vhsEffect.scrollYMask = Random.value > 0.75F ? true : false;
+                _gui._vhsEffect.enabled = true;
+                _gui._postProcessEffect.enabled = true;
                 if (Random.value > 0.9F) {
-                    _gui._effect1.distortion = 0.15F;
+                    _gui._postProcessEffect.distortion = 0.15F;
                 } else {
-                    _gui._effect1.distortion = 0;
+                    _gui._postProcessEffect.distortion = 0;
                 }
                 break;
             case EffectType.MEDIUM:
                 if (Random.value > 0.8F)
-                    _gui._effect0.staticMagnetude = 7.5F;
-                _gui._effect0.enabled = true;
-                _gui._effect1.enabled = false;
-                _gui._effect0.alpha = 0.35F;
-                _gui._effect0.intensity = 0.65F;
-                _gui._effect0.staticMaskY = Random.Range(-1F, 1F);
-                _gui._effect0.scrollYMask = true;
+                    _gui._vhsEffect.staticMagnetude = 7.5F;
+                _gui._vhsEffect.enabled = true;
+                _gui._postProcessEffect.enabled = false;
+                _gui._vhsEffect.alpha = 0.35F;
+                _gui._vhsEffect.intensity = 0.65F;
+                _gui._vhsEffect.staticMaskY = Random.Range(-1F, 1F);
+                _gui._vhsEffect.scrollYMask = true;
                 if (Random.value > 0.9F) {
-                    _gui._effect1.distortion = 0.5F;
+                    _gui._postProcessEffect.distortion = 0.5F;
                 } else {
-                    _gui._effect1.distortion = 0.25F;
+                    _gui._postProcessEffect.distortion = 0.25F;
                 }
                 break;
             case EffectType.STRONG:
                 if (Random.value > 0.8F)
-                    _gui._effect0.staticMagnetude = 10F;
-                _gui._effect0.enabled = true;
-                _gui._effect1.enabled = true;
-                _gui._effect1.distortion = 1;
-                _gui._effect0.alpha = 1;
-                _gui._effect0.intensity = Random.Range(0.45F, 0.9F);
-                _gui._effect0.staticMaskY = Random.Range(-1F, 1F);
-                _gui._effect0.scrollYMask = true;
+                    _gui._vhsEffect.staticMagnetude = 10F;
+                _gui._vhsEffect.enabled = true;
+                _gui._postProcessEffect.enabled = true;
+                _gui._postProcessEffect.distortion = 1;
+                _gui._vhsEffect.alpha = 1;
+                _gui._vhsEffect.intensity = Random.Range(0.45F, 0.9F);
+                _gui._vhsEffect.staticMaskY = Random.Range(-1F, 1F);
+                _gui._vhsEffect.scrollYMask = true;
                 break;
             case EffectType.VERY_STRONG:
                 if (Random.value > 0.8F)
-                    _gui._effect0.staticMagnetude = 10F;
-                _gui._effect0.enabled = true;
-                _gui._effect1.enabled = true;
-                _gui._effect1.distortion = 2;
-                _gui._effect0.alpha = 1;
-                _gui._effect0.intensity = 0.25F;
-                _gui._effect0.staticMaskY = Random.Range(-1F, 1F);
-                _gui._effect0.scrollYMask = true;
+                    _gui._vhsEffect.staticMagnetude = 10F;
+                _gui._vhsEffect.enabled = true;
+                _gui._postProcessEffect.enabled = true;
+                _gui._postProcessEffect.distortion = 2;
+                _gui._vhsEffect.alpha = 1;
+                _gui._vhsEffect.intensity = 0.25F;
+                _gui._vhsEffect.staticMaskY = Random.Range(-1F, 1F);
+                _gui._vhsEffect.scrollYMask = true;
                 break;
         }
     }
