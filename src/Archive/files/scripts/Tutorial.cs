@@ -4,8 +4,8 @@ using System.Collections;
 using UnityEngine.SceneManagement;
 
 public class Tutorial : MonoBehaviour {
-	public VHSPostProcessEffect _vhsEffect;
-	public VHSeffect _postProcessEffect;
+	public VHSPostProcessEffect _effect0;
+	public VHSeffect _effect1;
 	public AudioSource vhs_hum;
 	public Text messageLanguage, _textLoading, _steamMessage;
 	public RawImage _imgObject;
@@ -30,11 +30,11 @@ public class Tutorial : MonoBehaviour {
 	void UpdateDistortion(float amount) {
 		vhs_hum.volume = amount * 0.25f + 0.5f;
 
-		_vhsEffect.distortion = amount * 0.75f;
-		_postProcessEffect.staticMagnetude = amount;
+		_effect0.distortion = amount * 0.75f;
+		_effect1.staticMagnetude = amount;
 
 		if(amount * 0.1f < 0.25f) {
-			_postProcessEffect.staticMagnetude = amount * 0.1f;
+			_effect1.staticMagnetude = amount * 0.1f;
 		}
 	}
 
@@ -46,7 +46,7 @@ public class Tutorial : MonoBehaviour {
 		yield return new WaitForSeconds(Random.Range(0.15f, 0.75f));
 
 		iTween.StopByName("distort");
-		iTween.ValueTo(gameObject, iTween.Hash("name", "distort", "from", _vhsEffect.distortion * 0.75f, "to", 0f, "time", 0.25f, "onupdate", "UpdateDistortion", "onupdatetarget", gameObject));
+		iTween.ValueTo(gameObject, iTween.Hash("name", "distort", "from", _effect0.distortion * 0.75f, "to", 0f, "time", 0.25f, "onupdate", "UpdateDistortion", "onupdatetarget", gameObject));
 
 		yield return new WaitForSeconds(Random.Range(0.5f, 2f));
 		StartCoroutine("randomDistortion");
@@ -81,17 +81,17 @@ public class Tutorial : MonoBehaviour {
 		AudioManager.SFX.PlayOneShot(AudioManager.SFX_Startup);
 
 		GameObject.Find("vhsEffect0").GetComponent<RawImage>().enabled = true;
-		_vhsEffect.enabled = true;
-		_postProcessEffect.enabled = true;
-		_postProcessEffect.intensity = .15f;
+		_effect0.enabled = true;
+		_effect1.enabled = true;
+		_effect1.intensity = .15f;
 
 		yield return new WaitForSeconds(1f);
 		_imgObject.color = Color.black;
 
 		vhs_hum.Play();
-		_postProcessEffect.staticMagnetude = 0f;
-		_postProcessEffect.intensity = 0.925f;
-		_postProcessEffect.saturation = 0.75f;
+		_effect1.staticMagnetude = 0f;
+		_effect1.intensity = 0.925f;
+		_effect1.saturation = 0.75f;
 
 		ShowLanguage(true);
 		_textLoading.text = string.Empty;
@@ -100,9 +100,9 @@ public class Tutorial : MonoBehaviour {
 		StartCoroutine("randomDistortion");
 
 		vhs_hum.volume = 0.35f;
-		_vhsEffect.distortion = 0f;
-		_postProcessEffect.alpha = 0.25f;
-		_postProcessEffect.saturation = 0.5f;
+		_effect0.distortion = 0f;
+		_effect1.alpha = 0.25f;
+		_effect1.saturation = 0.5f;
 	}
 
 	void EnableInteractable() {
